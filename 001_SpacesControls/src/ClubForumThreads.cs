@@ -1,0 +1,330 @@
+namespace Spaces.Controls
+{
+    using Spaces.BBS;
+    using Spaces.Club;
+    using System;
+    using System.Collections.Generic;
+    using System.Text;
+    using System.Web.UI;
+    using System.Web.UI.HtmlControls;
+    using System.Web.UI.WebControls;
+    using Xiaoxiao.WebUI;
+
+    [Obsolete("还有双次帮定的问题")]
+    public class ClubForumThreads : ClubSkinnedWebControl
+    {
+        private ClubInfo clubInfo;
+        private bool isBind;
+        private HyperLink LnkNewTopic;
+        private int ForumID = -1;
+        private int PostID = -1;
+        private Literal clubFourmNav;
+        private Button btnSumbit;
+        private HtmlGenericControl divReply;
+        private AspNetPager postPager;
+        private AspNetPager postPager2;
+        private Repeater rptPostList;
+        private BbsPostStatus Status;
+        private string skinFilename = "ClubForumThreads.ascx";
+        private TextBox txtContent;
+        private TextBox txtTitle;
+
+        public ClubForumThreads()
+        {
+            if (base.SkinFilename == null)
+            {
+                base.SkinFilename = this.skinFilename;
+            }
+            this.clubInfo = base.blogContext.ClubInfo;
+        }
+
+        protected override void InitializeSkin(Control skin)
+        {
+            if (!this.ClubPermission.View)
+            {
+                string url = Globals.GetSiteUrls().ClubMessage(this.clubInfo.ClubID, ClubMessageType.CanNotViewClub);
+                base.blogContext.Context.Response.Redirect(url);
+            }
+            else
+            {
+                this.PostID = base.blogContext.PostID;
+                this.ForumID = base.blogContext.ForumID;
+                this.rptPostList = skin.FindControl("rptPostList") as Repeater;
+                this.postPager = skin.FindControl("postPager") as AspNetPager;
+                this.postPager2 = skin.FindControl("postPager2") as AspNetPager;
+                this.clubFourmNav = skin.FindControl("clubFourmNav") as Literal;
+                this.divReply = skin.FindControl("divReply") as HtmlGenericControl;
+                this.LnkNewTopic = skin.FindControl("LnkNewTopic") as HyperLink;
+                if (this.LnkNewTopic != null)
+                {
+                    this.LnkNewTopic.NavigateUrl = Globals.GetSiteUrls().ClubForumAddPost(base.blogContext.ClubID, base.blogContext.ForumID);
+                }
+                if (!base.blogContext.Context.User.Identity.IsAuthenticated)
+                {
+                    this.divReply.Visible = false;
+                }
+                else
+                {
+                    this.txtTitle = skin.FindControl("txtTitle") as TextBox;
+                    this.txtContent = skin.FindControl("txtContent") as TextBox;
+                    this.btnSumbit = skin.FindControl("btnSumbit") as Button;
+                    if (this.btnSumbit != null)
+                    {
+                        this.btnSumbit.Click += new EventHandler(this.btnSumbit_Click);
+                    }
+                }
+                if (this.postPager != null)
+                {
+                    this.postPager.Pattern = Globals.GetSiteUrls().ClubForumThreads(this.clubInfo.ClubID, base.blogContext.ForumID, base.blogContext.PostID, -9999);
+                    this.postPager.PageChanged += new EventHandler(this.postPager_PageChanged);
+                }
+                this.postPager2.Pattern = this.postPager.Pattern;
+                this.postPager2.CloneFrom = this.postPager.ID;
+                if (this.rptPostList != null)
+                {
+                    this.rptPostList.ItemCreated += new RepeaterItemEventHandler(this.rptPostList_ItemCreated);
+                    this.rptPostList.ItemCommand += new RepeaterCommandEventHandler(this.rptPostList_ItemCommand);
+                    this.BindPostView();
+                    this.BindForumNav();
+                }
+            }
+        }
+
+        private void postPager_PageChanged(object sender, EventArgs e)
+        {
+            this.BindPostView();
+        }
+
+        private void btnSumbit_Click(object sender, EventArgs e)
+        {
+            if ((this.txtTitle != null) || (this.txtContent != null))
+            {
+                string name = base.blogContext.Context.User.Identity.Name;
+                if (!(name == string.Empty))
+                {
+                    Topic topic = BbsPosts.Bbs_GetTopic(this.PostID);
+                    if ((topic.PostStatus & BbsPostStatus.Close) <= 0)
+                    {
+                        PostItem reply = new PostItem();
+                        reply.Account = name;
+                        reply.Content = Utils.ReplaceXYImg(Formatter.SafeFormatWithUrl(this.txtContent.Text));
+                        reply.Title = this.txtTitle.Text;
+                        reply.TopicID = this.PostID;
+                        reply.PublishDate = DateTime.Now;
+                        BbsPosts.Bbs_AddReply(reply);
+                        base.blogContext.Context.Response.Redirect(Globals.GetSiteUrls().ClubForumThreads(this.clubInfo.ClubID, base.blogContext.ForumID, this.PostID));
+                    }
+                }
+            }
+        }
+
+        private void BindForumNav()
+        {
+            if (this.clubFourmNav != null)
+            {
+                SiteUrls urls = Globals.GetSiteUrls();
+                List<ClubForum> forums = this.clubInfo.Forums;
+                Topic topic = BbsPosts.Bbs_GetTopic(base.blogContext.PostID);
+                if ((this.Page.Master != null) && (topic != null))
+                {
+                    Literal literal = this.Page.Master.FindControl("PageTitle") as Literal;
+                    if (literal != null)
+                    {
+                        literal.Text = topic.Subject;
+                    }
+                    HtmlGenericControl control = this.Page.Master.FindControl("metaKey") as HtmlGenericControl;
+                    if (control != null)
+                    {
+                        control.Attributes.Add("content", Utils.TagsToString(topic.Tags) + " " + topic.Subject);
+                    }
+                    HtmlGenericControl control2 = this.Page.Master.FindControl("metaDesc") as HtmlGenericControl;
+                    if (control2 != null)
+                    {
+                        control2.Attributes.Add("content", Formatter.FilterHtml(Utils.FormatLength(topic.Content, 300)));
+                    }
+                }
+                StringBuilder builder = new StringBuilder();
+                builder.Append("<ol class=\"progressIndicator\">");
+                builder.AppendFormat("<li class=\"completed\"><a href=\"{0}\" title=\"{1}\">{1}</a></li> ", urls.ClubHome(this.clubInfo.ClubID), "博客圈首页");
+                builder.Append("<li class=\"listSeparator\">»</li>");
+                builder.AppendFormat("<li class=\"completed\"><a href=\"{0}\" title=\"{1}\">{1}</a></li> ", urls.ClubShowForum(this.clubInfo.ClubID), "论坛首页");
+                builder.Append("<li class=\"listSeparator\">»</li>");
+                ClubForum forum = this.clubInfo.GetClubForum(base.blogContext.ForumID);
+                if (forum != null)
+                {
+                    builder.AppendFormat("<li class=\"completed\"><a href=\"{0}\" title=\"{1}\">{1}</a></li> ", urls.ClubShowForum(this.clubInfo.ClubID, base.blogContext.ForumID), forum.Name);
+                }
+                builder.Append("<li class=\"listSeparator\">»</li>");
+                if (topic != null)
+                {
+                    builder.AppendFormat("<li class=\"completed\"><a name=\"nav\">{0}</a></li>", topic.Subject);
+                }
+                else
+                {
+                    builder.Append("<li class=\"completed\"><a name=\"nav\">查看主题</a></li>");
+                }
+                builder.Append("</ol>");
+                this.clubFourmNav.Text = builder.ToString();
+            }
+        }
+
+        private void BindPostView()
+        {
+            this.postPager.Pattern = Globals.GetSiteUrls().ClubForumThreads(this.clubInfo.ClubID, base.blogContext.ForumID, base.blogContext.PostID, -9999);
+            ForumThreadQuery searchCondition = new ForumThreadQuery(this.PostID, this.postPager.CurrentPageIndex, this.postPager.PageSize);
+            this.Status = BbsPosts.GetPostStatus(this.PostID);
+            List<PostItem> list = BbsPosts.Bbs_GetPostViewPaged(searchCondition);
+            this.postPager2.RecordCount = this.postPager.RecordCount = searchCondition.TotalRecords;
+            this.rptPostList.DataSource = list;
+            this.rptPostList.DataBind();
+            if (this.IsLock)
+            {
+                this.divReply.Visible = false;
+            }
+            this.isBind = true;
+        }
+
+        public bool CheckStatus(BbsPostStatus status)
+        {
+            return (this.Status == (this.Status | status));
+        }
+
+        public bool IsLock
+        {
+            get
+            {
+                return this.CheckStatus(BbsPostStatus.Close);
+            }
+        }
+
+        private void rptPostList_ItemCommand(object source, RepeaterCommandEventArgs e)
+        {
+            string commandName = e.CommandName;
+            if ((commandName == "delete") && this.ClubPermission.Administer && this.ClubPermission.Delete)
+            {
+                int postId = Convert.ToInt32(e.CommandArgument);
+                BbsPosts.BBbs_DelReply(postId);
+            }
+            this.BindPostView();
+        }
+
+        private void rptPostList_ItemCreated(object sender, RepeaterItemEventArgs e)
+        {
+            if ((e.Item.ItemType == ListItemType.Item) || (e.Item.ItemType == ListItemType.AlternatingItem))
+            {
+                PostItem dataItem = e.Item.DataItem as PostItem;
+                if (dataItem != null)
+                {
+                    Literal literal = e.Item.FindControl("Subject") as Literal;
+                    Literal literal2 = e.Item.FindControl("Content") as Literal;
+                    literal.Text = dataItem.Title;
+                    literal2.Text = dataItem.Content;
+                    SiteUrls urls = Globals.GetSiteUrls();
+                    Literal literal3 = e.Item.FindControl("lblNickName") as Literal;
+                    literal3.Text = dataItem.NickName;
+                    Literal literal4 = e.Item.FindControl("LblPostDate") as Literal;
+                    literal4.Text = dataItem.PublishDate.ToString("yy-MM-dd hh:mm");
+                    Literal literal5 = e.Item.FindControl("PostCount") as Literal;
+                    literal5.Text = dataItem.PostCount.ToString();
+                    Literal literal6 = e.Item.FindControl("ReplyCount") as Literal;
+                    literal6.Text = dataItem.ReplyCount.ToString();
+                    Literal literal7 = e.Item.FindControl("Exp") as Literal;
+                    literal7.Text = dataItem.Exp.ToString();
+                    Literal literal8 = e.Item.FindControl("FloorInfo") as Literal;
+                    Image image = e.Item.FindControl("imgGender") as Image;
+                    if (image != null)
+                    {
+                        image.ImageUrl = this.GetGenderPic(dataItem.Gender);
+                        if (dataItem.Gender == Gender.Female)
+                        {
+                            image.ToolTip = "我是美眉";
+                        }
+                        if (dataItem.Gender == Gender.Male)
+                        {
+                            image.ToolTip = "我是帅哥";
+                        }
+                    }
+                    int num = (this.postPager.CurrentPageIndex - 1) * this.postPager.PageSize;
+                    int floor = num + e.Item.ItemIndex;
+                    if (this.postPager.CurrentPageIndex > 1)
+                    {
+                        floor++;
+                    }
+                    if (dataItem.IsReply)
+                    {
+                        literal8.Text = string.Format("【{0}楼】", floor);
+                    }
+                    else
+                    {
+                        literal8.Text = "【楼主】";
+                    }
+                    Image image2 = e.Item.FindControl("AvatarImage") as Image;
+                    if (dataItem.AvatarImage == string.Empty)
+                    {
+                        image2.ImageUrl = string.Format("{0}/images/AvatarImage.gif", Globals.ApplicationPath);
+                    }
+                    else
+                    {
+                        image2.ImageUrl = string.Format("{0}/{1}/Avatar/{2}", Config.GetConfig().BlogAlbumUrl, dataItem.Account, dataItem.AvatarImage);
+                    }
+                    Image image3 = e.Item.FindControl("RankImage") as Image;
+                    if (string.IsNullOrEmpty(dataItem.RankImage))
+                    {
+                        image3.ImageUrl = string.Format("{0}/images/rank/1.gif", Globals.GetClubSkinPath());
+                    }
+                    else
+                    {
+                        image3.ImageUrl = string.Format("{0}/images/rank/{1}", Globals.GetClubSkinPath(), dataItem.RankImage);
+                    }
+                    HyperLink link = e.Item.FindControl("LnkUserBlog") as HyperLink;
+                    link.NavigateUrl = string.Format(Config.GetConfig().DefaultDomain, dataItem.Account);
+                    link.Target = "_Blank";
+                    Literal literal9 = e.Item.FindControl("RankName") as Literal;
+                    literal9.Text = dataItem.RankName;
+                    Literal literal10 = e.Item.FindControl("RegDate") as Literal;
+                    literal10.Text = dataItem.Created.ToString("yyyy年MM月dd日");
+                    if (dataItem.Signature != string.Empty)
+                    {
+                        Literal literal11 = e.Item.FindControl("Signature") as Literal;
+                        string str = string.Format("<img src=\"{0}/images/sigline.gif\" />", Globals.GetClubSkinPath());
+                        literal11.Text = string.Format("{0}<br>{1}", str, dataItem.Signature);
+                    }
+                    HyperLink link2 = e.Item.FindControl("LnkReplyPost") as HyperLink;
+                    link2.NavigateUrl = urls.ClubForumReply(this.clubInfo.ClubID, this.ForumID, this.PostID);
+                    HyperLink link3 = e.Item.FindControl("LnkQuoteReply") as HyperLink;
+                    link3.NavigateUrl = urls.ClubForumReply(this.clubInfo.ClubID, this.ForumID, this.PostID, dataItem.ID);
+                    HyperLink link4 = e.Item.FindControl("LnkDelReply") as HyperLink;
+                    if (this.IsLock)
+                    {
+                        link2.Visible = false;
+                        link3.Visible = false;
+                    }
+                    LinkButton button = e.Item.FindControl("lbtnDeleteReply") as LinkButton;
+                    button.CommandName = "delete";
+                    button.CommandArgument = dataItem.ID.ToString();
+                    if (!dataItem.IsReply)
+                    {
+                        button.Visible = false;
+                    }
+                    if (!this.ClubPermission.Administer || !this.ClubPermission.Delete)
+                    {
+                        button.Visible = false;
+                    }
+                }
+            }
+        }
+
+        private string GetGenderPic(Gender gender)
+        {
+            if (gender == Gender.Male)
+            {
+                return string.Format("{0}/images/i_male.gif", Globals.GetClubSkinPath());
+            }
+            if (gender == Gender.Female)
+            {
+                return string.Format("{0}/images/i_female.gif", Globals.GetClubSkinPath());
+            }
+            return string.Format("{0}/images/i_none.gif", Globals.GetClubSkinPath());
+        }
+    }
+}

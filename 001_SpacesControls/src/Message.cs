@@ -1,0 +1,9 @@
+namespace Spaces.Controls
+{
+    class Message
+    {
+        public Message()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace NetDisk.Controls
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    class BlogMaster
+    {
+    }
+}

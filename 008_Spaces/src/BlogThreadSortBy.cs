@@ -1,0 +1,9 @@
+/// <summary>
+/// Declared outside any namespace. The default value, 0, is MostRecent.
+/// </summary>
+public enum BlogThreadSortBy
+{
+    MostRecent = 0,
+    MostViewed = 1,
+    MostComments = 2,
+}
