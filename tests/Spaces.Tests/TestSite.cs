@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+
+namespace Spaces.Tests
+{
+    /// <summary>Where the tests find the web root (site/) that the program ships.</summary>
+    public static class TestSite
+    {
+        public static string Root
+        {
+            get
+            {
+                string env = Environment.GetEnvironmentVariable("SPACES_SITE");
+                if (!string.IsNullOrEmpty(env)) return env;
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (dir != null && !Directory.Exists(Path.Combine(dir, "site", "Languages")))
+                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+                return Path.Combine(dir ?? ".", "site");
+            }
+        }
+    }
+}
