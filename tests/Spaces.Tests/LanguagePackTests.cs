@@ -13,12 +13,12 @@ namespace Spaces.Tests
             string languages = Path.Combine(TestSite.Root, "Languages");
             Text text = Resources.GetText("zh-CN", languages);
             Assert.Equal("zh-CN", text.Language);
-            Assert.False(string.IsNullOrEmpty(text["Login"]));
-            Assert.DoesNotContain("is missing", text["Login"]);
+            Assert.False(string.IsNullOrEmpty(text["Edit"]));
+            Assert.DoesNotContain("is missing", text["Edit"]);
             Assert.Contains("is missing", text["NoSuchKey"]);
 
             Messages messages = Resources.GetMessages("zh-CN", languages);
-            Assert.False(string.IsNullOrEmpty(messages[1].Title));
+            Assert.False(string.IsNullOrEmpty(messages[3].Title));
             Assert.True(Resources.SupportLanguages.ContainsKey("zh-CN"));
         }
     }
