@@ -60,7 +60,7 @@ db_load() {
 # web_start [SITE_DIR]: fastcgi-mono-server4 for the web root, nginx in front of it on 127.0.0.1:$WEB_PORT
 web_start() {
     local site=${1:-$ROOT/site}
-    sed -e "s|@ROOT@|$ROOT|g" -e "s|@WEB_PORT@|$WEB_PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" \
+    sed -e "s|@RUN@|$RUN|g" -e "s|@WEB_PORT@|$WEB_PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" \
         -e "s|@SITE@|$site|g" "$ROOT/conf/nginx.conf" > "$RUN/nginx.conf"
     mkdir -p "$site/data"
     setsid fastcgi-mono-server4 --applications=/:"$site" --socket=tcp:127.0.0.1:$FCGI_PORT \

@@ -191,7 +191,7 @@ namespace Spaces.Controls
 			if (this.clubFourmNav == null)
 				return;
 			SiteUrls site = Globals.GetSiteUrls();
-			ClubForumCollection f = this.clubInfo.Forums;
+			System.Collections.Generic.List<ClubForum> f = this.clubInfo.Forums;
 
 			StringBuilder sb = new StringBuilder();
 			sb.Append("<ol class=\"progressIndicator\">");

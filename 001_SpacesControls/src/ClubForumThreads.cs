@@ -8,7 +8,7 @@ namespace Spaces.Controls
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
-    using Xiaoxiao.WebUI;
+    using Wellalix.WebUI;
 
     [Obsolete("还有双次帮定的问题")]
     public class ClubForumThreads : ClubSkinnedWebControl

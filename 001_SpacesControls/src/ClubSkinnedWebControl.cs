@@ -146,7 +146,7 @@ namespace Spaces.Controls
 			{    
 				skin = Page.LoadControl(siteSkin);
 			}
-			catch( FileNotFoundException )
+			catch( HttpException notFound ) when (notFound.GetHttpCode() == 404)
 			{
 				try
 				{    

@@ -145,7 +145,7 @@ namespace Spaces.Controls
                 //Attempt to load the specified skin based on the SkinPath property.
                 skin = this.Page.LoadControl(filename);
             }
-            catch (FileNotFoundException notFound)
+            catch (HttpException notFound) when (notFound.GetHttpCode() == 404)
             {
                 try
                 {

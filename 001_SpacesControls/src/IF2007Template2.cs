@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Spaces;
-using Spaces.Comment;
 
 namespace Spaces.Controls
 {

@@ -4,6 +4,7 @@ using System.Text;
 using System.Collections.Specialized;
 using System.Web;
 using System.Web.UI.WebControls;
+using LanguagePack;
 
 namespace Spaces.Controls {
 	public class LanguageNav : Literal {

@@ -3,7 +3,6 @@ using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using System.Text;
 using Spaces;
-using Spaces.Comment;
 
 namespace Spaces.Controls
 {

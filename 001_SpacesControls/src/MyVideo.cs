@@ -31,7 +31,7 @@ namespace Spaces.Controls
         {
             if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem)
             {
-                Video video = e.Item.DataItem as Video;
+                Spaces.Video.Video video = e.Item.DataItem as Spaces.Video.Video;
                 string  url= Globals.GetSiteUrls().PlayVideo(this.blogContext.Account, video.VideoID);
                 HyperLink lnkTitle = e.Item.FindControl("lnkTitle") as HyperLink;
                 Image img = new Image();

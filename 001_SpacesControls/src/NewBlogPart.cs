@@ -40,7 +40,7 @@ namespace Spaces.Controls
 		{
 			if( (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem) )
 			{
-				DataRow xmlNode = e.Item.DataItem as DataRow;
+				DataRowView xmlNode = e.Item.DataItem as DataRowView;
 				if( xmlNode != null)
 				{
 					HyperLink userLink = e.Item.FindControl("LnkNewBlog") as HyperLink;

@@ -338,7 +338,7 @@ namespace Spaces.Controls
             if (UserNav != null)
             {
                 string domain = null;
-                if (this.blogContext.IsBindDomain)
+                if (this.blogContext.IsBoundDomain)
                 {
                     domain = string.Format("http://{0}/", SpacesContext.Current.Domain);
                 }

@@ -27,12 +27,12 @@ namespace Spaces.Controls
                 {
                     string[] parameter = new string[tmps.Length - 1];
                     Array.Copy(tmps, 1, parameter, 0, tmps.Length - 1);
-                    Control control = Wellalix.Plugin.UserPlug.LoadPlug(tmps[1], parameter);
+                    Control control = UserPlug.LoadPlug(tmps[1], parameter);
                     this.Controls.Add(control);
                 }
                 else
                 {
-                    Control control = Wellalix.Plugin.UserPlug.LoadPlug(tmps[0]);
+                    Control control = UserPlug.LoadPlug(tmps[0]);
                     this.Controls.Add(control);
                 }
             }

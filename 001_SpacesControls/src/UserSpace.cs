@@ -9,8 +9,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Spaces.Controls;
-using Xiaoxiao.Upload;
-using Xiaoxiao.WebUI;
+using Wellalix.Upload;
+using Wellalix.WebUI;
 
 namespace Spaces.Controls
 {

@@ -11,7 +11,6 @@ using System.Xml.Xsl;
 using Spaces;
 using Spaces.Controls;
 using Spaces.Common;
-using Spaces.HtmlProcess;
 
 namespace BlogCalendar
 {

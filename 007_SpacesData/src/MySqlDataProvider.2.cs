@@ -39,13 +39,12 @@ namespace Spaces.Data
             string body = where.ToString();
 
           
-            // The count query reuses the grouped body, so it yields one row per tag; only the
-            // first row's value is read into TotalRecords.
-            string sqlCount = string.Format("SELECT count(v.tagName) {0}", body);
+            // The count query counts the groups of the same body.
+            string sqlCount = string.Format("SELECT count(*) from (SELECT v.tagID {0}) t", body);
 
             string sql = string.Format("SELECT v.tagName,count(v.tagID) as  refCount {0} limit {1},{2} "
                 , body
-                , pq.PageIndex - 1, pq.PageSize);
+                , (pq.PageIndex - 1) * pq.PageSize, pq.PageSize);
           
             List<TagItem> list = new List<TagItem>();
             using (MySqlConnection conn = GetMySqlConnection())
@@ -102,10 +101,10 @@ namespace Spaces.Data
             }
 
             where.Append(" order by count(tagID) desc");
-            string sqlCount=string.Format("select count(*) {0}",where.ToString());
+            string sqlCount=string.Format("select count(*) from (select tagID {0}) t",where.ToString());
 
             string sql = string.Format("Select tagName,count(tagID) as refCount {0}  limit {1},{2} "
-                ,where.ToString(),pq.PageIndex-1,pq.PageSize);
+                ,where.ToString(),(pq.PageIndex-1)*pq.PageSize,pq.PageSize);
 
                    List<TagItem>   list = new List<TagItem>();
                 using (MySqlConnection conn = GetMySqlConnection())
@@ -201,7 +200,7 @@ namespace Spaces.Data
             string sqlSearch = this.GetSearchFilesSQL(query);
             string sqlCount = string.Format("select count(f.FileID) {0}",sqlSearch);
             string sql = string.Format(@"select f.*,d.Directory,d.`Password`,d.Attribute as FolderAttribute,d.limits,d.Account {0}  limit {1},{2} "
-                , sqlSearch, query.PageIndex - 1, query.PageSize);
+                , sqlSearch, (query.PageIndex - 1) * query.PageSize, query.PageSize);
             List<UserFile> list = new List<UserFile>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
@@ -362,7 +361,7 @@ namespace Spaces.Data
             string sqlSearch = this.GetSearchWeblogsSQL(query);
             string sqlCount = string.Format("select count(p.ID) {0}", sqlSearch);
             string sql = string.Format(@"select p.*,c.Account {0}  limit {1},{2} "
-                , sqlSearch, query.PageIndex - 1, query.PageSize);
+                , sqlSearch, (query.PageIndex - 1) * query.PageSize, query.PageSize);
             List<WeblogPost> list = new List<WeblogPost>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
@@ -433,7 +432,7 @@ namespace Spaces.Data
             {
                 where.Append(" inner join user_userconfig uc on(uc.account=c.account and uc.language=?Language) ");
             }
-            where.Append(" where parentID<>0 ");
+            where.Append(" where p.parentID<>0 ");
             
           if (query.CategoryID>0)
           {
@@ -481,7 +480,7 @@ namespace Spaces.Data
                 where.AppendFormat(" and p.`WebCount`>={0} ", query.ShowPostCount);
             }
 
-            if (query.PostType != PostType.All)
+            if (query.PostType != PostType.Undeclared)
             {
                 where.AppendFormat(" and p.`PostType`={0} ", (int)query.PostType);
             }

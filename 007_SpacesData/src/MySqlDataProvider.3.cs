@@ -133,7 +133,7 @@ namespace Spaces.Data
             // Comments are shared with other entity types, so both EntityID and CommentType must
             // match. Otherwise comments with the same ID on another entity type would also be
             // deleted.
-            sql = string.Format("DELETE FROM  tbl_comments WHERE EntityID={0} and CommentType={1}", videoID, (int)ForumType.Video);
+            sql = string.Format("DELETE FROM  tbl_comments WHERE EntityID={0} and CommentType={1}", videoID, (int)CommentType.Video);
             this.ExecuteNonQuery(sql);
         }
 
@@ -180,7 +180,7 @@ namespace Spaces.Data
             string sqlCount = string.Format("SELECT count(VideoID) {0}",sqlSearch);
 
             string sql = string.Format("SELECT  * {0} limit {1},{2} ",sqlSearch
-                 , query.PageIndex - 1, query.PageSize);
+                 , (query.PageIndex - 1) * query.PageSize, query.PageSize);
             List<Video.Video> list = new List<Video.Video>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
@@ -277,7 +277,7 @@ namespace Spaces.Data
             // appended below.
             switch (query.SortBy)
             {
-                case Video.SortVideosBy.DateAdded:
+                case Video.SortVideosBy.DateCreated:
                     where.Append(" order by  `DateAdded` ");
                     break;
                 case Video.SortVideosBy.Account:

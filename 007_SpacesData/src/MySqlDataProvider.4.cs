@@ -15,7 +15,7 @@ namespace Spaces.Data {
             string sqlCount = string.Format("SELECT count(u.Account) {0}",innerSQL);
 
             string sql = string.Format(@"SELECT u.Account,u.Username,u.NickName,u.avatarImage,u.DateLastLogin,u.GroupID,u.Recommend,u.Created,u.regIP,u.LastIP,u.Email,u.Title
-, f_UserRoles(u.Account) as RoleNames {0} limit {1},{2} ", innerSQL, query.PageIndex - 1, query.PageSize);
+, f_UserRoles(u.Account) as RoleNames {0} limit {1},{2} ", innerSQL, (query.PageIndex - 1) * query.PageSize, query.PageSize);
             DataView dv = new DataView();
             dv.Table = new DataTable("UsersPaged2");
             using (MySqlConnection conn = GetMySqlConnection()) {
@@ -150,7 +150,7 @@ namespace Spaces.Data {
             string sqlCount = string.Format("SELECT count(u.Account) {0}", innerSQL);
 
             string sql = string.Format(@"SELECT u.Account,u.Username,u.NickName,u.avatarImage,u.DateLastLogin,u.GroupID,u.Recommend,u.Created,u.regIP,u.LastIP,u.Email,u.Title
-, f_UserRoles(u.Account) {0} limit {1},{2} ", innerSQL, query.PageIndex - 1, query.PageSize);
+, f_UserRoles(u.Account) {0} limit {1},{2} ", innerSQL, (query.PageIndex - 1) * query.PageSize, query.PageSize);
             DataView dv = new DataView();
             dv.Table = new DataTable("UsersPaged2");
             using (MySqlConnection conn = GetMySqlConnection()) {
@@ -189,7 +189,7 @@ namespace Spaces.Data {
             string sqlCount = string.Format("SELECT count(u.Account) {0} ", innerSQL);
 
             string sql = string.Format(@"SELECT u.Account,u.Username,u.NickName,u.avatarImage,u.DateLastLogin,u.GroupID,u.Recommend,u.Created,u.regIP,u.LastIP,u.Email,u.Title
-, f_UserRoles(u.Account) {0} limit {1},{2} ", innerSQL, query.PageIndex - 1, query.PageSize);
+, f_UserRoles(u.Account) {0} limit {1},{2} ", innerSQL, (query.PageIndex - 1) * query.PageSize, query.PageSize);
             DataView dv = new DataView();
             dv.Table = new DataTable("UsersPaged2");
             using (MySqlConnection conn = GetMySqlConnection()) {
@@ -404,7 +404,7 @@ where m.ID={0};", msgID);
             string sql = @"INSERT INTO  `fav_layout`
            (`Account`,  `Name`,`Theme`,`Flag` ,`Layout` ,`FavDated`)
            VALUES
-           ({0},{1},{2},{3},{4},'{5}')";
+           ({0},{1},{2},{3},{4},'{5:yyyy-MM-dd HH:mm:ss}')";
             sql =string.Format(sql,"?Account","?Name","?Theme",(int)fav.FavoriteFlag,"?Layout",fav.FavDated);
             int id ;
             using (MySqlConnection conn = GetMySqlConnection()) {
@@ -438,7 +438,7 @@ where m.ID={0};", msgID);
 
             using (MySqlConnection conn = GetMySqlConnection()) {
                 string sql ;
-                if (flag == FavoriteFlag.None) {
+                if (flag == FavoriteFlag.All) {
                    sql ="SELECT * FROM  `fav_layout` where `Account`=?Account order by `id` desc";
                 }
                 else {

@@ -26,7 +26,7 @@ namespace Spaces.Data
             string sql = string.Format("SELECT count(d.PhotoID) {0}", fromWhere);
 
             string sql2 = string.Format("SELECT  d.*,c.Account,c.Name,c.Password,c.Limits,c.ID {0} limit {1},{2} ", fromWhere
-                , query.PageIndex - 1, query.PageSize);
+                , (query.PageIndex - 1) * query.PageSize, query.PageSize);
 
             List<Photo> list = new List<Photo>();
             using (MySqlConnection Conn = GetMySqlConnection())
@@ -225,7 +225,7 @@ inner join `users` uc on(uc.Account=f.Account) where 1=1 ");
                 sbCount.AppendFormat(" and c.BlogID={0} ", p.BlogID);
 
             }
-            if (p.PostType != PostType.All)
+            if (p.PostType != PostType.Undeclared)
             {
                 sbSql.AppendFormat(" and c.PostType={0} ", (int)p.PostType);
                 sbCount.AppendFormat(" and c.PostType={0} ", (int)p.PostType);

@@ -5,13 +5,8 @@ using System.Diagnostics;
 using MySql.Data.MySqlClient;
 using System.Text;
 using Spaces;
-using Spaces.Role;
-using Spaces.Permission;
 using Spaces.Blog;
 using Spaces.Club;
-using Spaces.Content;
-using ExtendedAttributes;
-using Spaces.Photo;
 
 namespace Spaces.Data
 {

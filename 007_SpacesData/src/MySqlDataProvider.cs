@@ -138,7 +138,7 @@ namespace Spaces.Data
                         {
                             query1.AppendFormat(" and  c.`BlogID`={0} ", query.BlogID);
                         }
-                        if (query.PostType != PostType.All)
+                        if (query.PostType != PostType.Undeclared)
                         {
                             query1.AppendFormat("and  c.`PostType`={0} ", (int)query.PostType);
                         }
@@ -148,13 +148,13 @@ namespace Spaces.Data
                         }
                         switch (query.BlogThreadSortBy)
                         {
-                            case BlogThreadSortBy.ByDateCreate:
+                            case BlogThreadSortBy.MostRecent:
                                 query1.Append(" order by c.`DateAdded` ");
                                 break;
-                            case BlogThreadSortBy.ByNumberOfViewing:
+                            case BlogThreadSortBy.MostViewed:
                                 query1.AppendFormat(" order by c.`WebCount` ");
                                 break;
-                            case BlogThreadSortBy.ByNumberOfRepaly:
+                            case BlogThreadSortBy.MostComments:
                                 query1.AppendFormat(" order by c.`FeedBackCount` ");
                                 break;
                         }
@@ -726,6 +726,7 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         #region  comment
 
+        private const string _ParamPrefix = "?";
 
         public Spaces.Comment Comment_Get(int id)
         {
@@ -756,7 +757,7 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
                 cmd.Parameters.Add(_ParamPrefix + "IdentityType", MySqlDbType.Int32, 4).Value = cmt.IdentityType;
                 cmd.Parameters.Add(_ParamPrefix + "CommentType", MySqlDbType.Int32, 4).Value = cmt.CommentType;
                 cmd.Parameters.Add(_ParamPrefix + "Owner", MySqlDbType.VarChar, 50).Value = cmt.Owner;
-                cmd.Parameters.Add(_ParamPrefix + "AuthorAccount", MySqlDbType.VarChar, 50).Value = cmt.Owner;
+                cmd.Parameters.Add(_ParamPrefix + "AuthorAccount", MySqlDbType.VarChar, 50).Value = cmt.AuthorAccount;
                 cmd.Parameters.Add(_ParamPrefix + "Title", MySqlDbType.VarChar, 255).Value = cmt.Title;
                 cmd.Parameters.Add(_ParamPrefix + "Content", MySqlDbType.Text, 4).Value = cmt.Content;
                 cmd.Parameters.Add(_ParamPrefix + "Author", MySqlDbType.VarChar, 50).Value = cmt.Author;
@@ -843,7 +844,7 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
                 // IpAddress matches by prefix.
                 cond.Append(" and c.`Author` like CONCAT(?Author,'%') ");
             }
-            if (query.CommentType != CommentType.none)
+            if (query.CommentType != CommentType.None)
             {
                 cond.AppendFormat(" and c.`CommentType`= '{0}' ", (int)query.CommentType);
             }

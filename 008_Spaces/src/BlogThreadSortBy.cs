@@ -6,4 +6,6 @@ public enum BlogThreadSortBy
     MostRecent = 0,
     MostViewed = 1,
     MostComments = 2,
+    TotalViews = MostViewed,
+    TotalReplies = MostComments,
 }

@@ -226,7 +226,7 @@ namespace Spaces
             {
                 totalRecords = item.TotalRecords;
             }
-            return item.Data;
+            return (List<WeblogPost>)item.Data;
         }
 
         public static List<WeblogPost> GetPagedFeedBack(PagedFeedBack p, out int totalRecords)
@@ -246,7 +246,7 @@ namespace Spaces
                 totalRecords = item.TotalRecords;
             }
 
-            return item.Data;
+            return (List<WeblogPost>)item.Data;
         }
 
         public static List<BlogComment> GetAllPagedFeedBack(PagedFeedBack p, out int count)

@@ -65,6 +65,8 @@ namespace Spaces
         VideoManagement = 107,
         SystemManagement = 9999,
         All = 99999,
+        User = Spaces,
+        System = SystemManagement,
     }
 
     public enum CacheType
@@ -99,6 +101,7 @@ namespace Spaces
     {
         Normal = 1,
         WaitVerify = 2,
+        WaitingApproval = WaitVerify,
     }
 
     public enum CommentType
@@ -110,6 +113,7 @@ namespace Spaces
         MusicBox = 4,
         Video = 5,
         GuestBook = 6,
+        PlayVideo = Video,
     }
 
     public enum ContextType
@@ -141,6 +145,7 @@ namespace Spaces
         WebSite = 6,
         System = 7,
         Video = 9,
+        Encrypt = 8,
     }
 
     public enum DirectoryAccess
@@ -162,6 +167,9 @@ namespace Spaces
         Guest = 1,
         Internal = 2,
         Member = 3,
+        OnlyFromLocal = Internal,
+        Login = Member,
+        NeedLogin = Member,
     }
 
     public enum FavoriteFlag
@@ -184,6 +192,14 @@ namespace Spaces
         ReadOnly = 7,
         System = 8,
         Video = 9,
+        Common = Default,
+        Document = Music,
+        Link = MusicLink,
+        Url = MusicLink,
+        WebMedia = MusicLink,
+        MediaFile = MusicLink,
+        HyperLink = PageLink,
+        Rss = 10,
     }
 
     [Flags]
@@ -227,12 +243,19 @@ namespace Spaces
         Member = 1,
         Guest = 2,
         Administrator = 8,
+        Registe = Member,
     }
 
     public enum LinkType
     {
         Link = 1,
         Menu = 2,
+        Friend = Link,
+        Internal = Link,
+        DefaultLinks = Link,
+        Personal = Menu,
+        TopMenu = Menu,
+        External = Menu,
     }
 
     public enum MessageType
@@ -242,6 +265,7 @@ namespace Spaces
         IpAddressBanned = 5,
         UserNotFound = 6,
         LoginTimeOut = 7,
+        ConfigFileError = 8,
     }
 
     public enum ModuleType
@@ -303,6 +327,7 @@ namespace Spaces
         Administer = 72057594037927936L,
         SystemLogin = 2305843009213693952L,
         SystemAdmin = 4611686018427387904L,
+        CanManageSpace = Administer,
     }
 
     public struct PictureStruct
@@ -318,6 +343,12 @@ namespace Spaces
         All = 1,
         Summary = 2,
         Title = 3,
+        ShowAll = All,
+        NORMAL = All,
+        TrimAll = Summary,
+        SHOW_FORMAT = Summary,
+        TrimComments = Title,
+        SHOW_DESC = Title,
     }
 
     /// <summary>
@@ -335,6 +366,12 @@ namespace Spaces
         WaitVerifyWeblog = 32,
         WaitVerifyWeblogComment = 64,
         Undeclared = 0,
+        Normal = BlogPost,
+        TrackBack = PingTrack,
+        CheckPost = WaitVerifyWeblog,
+        Unchecked = WaitVerifyWeblog,
+        Draft = WaitVerifyWeblog,
+        PrivateMessageReply = WaitVerifyWeblogComment,
     }
 
 }

@@ -271,7 +271,7 @@ namespace Spaces
 					// them in the opposite order.
 					for (int i = keys.Length - 1; i >= 0; i--)
 					{
-						tlicense = Common.Des.Decrypt(tlicense, keys[i]);
+						tlicense = Des.Decrypt(tlicense, keys[i]);
 					}
 					license = tlicense;
 					string[] tempInfos = license.Split('|');

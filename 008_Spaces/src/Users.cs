@@ -47,7 +47,7 @@ namespace Spaces
 	    /// </summary>
 	    public static UserGroup GetGroup(int groupID)
         {
-            UserGroup[] _groups = Globals.GetUserGroups();
+            UserGroup[] _groups = Globals.GetUserGroups().ToArray();
             foreach (UserGroup g in _groups)
             {
                 if (g.GroupID == groupID) return g;                
@@ -66,7 +66,7 @@ namespace Spaces
         {
             get
             {
-                UserGroup[] _groups = Globals.GetUserGroups();
+                UserGroup[] _groups = Globals.GetUserGroups().ToArray();
                 foreach (UserGroup g in _groups)
                 {
                     if (g.DefaultGroup) return g;
