@@ -947,7 +947,7 @@ BEGIN
   SELECT d.* FROM netdisk_directory d WHERE d.ParentID = DirectoryID ORDER BY d.Directory;
   SELECT f.*, d.Directory, d.`Password`, d.Attribute AS FolderAttribute, d.Limits, d.Account
     FROM netdisk_resource f INNER JOIN netdisk_directory d ON d.DirectoryID = f.DirectoryID
-   WHERE f.DirectoryID = DirectoryID ORDER BY f.Created DESC;
+   WHERE f.DirectoryID = DirectoryID ORDER BY f.Created DESC, f.FileID DESC;
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_GetUserDiskByName $$
@@ -959,7 +959,7 @@ BEGIN
   SELECT d.* FROM netdisk_directory d WHERE d.ParentID = v_id ORDER BY d.Directory;
   SELECT f.*, d.Directory, d.`Password`, d.Attribute AS FolderAttribute, d.Limits, d.Account
     FROM netdisk_resource f INNER JOIN netdisk_directory d ON d.DirectoryID = f.DirectoryID
-   WHERE f.DirectoryID = v_id ORDER BY f.Created DESC;
+   WHERE f.DirectoryID = v_id ORDER BY f.Created DESC, f.FileID DESC;
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_CreateFile $$
@@ -1006,7 +1006,7 @@ CREATE PROCEDURE NetDisk_GetFiles(IN DirectoryID INT)
 BEGIN
   SELECT f.*, d.Directory, d.`Password`, d.Attribute AS FolderAttribute, d.Limits, d.Account
     FROM netdisk_resource f INNER JOIN netdisk_directory d ON d.DirectoryID = f.DirectoryID
-   WHERE f.DirectoryID = DirectoryID ORDER BY f.Created DESC;
+   WHERE f.DirectoryID = DirectoryID ORDER BY f.Created DESC, f.FileID DESC;
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_GetDefaultRes $$
@@ -1015,7 +1015,7 @@ BEGIN
   SELECT f.*, d.Directory, d.`Password`, d.Attribute AS FolderAttribute, d.Limits, d.Account
     FROM netdisk_resource f INNER JOIN netdisk_directory d ON d.DirectoryID = f.DirectoryID
    WHERE d.ParentID = ParentID AND d.Directory = Directory
-   ORDER BY f.Created DESC LIMIT `Count`;
+   ORDER BY f.Created DESC, f.FileID DESC LIMIT `Count`;
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_AddFileKey $$
@@ -1222,7 +1222,7 @@ BEGIN
     FROM photo_data d INNER JOIN photo_categories c ON c.ID = d.CategoryID
    WHERE (IFNULL(Account,'') IN ('', '*') OR c.Account = Account)
      AND d.PhotoID IN (SELECT v.EntityID FROM view_tags v WHERE v.TagType = 3 AND v.TagName = Tag)
-   ORDER BY d.Created DESC LIMIT v_offset, PageSize;
+   ORDER BY d.Created DESC, d.PhotoID DESC LIMIT v_offset, PageSize;
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_GetPageByTag $$
@@ -1238,7 +1238,7 @@ BEGIN
     FROM netdisk_resource f INNER JOIN netdisk_directory d ON d.DirectoryID = f.DirectoryID
    WHERE (IFNULL(Account,'') IN ('', '*') OR d.Account = Account)
      AND f.FileID IN (SELECT v.EntityID FROM view_tags v WHERE v.TagType = 2 AND v.TagName = Tag)
-   ORDER BY f.Created DESC LIMIT v_offset, PageSize;
+   ORDER BY f.Created DESC, f.FileID DESC LIMIT v_offset, PageSize;
 END $$
 
 DROP PROCEDURE IF EXISTS user_GetUserInAlphabetical $$

@@ -13,12 +13,54 @@ namespace Spaces.Data
 
         public List<Photo> GetPhotoPageByTag(PageQuery pq)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Photo> list = new List<Photo>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("Photo_GetPageByTag", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32).Value = pq.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = pq.PageSize;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = pq.Account;
+                cmd.Parameters.Add("?Tag", MySqlDbType.VarChar, 100).Value = pq.Tag;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        list.Add(DataHelp.LoadPhoto(reader));
+                    }
+                    reader.NextResult();
+                }
+                pq.TotalRecords = Convert.ToInt32(cmd.Parameters["?Count"].Value);
+            }
+            return list;
         }
 
         public List<UserFile> GetFilePageByTag(PageQuery pq)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<UserFile> list = new List<UserFile>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("NetDisk_GetPageByTag", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32).Value = pq.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = pq.PageSize;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = pq.Account;
+                cmd.Parameters.Add("?Tag", MySqlDbType.VarChar, 100).Value = pq.Tag;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        list.Add(DataHelp.LoadUserFile(reader));
+                    }
+                    reader.NextResult();
+                }
+                pq.TotalRecords = Convert.ToInt32(cmd.Parameters["?Count"].Value);
+            }
+            return list;
         }
 
         /// <summary>
@@ -581,14 +623,51 @@ group by t1.Tagname ,t1.TagType order by RefCount desc limit 0,{1}";
         #region IWebsiteProvider Members
 
 
+        /// <summary>
+        /// Records the account's rank for the entity; rating again replaces the rank. Returns the
+        /// affected row count (1 new, 2 replaced).
+        /// </summary>
         public int Spaces_Rating(TagType type, int entityID, string account, int rank)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `tbl_rank` (`EntityID`,`Type`,`Account`,`Rank`,`DateAdded`,`DateUpdated`)
+ VALUES (?EntityID,?Type,?Account,?Rank,now(),now())
+ ON DUPLICATE KEY UPDATE `Rank`=VALUES(`Rank`), `DateUpdated`=now()";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?EntityID", MySqlDbType.Int32).Value = entityID;
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)type;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                cmd.Parameters.Add("?Rank", MySqlDbType.Int32).Value = rank;
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
 
         public List<User> GetUserInAlphabetical(UserQuery query)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<User> list = new List<User>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("user_GetUserInAlphabetical", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32).Value = query.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = query.PageSize;
+                cmd.Parameters.Add("?Letter", MySqlDbType.VarChar, 10).Value = query.Letter;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                conn.Open();
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        list.Add(DataHelp.LoadUser(reader));
+                    }
+                    reader.NextResult();
+                }
+                query.TotalRecords = Convert.ToInt32(cmd.Parameters["?Count"].Value);
+            }
+            return list;
         }
 
         #endregion

@@ -389,14 +389,54 @@ where m.ID={0};", msgID);
             }
         
         }
+        /// <summary>
+        /// Filters by the fields of d that are set: Account and DomainName other than "*", Flag
+        /// other than All; Enable always.
+        /// </summary>
         public List<Domain> Domain_GetDomains(Domain d) {
-            throw new Exception("The method or operation is not implemented.");
+            StringBuilder sql = new StringBuilder("SELECT * FROM  `user_domain` where `Enable`=?Enable ");
+            if (d.Account != "*") {
+                sql.Append(" and `Account`=?Account ");
+            }
+            if (d.DomainName != "*") {
+                sql.Append(" and `Domain`=?Domain ");
+            }
+            if (d.Flag != DomainFlag.All) {
+                sql.AppendFormat(" and `DomainFlag`={0} ", (int)d.Flag);
+            }
+            List<Domain> list = new List<Domain>();
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql.ToString(), conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Enable", MySqlDbType.Int16).Value = d.Enable ? 1 : 0;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = d.Account;
+                cmd.Parameters.Add("?Domain", MySqlDbType.VarChar).Value = d.DomainName;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader()) {
+                    while (dr.Read()) {
+                        list.Add(DataHelp.LoadDomain(dr));
+                    }
+                }
+            }
+            return list;
         }
         public void Domain_Remove(string domain) {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM  `user_domain` WHERE `Domain`=?Domain", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Domain", MySqlDbType.VarChar).Value = domain;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
         public void Domain_RemoveUser(string account) {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM  `user_domain` WHERE `Account`=?Account", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
         #endregion
         #region  favorite
@@ -485,8 +525,54 @@ where m.ID={0};", msgID);
         }
         #endregion
         #region SpacesRank
+        /// <summary>
+        /// Reads the rated entity (a blog post or a photo album), the number of people per rank,
+        /// and one page of the ratings with their members; query.TotalRecords gets the number of
+        /// ratings.
+        /// </summary>
         public RankDetail Spaces_GetRankDetail(RankQuery query) {
-            throw new Exception("The method or operation is not implemented.");
+            RankDetail rd = new RankDetail();
+            string entitySql;
+            if (query.EntityType == TagType.Photo) {
+                entitySql = "SELECT c.`ID` as EntityID,c.`Account` as Owner,c.`Name` as Title,c.`Created` as DateAdded FROM  `photo_categories` c where c.`ID`=?EntityID";
+            }
+            else {
+                entitySql = @"SELECT c.`ID` as EntityID,bc.`Account` as Owner,c.`Title`,c.`DateAdded` FROM  `blog_content` c
+ inner join `blog_config` bc on (bc.BlogID=c.BlogID) where c.`ID`=?EntityID";
+            }
+            string sql = string.Format(@"{0};
+SELECT `Rank`,count(*) as NumOfPeople FROM `tbl_rank` where `EntityID`=?EntityID and `Type`=?Type group by `Rank` order by `Rank`;
+SELECT count(*) FROM `tbl_rank` where `EntityID`=?EntityID and `Type`=?Type;
+SELECT r.`Account`,r.`Type`,r.`Rank`,r.`DateAdded`,r.`DateUpdated`,u.`Username`,u.`NickName`,u.`Email`,u.`Gender`,
+ COALESCE(u.`City`,'') as City,COALESCE(c.`AvatarImage`,'') as AvatarImage FROM `tbl_rank` r
+ inner join `users` u on (u.Account=r.Account) inner join `user_userconfig` c on (c.Account=r.Account)
+ where r.`EntityID`=?EntityID and r.`Type`=?Type order by r.`DateUpdated` desc limit {1},{2}",
+                entitySql, query.PageSize * (query.PageIndex - 1), query.PageSize);
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?EntityID", MySqlDbType.Int32).Value = query.EntityID;
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)query.EntityType;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader()) {
+                    if (dr.Read()) {
+                        DataHelp.LoadRankDetail(rd, dr);
+                    }
+                    dr.NextResult();
+                    while (dr.Read()) {
+                        rd.Ranks.Add(new RankInfo(Convert.ToInt32(dr["Rank"]), Convert.ToInt32(dr["NumOfPeople"])));
+                    }
+                    dr.NextResult();
+                    if (dr.Read()) {
+                        query.TotalRecords = Convert.ToInt32(dr[0]);
+                    }
+                    dr.NextResult();
+                    while (dr.Read()) {
+                        rd.Items.Add(DataHelp.LoadRankItem(dr));
+                    }
+                }
+            }
+            return rd;
         }
         #endregion
 
@@ -509,9 +595,32 @@ where m.ID={0};", msgID);
 
         }
         #endregion
+        /// <summary>
+        /// A visitor without a DetailID starts a visit row and gets its id back; a known DetailID
+        /// counts one more page view on its row.
+        /// </summary>
         public int Spaces_VistorLogger(WebVisitor visitor) {
-            throw new Exception("The method or operation is not implemented.");
-           
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand("", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Page", MySqlDbType.VarChar).Value = visitor.CurrentPage;
+                cmd.Parameters.Add("?VisitTime", MySqlDbType.DateTime).Value = visitor.VisitTime;
+                conn.Open();
+                if (visitor.DetailID > 0) {
+                    cmd.CommandText = string.Format("UPDATE `tbl_sitelog` SET `PageViews`=`PageViews`+1,`Page`=?Page,`LastVisited`=?VisitTime WHERE `ID`={0}", visitor.DetailID);
+                    cmd.ExecuteNonQuery();
+                    return visitor.DetailID;
+                }
+                cmd.CommandText = @"INSERT INTO `tbl_sitelog` (`Account`,`Language`,`Page`,`Referrer`,`IPAddress`,`DateVisited`,`PageViews`,`Created`,`LastVisited`)
+ VALUES (?Account,?Language,?Page,?Referrer,?IPAddress,?DateVisited,1,?VisitTime,?VisitTime);
+SELECT LAST_INSERT_ID();";
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = visitor.Account ?? string.Empty;
+                cmd.Parameters.Add("?Language", MySqlDbType.VarChar).Value = visitor.Language;
+                cmd.Parameters.Add("?Referrer", MySqlDbType.VarChar).Value = visitor.Referrer ?? string.Empty;
+                cmd.Parameters.Add("?IPAddress", MySqlDbType.VarChar).Value = visitor.IPAddress ?? string.Empty;
+                cmd.Parameters.Add("?DateVisited", MySqlDbType.VarChar).Value = visitor.DateVisited;
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
         }
        
 

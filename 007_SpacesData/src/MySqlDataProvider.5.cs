@@ -299,9 +299,29 @@ order by max(post.DateAdded) desc limit 0 ,{0}";
             return GetDataView(string.Format(sql, count));
         }
 
+        /// <summary>
+        /// The most used tags of the type; a blogID above 0 limits them to that blog's owner.
+        /// </summary>
         public List<TagItem> GetTagTop(TagType type, int blogID, int count)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<TagItem> list = new List<TagItem>();
+            using (MySqlConnection Conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("spaces_getTagTop", Conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = blogID;
+                cmd.Parameters.Add("?TagType", MySqlDbType.Int32).Value = (int)type;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Value = count;
+                Conn.Open();
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        list.Add(DataHelp.LoadTagItem(reader));
+                    }
+                }
+            }
+            return list;
         }
 
         public int Photo_CreateCategory(PhotoCategory p)

@@ -158,7 +158,24 @@ namespace Spaces.Data
 
         public List<WeblogPost> Blog_GetAllPostsByMonth(int blogID, int Year, int Month)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<WeblogPost> list = new List<WeblogPost>();
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetAllPostsByMonth", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = blogID;
+                cmd.Parameters.Add("?Month", MySqlDbType.Int32).Value = Month;
+                cmd.Parameters.Add("?Year", MySqlDbType.Int32).Value = Year;
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadWeblogPost(dr));
+                    }
+                }
+            }
+            return list;
         }
 
         
@@ -169,12 +186,45 @@ namespace Spaces.Data
 
         public int CreateLink(Link l)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("Blog_CreateLink", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?CategoryID", MySqlDbType.Int32).Value = l.CategoryID;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = l.BlogID;
+                cmd.Parameters.Add("?PostID", MySqlDbType.Int32).Value = l.PostID;
+                cmd.Parameters.Add("?NewWindow", MySqlDbType.Int16).Value = l.NewWindow ? 1 : 0;
+                cmd.Parameters.Add("?Active", MySqlDbType.Int16).Value = l.IsActive ? 1 : 0;
+                cnn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
 
         public int CreateUserConfig(UserConfig uc)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("User_CreateUserConfig", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = uc.Account;
+                cmd.Parameters.Add("?GroupID", MySqlDbType.Int32).Value = uc.GroupID;
+                cmd.Parameters.Add("?GuestLimits", MySqlDbType.VarChar, 20).Value = uc.GuestLimits;
+                cmd.Parameters.Add("?Encoding", MySqlDbType.Int32).Value = uc.Encoding;
+                cmd.Parameters.Add("?Server", MySqlDbType.VarChar, 1000).Value = uc.Server;
+                cmd.Parameters.Add("?Description", MySqlDbType.String, 1000).Value = uc.Description;
+                cmd.Parameters.Add("?Title", MySqlDbType.VarChar, 255).Value = uc.Title;
+                cmd.Parameters.Add("?AvatarImage", MySqlDbType.VarChar, 255).Value = uc.AvatarImage;
+                cmd.Parameters.Add("?Theme", MySqlDbType.VarChar, 50).Value = uc.Theme;
+                cmd.Parameters.Add("?Language", MySqlDbType.VarChar, 50).Value = uc.Language;
+                cmd.Parameters.Add("?Layout", MySqlDbType.Blob).Value = (byte[])((ConfigBase)uc).Layout;
+                cmd.Parameters.Add("?FriendSet", MySqlDbType.Int32).Value = uc.FriendSet;
+                cmd.Parameters.Add("?Permission", MySqlDbType.Int32).Value = uc.SpaceVisitPermission;
+                cmd.Parameters.Add("?Timezone", MySqlDbType.Int32).Value = uc.Timezone;
+                cmd.Parameters.Add("?DateFormat", MySqlDbType.VarChar).Value = uc.DateFormat;
+                cmd.Parameters.Add("?TimeFormat", MySqlDbType.VarChar).Value = uc.TimeFormat;
+                cnn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
 
         public void DelUser(string account)
@@ -243,7 +293,22 @@ namespace Spaces.Data
 
         public List<WeblogPost> GetFeedBack(int parentID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<WeblogPost> list = new List<WeblogPost>();
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetFeedBack", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?ParentID", MySqlDbType.Int32).Value = parentID;
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadWeblogPost(dr));
+                    }
+                }
+            }
+            return list;
         }
 
         public List<WeblogPost> GetNewPosts(int count)
@@ -296,7 +361,22 @@ order by t.`DateAdded` desc limit 0,"+count;
 
         public UserConfig GetUserConfigByBlogID(int blogID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            UserConfig uc = null;
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("NetDisk_GetUserConfigByBlogID", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = blogID;
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                    {
+                        uc = DataHelp.LoadUserConfig(dr);
+                    }
+                }
+            }
+            return uc;
         }
 
         public List<UserConfig> GetUserConfigPaged(PagedUser p, out int totalRecords)
@@ -306,7 +386,23 @@ order by t.`DateAdded` desc limit 0,"+count;
 
         public List<UserDirectory> GetUserDirectorys(string Account, int DirectoryID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<UserDirectory> list = new List<UserDirectory>();
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("NetDisk_GetDirectorys", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = Account;
+                cmd.Parameters.Add("?DirectoryID", MySqlDbType.Int32).Value = DirectoryID;
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUserDirectory(dr));
+                    }
+                }
+            }
+            return list;
         }
 
         public List<User> GetUserInAlphabetical(PagedUser p, out int totalRecords)
@@ -316,7 +412,27 @@ order by t.`DateAdded` desc limit 0,"+count;
 
         public List<User> GetUserPaged(PagedUser p, out int totalRecords)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<User> list = new List<User>();
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("blog_GetUserPaged", cnn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32).Value = p.PageIndex;
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = p.PageSize;
+                cmd.Parameters.Add("?GroupID", MySqlDbType.Int32).Value = p.GroupID;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadUser(dr));
+                    }
+                    dr.NextResult();
+                }
+                totalRecords = Convert.ToInt32(cmd.Parameters["?Count"].Value);
+            }
+            return list;
         }
 
         public bool UpdateDomain(Domain d)

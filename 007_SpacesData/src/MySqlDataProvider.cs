@@ -269,9 +269,19 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
         #endregion
 
         #region visitor
+        /// <summary>
+        /// Returns how many accounts were registered today from the address.
+        /// </summary>
         public int GetDayRegIPCount(string ipAddress)
         {
-            return 2;
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("User_GetDayRegIPCount", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("?IPAddress", MySqlDbType.VarChar).Value = ipAddress;
+                conn.Open();
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
         }
 
         /// <summary>
@@ -683,24 +693,71 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         #region IBankDataProvider 成员
 
+        /// <summary>
+        /// Returns the account bound to the outside id of this type, or null.
+        /// </summary>
         public string Ext_GetAccount(string ext, AccountBindType type)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT `Account` FROM `tbl_accountext` WHERE `Ext`=?Ext and `Type`=?Type", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Ext", MySqlDbType.VarChar).Value = ext;
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)type;
+                conn.Open();
+                return cmd.ExecuteScalar() as string;
+            }
         }
 
         public List<AccountExt> Ext_GetExts(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<AccountExt> list = new List<AccountExt>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `tbl_accountext` WHERE `Account`=?Account", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        list.Add(DataHelp.LoadAccountExt(dr));
+                    }
+                }
+            }
+            return list;
         }
 
+        /// <summary>
+        /// Binds the outside id to the account; an id already bound moves to this account.
+        /// </summary>
         public void Ext_BindAccount(AccountExt ext)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT INTO `tbl_accountext` (`Ext`,`Type`,`Account`) VALUES (?Ext,?Type,?Account)
+ ON DUPLICATE KEY UPDATE `Account`=VALUES(`Account`)", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Ext", MySqlDbType.VarChar).Value = ext.Ext;
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)ext.BindType;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = ext.Account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public void Ext_Delete(string account, AccountBindType type)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM `tbl_accountext` WHERE `Account`=?Account and `Type`=?Type", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)type;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -709,7 +766,14 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Ext_Delete(string ext)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM `tbl_accountext` WHERE `Ext`=?Ext", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Ext", MySqlDbType.VarChar).Value = ext;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -717,9 +781,19 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
         #region IBankDataProvider 成员
 
 
+        /// <summary>
+        /// Returns the account bound to the outside id under any type, or null.
+        /// </summary>
         public string Ext_GetAccountByExt(string ext)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT `Account` FROM `tbl_accountext` WHERE `Ext`=?Ext limit 0,1", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?Ext", MySqlDbType.VarChar).Value = ext;
+                conn.Open();
+                return cmd.ExecuteScalar() as string;
+            }
         }
 
         #endregion
@@ -730,12 +804,46 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public Spaces.Comment Comment_Get(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Spaces.Comment cmt = null;
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT c.* FROM `tbl_comments` c WHERE c.`ID`=?ID", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        cmt = DataHelp.LoadComment(dr);
+                }
+            }
+            return cmt;
         }
 
         public void Comment_Update(Comment cmt)
         {
- 
+            string sql = @"UPDATE `tbl_comments` SET `EntityID`=?EntityID, `IdentityType`=?IdentityType, `CommentType`=?CommentType,
+ `Owner`=?Owner, `AuthorAccount`=?AuthorAccount, `Title`=?Title, `Content`=?Content, `Author`=?Author,
+ `AuthorLink`=?AuthorLink, `CommentStatus`=?CommentStatus, `IPAddress`=?IPAddress WHERE `ID`=?ID";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("?EntityID", MySqlDbType.Int32).Value = cmt.EntityID;
+                cmd.Parameters.Add("?IdentityType", MySqlDbType.Int32).Value = (int)cmt.IdentityType;
+                cmd.Parameters.Add("?CommentType", MySqlDbType.Int32).Value = (int)cmt.CommentType;
+                cmd.Parameters.Add("?Owner", MySqlDbType.VarChar, 50).Value = cmt.Owner;
+                cmd.Parameters.Add("?AuthorAccount", MySqlDbType.VarChar, 50).Value = cmt.AuthorAccount;
+                cmd.Parameters.Add("?Title", MySqlDbType.VarChar, 255).Value = cmt.Title;
+                cmd.Parameters.Add("?Content", MySqlDbType.Text).Value = cmt.Content;
+                cmd.Parameters.Add("?Author", MySqlDbType.VarChar, 50).Value = cmt.Author;
+                cmd.Parameters.Add("?AuthorLink", MySqlDbType.VarChar, 255).Value = cmt.AuthorLink;
+                cmd.Parameters.Add("?CommentStatus", MySqlDbType.Int32).Value = (int)cmt.CommentStatus;
+                cmd.Parameters.Add("?IPAddress", MySqlDbType.VarChar, 50).Value = cmt.IPAddress;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = cmt.ID;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
 
@@ -918,9 +1026,20 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         }
 
+        /// <summary>
+        /// Removes every comment the query would find, on all pages.
+        /// </summary>
         public void Comment_Delete(CommentQuery query)
         {
- 
+            string sql = string.Format("DELETE FROM `tbl_comments` WHERE `ID` in (SELECT t.ID FROM (SELECT c.ID {0}) t)", GetSearchCommentsSQL(query));
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.CommandType = CommandType.Text;
+                AddSearchCommentsParameters(cmd, query);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
         #endregion
 

@@ -146,6 +146,7 @@ namespace Spaces
         System = 7,
         Video = 9,
         Encrypt = 8,
+        All = 0,
     }
 
     public enum DirectoryAccess
@@ -200,6 +201,8 @@ namespace Spaces
         MediaFile = MusicLink,
         HyperLink = PageLink,
         Rss = 10,
+        All = 0,
+        MusicStream = MusicLink,
     }
 
     [Flags]

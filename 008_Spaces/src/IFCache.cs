@@ -15,7 +15,6 @@ namespace Spaces
     /// </summary>
     public static class IFCache
     {
-        public const int DayFactor = 17280;
         public const int HourFactor = 720;
         public const int MinuteFactor = 12;
 
@@ -26,7 +25,6 @@ namespace Spaces
         {
             Low = 1,
             Normal = 3,
-            High = 5,
         }
 
         /// <summary>

@@ -34,9 +34,6 @@ namespace Spaces.Syndication
             WriteLink("alternate", link);
             WriteElementString("id", link);
             WriteElementString("updated", updated.ToUniversalTime().ToString(dateFormat));
-            WriteStartElement("author");
-            WriteElementString("name", title);
-            WriteEndElement();
             WriteElementString("generator", "Spaces");
 
             WriteEntries("entry");
