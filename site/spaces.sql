@@ -407,6 +407,8 @@ CREATE TABLE IF NOT EXISTS bbs_forums (
   SortOrder     INT           NOT NULL DEFAULT 0,
   Theme         VARCHAR(50)   NOT NULL DEFAULT '',
   Manager       VARCHAR(255)  NULL,
+  ForumType     INT           NOT NULL DEFAULT 1,
+  CreateDate    DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
   PRIMARY KEY (ID),
   KEY ix_forum_parent (ParentID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
@@ -443,6 +445,210 @@ CREATE TABLE IF NOT EXISTS tbl_accountext (
   Account  VARCHAR(50)   NOT NULL,
   PRIMARY KEY (Ext, `Type`),
   KEY ix_ext_account (Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- ------------------------------------------------------------------ payments, in-site bank
+CREATE TABLE IF NOT EXISTS pay_order (
+  OrderID      CHAR(36)     NOT NULL,
+  Account      VARCHAR(50)  NULL,
+  IP           VARCHAR(50)  NULL,
+  IFOrderID    VARCHAR(50)  NULL,
+  `Status`     INT          NOT NULL DEFAULT 1,
+  Price        FLOAT        NOT NULL DEFAULT 0,
+  PaymentType  INT          NOT NULL DEFAULT 0,
+  Service      INT          NOT NULL DEFAULT 0,
+  OrderDated   DATETIME     NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PayDated     DATETIME     NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (OrderID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS pay_domainorder (
+  ID        INT           NOT NULL AUTO_INCREMENT,
+  OrderID   CHAR(36)      NOT NULL,
+  Account   VARCHAR(50)   NOT NULL,
+  Domain    VARCHAR(255)  NOT NULL,
+  BindType  INT           NOT NULL DEFAULT 0,
+  Active    TINYINT(1)    NOT NULL DEFAULT 0,
+  PRIMARY KEY (ID),
+  KEY ix_domainorder_order (OrderID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS bank_account (
+  Account              VARCHAR(50)  NOT NULL,
+  PieMoney             INT          NOT NULL DEFAULT 0,
+  Balance              INT          NOT NULL DEFAULT 0,
+  ConsumptionPassword  VARCHAR(50)  NOT NULL DEFAULT '',
+  Freeze               TINYINT(1)   NOT NULL DEFAULT 0,
+  LastConsumeTime      DATETIME     NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  DateCreated          DATETIME     NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS bank_record (
+  ID           INT           NOT NULL AUTO_INCREMENT,
+  Account      VARCHAR(50)   NOT NULL,
+  Amount       INT           NOT NULL DEFAULT 0,
+  MoneyType    INT           NOT NULL DEFAULT 0,
+  `Action`     INT           NOT NULL DEFAULT 0,
+  Description  VARCHAR(255)  NOT NULL DEFAULT '',
+  IPAddress    VARCHAR(50)   NOT NULL DEFAULT '',
+  DateAdded    DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ID),
+  KEY ix_bankrecord_account (Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- ------------------------------------------------------------------ BBS and clubs
+CREATE TABLE IF NOT EXISTS bbs_topics (
+  ID                INT           NOT NULL AUTO_INCREMENT,
+  ForumID           INT           NOT NULL,
+  Account           VARCHAR(50)   NOT NULL,
+  Subject           VARCHAR(255)  NOT NULL DEFAULT '',
+  Content           MEDIUMTEXT    NOT NULL,
+  Summary           VARCHAR(1000) NULL,
+  Tags              VARCHAR(255)  NULL,
+  `Type`            INT           NOT NULL DEFAULT 0,
+  `Status`          INT           NOT NULL DEFAULT 0,
+  PersonalForumID   INT           NOT NULL DEFAULT 0,
+  ReadCount         INT           NOT NULL DEFAULT 0,
+  ReplyCount        INT           NOT NULL DEFAULT 0,
+  LastReplyAccount  VARCHAR(50)   NOT NULL DEFAULT '',
+  LastReplyDate     DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PublishDate       DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ID),
+  KEY ix_topics_forum (ForumID, LastReplyDate)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS bbs_replies (
+  ID         INT           NOT NULL AUTO_INCREMENT,
+  TopicID    INT           NOT NULL,
+  Account    VARCHAR(50)   NOT NULL,
+  Subject    VARCHAR(255)  NOT NULL DEFAULT '',
+  Content    MEDIUMTEXT    NOT NULL,
+  ReplyDate  DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ID),
+  KEY ix_replies_topic (TopicID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS bbs_userconfig (
+  Account    VARCHAR(50)    NOT NULL,
+  RankID     INT            NOT NULL DEFAULT 0,
+  Signature  VARCHAR(1000)  NOT NULL DEFAULT '',
+  Theme      VARCHAR(50)    NOT NULL DEFAULT '',
+  NumTopics  INT            NOT NULL DEFAULT 0,
+  NumReply   INT            NOT NULL DEFAULT 0,
+  Approved   TINYINT(1)     NOT NULL DEFAULT 1,
+  PRIMARY KEY (Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS clubs (
+  ClubID       INT            NOT NULL AUTO_INCREMENT,
+  `Type`       INT            NOT NULL DEFAULT 0,
+  Name         VARCHAR(255)   NOT NULL,
+  Catchword    VARCHAR(255)   NULL,
+  Tags         VARCHAR(255)   NULL,
+  Description  VARCHAR(1000)  NULL,
+  Theme        VARCHAR(50)    NULL,
+  Memo         TEXT           NULL,
+  Locked       TINYINT(1)     NOT NULL DEFAULT 0,
+  IsOpen       TINYINT(1)     NOT NULL DEFAULT 1,
+  VerifyType   INT            NOT NULL DEFAULT 0,
+  JoinCost     DOUBLE         NOT NULL DEFAULT 0,
+  IsVip        TINYINT(1)     NOT NULL DEFAULT 0,
+  LogoUrl      VARCHAR(255)   NULL,
+  BannerUrl    VARCHAR(255)   NULL,
+  Creator      VARCHAR(50)    NOT NULL DEFAULT '',
+  Owner        VARCHAR(50)    NULL,
+  Layout       MEDIUMBLOB     NULL,
+  `Language`   VARCHAR(50)    NULL,
+  City         VARCHAR(50)    NULL,
+  MemberCount  INT            NOT NULL DEFAULT 0,
+  Created      DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ClubID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- a club's forum root(s); their sub-forums are bbs_forums rows under them
+CREATE TABLE IF NOT EXISTS club_forums (
+  ClubID   INT  NOT NULL,
+  ForumID  INT  NOT NULL,
+  PRIMARY KEY (ClubID, ForumID),
+  KEY ix_clubforums_forum (ForumID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS club_members (
+  ClubID      INT          NOT NULL,
+  Account     VARCHAR(50)  NOT NULL,
+  MemberType  INT          NOT NULL DEFAULT 2,
+  `Status`    INT          NOT NULL DEFAULT 0,
+  Limits      VARCHAR(20)  NULL,
+  Active      INT          NOT NULL DEFAULT 1,
+  AddDated    DATETIME     NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ClubID, Account),
+  KEY ix_clubmembers_account (Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS club_applys (
+  ClubID       INT            NOT NULL,
+  Account      VARCHAR(50)    NOT NULL,
+  FromAccount  VARCHAR(50)    NULL,
+  Description  VARCHAR(1000)  NOT NULL DEFAULT '',
+  JoinMode     INT            NOT NULL DEFAULT 1,
+  `Status`     INT            NOT NULL DEFAULT 1,
+  ApplyDated   DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  JoinDated    DATETIME       NULL,
+  PRIMARY KEY (ClubID, Account),
+  KEY ix_clubapplys_account (Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS club_permissions (
+  ClubID      INT     NOT NULL,
+  MemberType  INT     NOT NULL,
+  AllowMask   BIGINT  NOT NULL DEFAULT 0,
+  PRIMARY KEY (ClubID, MemberType)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS club_activities (
+  ID           INT            NOT NULL AUTO_INCREMENT,
+  ClubID       INT            NOT NULL,
+  Account      VARCHAR(50)    NOT NULL,
+  Title        VARCHAR(255)   NOT NULL DEFAULT '',
+  Place        VARCHAR(255)   NOT NULL DEFAULT '',
+  Location     VARCHAR(255)   NOT NULL DEFAULT '',
+  Contact      VARCHAR(255)   NOT NULL DEFAULT '',
+  Charge       VARCHAR(255)   NOT NULL DEFAULT '',
+  Content      TEXT           NOT NULL,
+  Image        VARCHAR(255)   NOT NULL DEFAULT '',
+  PlanAmount   INT            NOT NULL DEFAULT 0,
+  `Status`     INT            NOT NULL DEFAULT 0,
+  SortOrder    INT            NOT NULL DEFAULT 0,
+  ActionTime   DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  ApplyTime    DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  DateCreated  DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ID),
+  KEY ix_activities_club (ClubID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS club_activity_members (
+  ID          INT           NOT NULL AUTO_INCREMENT,
+  ActivityID  INT           NOT NULL,
+  Account     VARCHAR(50)   NOT NULL,
+  TrueName    VARCHAR(50)   NOT NULL DEFAULT '',
+  IDNumber    VARCHAR(50)   NOT NULL DEFAULT '',
+  Phone       VARCHAR(50)   NOT NULL DEFAULT '',
+  `Status`    INT           NOT NULL DEFAULT 0,
+  DateAdded   DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ID),
+  UNIQUE KEY ux_activitymember (ActivityID, Account)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS club_activity_comments (
+  ID          INT           NOT NULL AUTO_INCREMENT,
+  ActivityID  INT           NOT NULL,
+  Account     VARCHAR(50)   NOT NULL,
+  Title       VARCHAR(255)  NOT NULL DEFAULT '',
+  Content     TEXT          NOT NULL,
+  DateAdded   DATETIME      NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (ID),
+  KEY ix_activitycomments (ActivityID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 SET FOREIGN_KEY_CHECKS = 1;
@@ -890,7 +1096,7 @@ BEGIN
          (SELECT SUM(FileSize) FROM netdisk_resource)                   AS FileSize,
          (SELECT COUNT(*) FROM user_links)                              AS LinkCount,
          (SELECT COUNT(*) FROM user_list)                               AS ListCount,
-         (SELECT COUNT(*) FROM blog_content WHERE ParentID = 0)         AS PostCount,
+         (SELECT COUNT(*) FROM blog_content WHERE ParentID < 1)         AS PostCount,
          (SELECT SUM(WebCount) FROM blog_content)                       AS PostHitCount,
          (SELECT COUNT(*) FROM tbl_tags)                                AS TagCount,
          (SELECT COUNT(*) FROM tbl_entitytotag)                         AS TagRefCount,
@@ -1146,10 +1352,13 @@ BEGIN
   SELECT VideoID;
 END $$
 
+-- ID 0: every forum of the site BBS (groups and their forums, not the clubs' ones); else the forums under ID
 DROP PROCEDURE IF EXISTS bbs_GetForums $$
 CREATE PROCEDURE bbs_GetForums(IN ID INT)
 BEGIN
-  SELECT f.* FROM bbs_forums f WHERE f.ParentID = ID ORDER BY f.SortOrder, f.ID;
+  SELECT f.* FROM bbs_forums f
+   WHERE (ID = 0 AND f.ForumType = 1) OR (ID <> 0 AND f.ParentID = ID)
+   ORDER BY f.SortOrder, f.ID;
 END $$
 
 -- ---------- members the provider implements with these procedures (names as SqlDataProvider calls them)

@@ -503,25 +503,101 @@ where m.ID={0};", msgID);
         #region  pay
 
         public Guid Pay_CreateOrder(Payment.Order order) {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `pay_order` (`OrderID`,`Account`,`IP`,`IFOrderID`,`Status`,`Price`,`PaymentType`,`Service`,`OrderDated`,`PayDated`)
+ VALUES (?OrderID,?Account,?IP,'0',?Status,?Price,?PaymentType,?Service,?OrderDated,?PayDated)";
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddOrderParameters(cmd, order);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
+            return order.OrderID;
         }
         public int Pay_UpdateOrder(Payment.Order o) {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"UPDATE `pay_order` SET `Account`=?Account,`IP`=?IP,`Status`=?Status,`Price`=?Price,`PaymentType`=?PaymentType,
+ `Service`=?Service,`OrderDated`=?OrderDated,`PayDated`=?PayDated WHERE `OrderID`=?OrderID";
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddOrderParameters(cmd, o);
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
+        private void AddOrderParameters(MySqlCommand cmd, Payment.Order o) {
+            cmd.Parameters.Add("?OrderID", MySqlDbType.Guid).Value = o.OrderID;
+            cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = o.Account;
+            cmd.Parameters.Add("?IP", MySqlDbType.VarChar).Value = o.IP;
+            cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)o.Status;
+            cmd.Parameters.Add("?Price", MySqlDbType.Float).Value = o.Price;
+            cmd.Parameters.Add("?PaymentType", MySqlDbType.Int32).Value = (int)o.PaymentType;
+            cmd.Parameters.Add("?Service", MySqlDbType.Int32).Value = (int)o.Service;
+            cmd.Parameters.Add("?OrderDated", MySqlDbType.DateTime).Value = o.OrderDated;
+            cmd.Parameters.Add("?PayDated", MySqlDbType.DateTime).Value = o.PayDated;
+        }
+        /// <summary>
+        /// Sets the status; an order set to Finished gets the current time as its PayDated.
+        /// </summary>
         public int Pay_UpdateOrderStatus(Guid OrderID,Payment.OrderStatus status) {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = "UPDATE `pay_order` SET `Status`=?Status, `PayDated`=IF(?Paid=1,now(),`PayDated`) WHERE `OrderID`=?OrderID";
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)status;
+                cmd.Parameters.Add("?Paid", MySqlDbType.Int32).Value = status == Payment.OrderStatus.Finished ? 1 : 0;
+                cmd.Parameters.Add("?OrderID", MySqlDbType.Guid).Value = OrderID;
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
         }
         public Guid Pay_CreateDomainOrder(Payment.DomainOrder order) {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = "INSERT INTO `pay_domainorder` (`OrderID`,`Account`,`Domain`,`BindType`,`Active`) VALUES (?OrderID,?Account,?Domain,?BindType,?Active)";
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddDomainOrderParameters(cmd, order);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
+            return order.OrderID;
         }
         public int Pay_UpdateDomainOrder(Payment.DomainOrder order) {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = "UPDATE `pay_domainorder` SET `OrderID`=?OrderID,`Account`=?Account,`Domain`=?Domain,`BindType`=?BindType,`Active`=?Active WHERE `ID`=?ID";
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddDomainOrderParameters(cmd, order);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = order.ID;
+                conn.Open();
+                return cmd.ExecuteNonQuery();
+            }
+        }
+        private void AddDomainOrderParameters(MySqlCommand cmd, Payment.DomainOrder order) {
+            cmd.Parameters.Add("?OrderID", MySqlDbType.Guid).Value = order.OrderID;
+            cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = order.Account;
+            cmd.Parameters.Add("?Domain", MySqlDbType.VarChar).Value = order.Domain;
+            cmd.Parameters.Add("?BindType", MySqlDbType.Int32).Value = (int)order.BindDomainType;
+            cmd.Parameters.Add("?Active", MySqlDbType.Int16).Value = order.Active ? 1 : 0;
         }
         public Payment.Order Pay_GetOrder(Guid orderID) {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `pay_order` WHERE `OrderID`=?OrderID", conn);
+                cmd.Parameters.Add("?OrderID", MySqlDbType.Guid).Value = orderID;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader()) {
+                    if (dr.Read())
+                        return DataHelp.LoadOrder(dr);
+                }
+            }
+            return null;
         }
         public Payment.DomainOrder Pay_GetDomainOrderByOrderID(Guid OrderID) {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection()) {
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `pay_domainorder` WHERE `OrderID`=?OrderID", conn);
+                cmd.Parameters.Add("?OrderID", MySqlDbType.Guid).Value = OrderID;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader()) {
+                    if (dr.Read())
+                        return DataHelp.LoadDomainOrder(dr);
+                }
+            }
+            return null;
         }
         #endregion
         #region SpacesRank

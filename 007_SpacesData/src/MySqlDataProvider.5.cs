@@ -167,20 +167,67 @@ namespace Spaces.Data
             return sb.ToString();
         }
 
+        /// <summary>
+        /// Writes the record and adds its amount to the account's balance, opening the account on
+        /// its first record.
+        /// </summary>
         public void Bank_AddRecord(Bank.BankRecord r)
         {
-            // Calling this always throws.
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `bank_record` (`Account`,`Amount`,`MoneyType`,`Action`,`Description`,`IPAddress`,`DateAdded`)
+ VALUES (?Account,?Amount,?MoneyType,?Action,?Description,?IPAddress,?DateAdded);
+INSERT INTO `bank_account` (`Account`,`Balance`,`DateCreated`,`LastConsumeTime`) VALUES (?Account,?Amount,?DateAdded,?DateAdded)
+ ON DUPLICATE KEY UPDATE `Balance`=`Balance`+VALUES(`Balance`), `LastConsumeTime`=VALUES(`LastConsumeTime`);";
+            using (MySqlConnection Conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, Conn);
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = r.Account;
+                cmd.Parameters.Add("?Amount", MySqlDbType.Int32).Value = r.Amount;
+                cmd.Parameters.Add("?MoneyType", MySqlDbType.Int32).Value = (int)r.MoneyType;
+                cmd.Parameters.Add("?Action", MySqlDbType.Int32).Value = (int)r.Action;
+                cmd.Parameters.Add("?Description", MySqlDbType.VarChar).Value = r.Description ?? string.Empty;
+                cmd.Parameters.Add("?IPAddress", MySqlDbType.VarChar).Value = r.IPAddress ?? string.Empty;
+                cmd.Parameters.Add("?DateAdded", MySqlDbType.DateTime).Value = r.DateAdded == DateTime.MinValue ? DateTime.Now : r.DateAdded;
+                Conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public List<Bank.BankRecord> Bank_GetRecords(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Bank.BankRecord> list = new List<Bank.BankRecord>();
+            using (MySqlConnection Conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `bank_record` WHERE `Account`=?Account order by `ID` desc", Conn);
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                Conn.Open();
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        list.Add(DataHelp.LoadBankRecord(reader));
+                    }
+                }
+            }
+            return list;
         }
 
+        /// <summary>
+        /// Returns null for an account that has no bank account yet.
+        /// </summary>
         public Bank.BankAccount GetAccount(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection Conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `bank_account` WHERE `Account`=?Account", Conn);
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                Conn.Open();
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    if (reader.Read())
+                        return DataHelp.LoadBankAccount(reader);
+                }
+            }
+            return null;
         }
 
         public List<BBS.Forum> Bbs_GetForums(int parentID)

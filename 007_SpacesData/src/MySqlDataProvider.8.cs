@@ -100,32 +100,118 @@ namespace Spaces.Data
         #endregion
 
         #region BBS 相关
+        /// <summary>
+        /// Adds the account to the forum's managers, kept as "a;b;" in Manager.
+        /// </summary>
         public void Bbs_AddManage(int forumID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"UPDATE `bbs_forums` SET `Manager`=CONCAT(IFNULL(`Manager`,''),?Account,';')
+ WHERE `ID`=?ForumID and CONCAT(';',IFNULL(`Manager`,'')) not like CONCAT('%;',?Account,';%')", cnn);
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32).Value = forumID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
+        /// <summary>
+        /// Adds a reply to p.TopicID and counts it on the topic, its forum and the poster.
+        /// </summary>
         public void Bbs_AddReply(PostItem p)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `bbs_replies` (`TopicID`,`Account`,`Subject`,`Content`,`ReplyDate`) VALUES (?TopicID,?Account,?Subject,?Content,?ReplyDate);
+UPDATE `bbs_topics` SET `ReplyCount`=`ReplyCount`+1,`LastReplyAccount`=?Account,`LastReplyDate`=?ReplyDate WHERE `ID`=?TopicID;
+UPDATE `bbs_forums` f inner join `bbs_topics` t on (t.ForumID=f.ID) SET f.`NumPosts`=f.`NumPosts`+1,f.`LastPosted`=?ReplyDate,
+ f.`LastAccount`=?Account,f.`LastNickName`=(SELECT u.`NickName` FROM `users` u where u.Account=?Account),f.`LastTopicID`=t.ID WHERE t.`ID`=?TopicID;
+INSERT INTO `bbs_userconfig` (`Account`,`NumReply`) VALUES (?Account,1) ON DUPLICATE KEY UPDATE `NumReply`=`NumReply`+1;";
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, cnn);
+                cmd.Parameters.Add("?TopicID", MySqlDbType.Int32).Value = p.TopicID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = p.Account;
+                cmd.Parameters.Add("?Subject", MySqlDbType.VarChar).Value = p.Title ?? string.Empty;
+                cmd.Parameters.Add("?Content", MySqlDbType.Text).Value = p.Content ?? string.Empty;
+                cmd.Parameters.Add("?ReplyDate", MySqlDbType.DateTime).Value = p.PublishDate == DateTime.MinValue ? DateTime.Now : p.PublishDate;
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
+        /// <summary>
+        /// Creates a topic with its tags, counts it on its forum and the poster, and returns its id.
+        /// </summary>
         public int Bbs_CreateTopic(Topic t)
         {
-
-            throw new Exception("The method or operation is not implemented.");
-
+            string sql = @"INSERT INTO `bbs_topics` (`ForumID`,`Account`,`Subject`,`Content`,`Summary`,`Tags`,`Type`,`Status`,`PersonalForumID`,
+ `LastReplyAccount`,`LastReplyDate`,`PublishDate`) VALUES (?ForumID,?Account,?Subject,?Content,?Summary,?Tags,?Type,?Status,?PersonalForumID,
+ ?Account,?PublishDate,?PublishDate);
+SELECT LAST_INSERT_ID();";
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, cnn);
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32).Value = t.ForumID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = t.Account;
+                cmd.Parameters.Add("?Subject", MySqlDbType.VarChar).Value = t.Subject ?? string.Empty;
+                cmd.Parameters.Add("?Content", MySqlDbType.Text).Value = t.Content ?? string.Empty;
+                cmd.Parameters.Add("?Summary", MySqlDbType.VarChar).Value = t.Summary;
+                cmd.Parameters.Add("?Tags", MySqlDbType.VarChar).Value = Utils.TagsToString(t.Tags);
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)t.PostType;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)t.PostStatus;
+                cmd.Parameters.Add("?PersonalForumID", MySqlDbType.Int32).Value = t.PersonalForumID;
+                cmd.Parameters.Add("?PublishDate", MySqlDbType.DateTime).Value = t.PublishDate == DateTime.MinValue ? DateTime.Now : t.PublishDate;
+                cnn.Open();
+                int topicID = Convert.ToInt32(cmd.ExecuteScalar());
+                cmd.CommandText = @"UPDATE `bbs_forums` SET `NumTopics`=`NumTopics`+1,`LastPosted`=?PublishDate,`LastAccount`=?Account,
+ `LastNickName`=(SELECT u.`NickName` FROM `users` u where u.Account=?Account),`LastTopicID`=?TopicID WHERE `ID`=?ForumID;
+INSERT INTO `bbs_userconfig` (`Account`,`NumTopics`) VALUES (?Account,1) ON DUPLICATE KEY UPDATE `NumTopics`=`NumTopics`+1;";
+                cmd.Parameters.Add("?TopicID", MySqlDbType.Int32).Value = topicID;
+                cmd.ExecuteNonQuery();
+                cmd.CommandType = CommandType.StoredProcedure;
+                foreach (string tag in t.Tags)
+                {
+                    CreateTag(cmd, tag, topicID, TagType.BbsTag);
+                }
+                return topicID;
+            }
         }
         public void Bbs_DelReply(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format(@"UPDATE `bbs_topics` t inner join `bbs_replies` r on (r.TopicID=t.ID) SET t.`ReplyCount`=GREATEST(t.`ReplyCount`-1,0) WHERE r.`ID`={0};
+DELETE FROM `bbs_replies` WHERE `ID`={0};", id));
         }
+        /// <summary>
+        /// Deletes the topic, its replies and its tags.
+        /// </summary>
         public void Bbs_DelTopic(int id)
         {
-
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format(@"UPDATE `bbs_forums` f inner join `bbs_topics` t on (t.ForumID=f.ID) SET f.`NumTopics`=GREATEST(f.`NumTopics`-1,0) WHERE t.`ID`={0};
+DELETE FROM `bbs_replies` WHERE `TopicID`={0};
+DELETE FROM `bbs_topics` WHERE `ID`={0};
+DELETE FROM `tbl_entitytotag` WHERE `EntityID`={0} and `TagType`={1};", id, (int)TagType.BbsTag));
         }
+        /// <summary>
+        /// A reply (isReply) or a topic by its id, as a post item; an empty item when none.
+        /// </summary>
         public PostItem bbs_GetPostItem(int id, bool isReply)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string posts = isReply
+                ? string.Format("SELECT `ID`,`TopicID`,`Account`,`Subject`,`Content`,`ReplyDate` as PublishDate,1 as IsReply FROM `bbs_replies` where `ID`={0}", id)
+                : string.Format("SELECT `ID`,`ID` as TopicID,`Account`,`Subject`,`Content`,`PublishDate`,0 as IsReply FROM `bbs_topics` where `ID`={0}", id);
+            PostItem item = new PostItem();
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(string.Format(BbsPostItemSelect.Replace("p.`IsReply`,", "p.`IsReply`, p.`TopicID`,"), posts), cnn);
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                    {
+                        item = DataHelp.LoadPostItem(dr);
+                        item.TopicID = Convert.ToInt32(dr["TopicID"]);
+                    }
+                }
+            }
+            return item;
         }
         public List<Topic> Bbs_GetPostPaged(ForumThreadQuery p, out int TotalRecords)
         {
@@ -140,17 +226,52 @@ namespace Spaces.Data
         {
             throw new Exception("The method or operation is not implemented.");
         }
+        /// <summary>
+        /// A member's forum settings and counts (a member new to the forums gets the defaults);
+        /// null for an unknown account.
+        /// </summary>
         public UserForumConfig Bbs_GetUserForumConfig(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            UserForumConfig c = null;
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT IGNORE INTO `bbs_userconfig` (`Account`) SELECT u.`Account` FROM `users` u where u.`Account`=?Account;
+SELECT u.`Account`,u.`NickName`,IFNULL(uc.`AvatarImage`,'') as AvatarImage,b.`Approved`,b.`NumReply`,b.`NumTopics`,b.`RankID`,
+ '' as RankName,'' as RankImage,b.`Signature`,b.`Theme`
+ FROM `users` u inner join `bbs_userconfig` b on (b.Account=u.Account) left join `user_userconfig` uc on (uc.Account=u.Account)
+ where u.`Account`=?Account", cnn);
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                cnn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        c = DataHelp.LoadUserForumConfig(dr);
+                }
+            }
+            return c;
         }
         public void Bbs_SetTopicStatus(int topicID, BbsPostStatus s)
         {
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format("UPDATE `bbs_topics` SET `Status`={1} WHERE `ID`={0}", topicID, (int)s));
         }
         public void Bbs_UpdateUserForumConfig(UserForumConfig ufc)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT INTO `bbs_userconfig` (`Account`,`RankID`,`Signature`,`Theme`,`NumTopics`,`NumReply`,`Approved`)
+ VALUES (?Account,?RankID,?Signature,?Theme,?NumTopics,?NumReply,?Approved)
+ ON DUPLICATE KEY UPDATE `RankID`=VALUES(`RankID`),`Signature`=VALUES(`Signature`),`Theme`=VALUES(`Theme`),`NumTopics`=VALUES(`NumTopics`),
+ `NumReply`=VALUES(`NumReply`),`Approved`=VALUES(`Approved`)", cnn);
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = ufc.Account;
+                cmd.Parameters.Add("?RankID", MySqlDbType.Int32).Value = ufc.RankID;
+                cmd.Parameters.Add("?Signature", MySqlDbType.VarChar).Value = ufc.Singnature ?? string.Empty;
+                cmd.Parameters.Add("?Theme", MySqlDbType.VarChar).Value = ufc.Theme ?? string.Empty;
+                cmd.Parameters.Add("?NumTopics", MySqlDbType.Int32).Value = ufc.NumTopics;
+                cmd.Parameters.Add("?NumReply", MySqlDbType.Int32).Value = ufc.NumReply;
+                cmd.Parameters.Add("?Approved", MySqlDbType.Int16).Value = ufc.Approved ? 1 : 0;
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion

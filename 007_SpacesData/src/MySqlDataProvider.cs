@@ -352,34 +352,139 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
         #region 
 
 
+        // A topic row as LoadBbsPost reads it: poster's nickname, city and avatar, the last
+        // replier's nickname, and the club whose forum (or parent forum) holds the topic.
+        private const string BbsTopicSelect = @"SELECT t.*, u.`NickName`, u.`City`, uc.`AvatarImage`, lu.`NickName` as LastReplyUser,
+ IFNULL((SELECT cf.`ClubID` FROM `club_forums` cf inner join `bbs_forums` bf on (cf.ForumID=bf.ID or cf.ForumID=bf.ParentID)
+  where bf.ID=t.ForumID limit 0,1),0) as ClubID
+ FROM `bbs_topics` t left join `users` u on (u.Account=t.Account) left join `user_userconfig` uc on (uc.Account=t.Account)
+ left join `users` lu on (lu.Account=t.LastReplyAccount) ";
+
+        // The forums of a club: its roots in club_forums and the forums under them.
+        private const string BbsClubForums = @"(SELECT cf.`ForumID` FROM `club_forums` cf where cf.ClubID=?ClubID
+ union SELECT bf.`ID` FROM `bbs_forums` bf inner join `club_forums` cf on (cf.ForumID=bf.ParentID) where cf.ClubID=?ClubID)";
+
+        // A topic (IsReply 0) or a reply (IsReply 1) as LoadPostItem reads it, with the poster's
+        // member data and forum counts.
+        private const string BbsPostItemSelect = @"SELECT p.`ID`, p.`Account`, p.`Subject`, p.`Content`, p.`PublishDate`, p.`IsReply`,
+ u.`NickName`, uc.`AvatarImage`, IFNULL(u.`Gender`,0) as Gender, IFNULL(u.`Created`,p.`PublishDate`) as Created,
+ IFNULL(b.`NumTopics`,0) as PostCount, IFNULL(b.`NumReply`,0) as ReplyCount, '' as RankName, '' as RankImage, b.`Signature`
+ FROM ({0}) p left join `users` u on (u.Account=p.Account) left join `user_userconfig` uc on (uc.Account=p.Account)
+ left join `bbs_userconfig` b on (b.Account=p.Account) ";
+
         public int Bbs_CreateForum(Spaces.BBS.Forum f)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `bbs_forums` (`ParentID`,`Name`,`Description`,`Hidden`,`IsPublic`,`Locked`,`LastAccount`,`LastNickName`,
+ `LastPosted`,`LastTopicID`,`NumPosts`,`NumTopics`,`SortOrder`,`Theme`,`Manager`,`ForumType`,`CreateDate`)
+ VALUES (?ParentID,?Name,?Description,?Hidden,?IsPublic,?Locked,?LastAccount,?LastNickName,NULL,?LastTopicID,?NumPosts,?NumTopics,
+ ?SortOrder,?Theme,?Manager,?ForumType,?CreateDate);
+SELECT LAST_INSERT_ID();";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddForumParameters(cmd, f);
+                cmd.Parameters.Add("?LastTopicID", MySqlDbType.Int32).Value = f.LastTopicID;
+                cmd.Parameters.Add("?NumPosts", MySqlDbType.Int32).Value = f.NumPosts;
+                cmd.Parameters.Add("?NumTopics", MySqlDbType.Int32).Value = f.NumTopics;
+                cmd.Parameters.Add("?LastAccount", MySqlDbType.VarChar).Value = f.LastAccount;
+                cmd.Parameters.Add("?LastNickName", MySqlDbType.VarChar).Value = f.LastNickName;
+                cmd.Parameters.Add("?CreateDate", MySqlDbType.DateTime).Value = f.CreateDate == DateTime.MinValue ? DateTime.Now : f.CreateDate;
+                conn.Open();
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
+        }
+
+        private void AddForumParameters(MySqlCommand cmd, Spaces.BBS.Forum f)
+        {
+            cmd.Parameters.Add("?ParentID", MySqlDbType.Int32).Value = f.ParentID;
+            cmd.Parameters.Add("?Name", MySqlDbType.VarChar).Value = f.Name ?? string.Empty;
+            cmd.Parameters.Add("?Description", MySqlDbType.Text).Value = f.Description;
+            cmd.Parameters.Add("?Hidden", MySqlDbType.Int16).Value = f.Hidden ? 1 : 0;
+            cmd.Parameters.Add("?IsPublic", MySqlDbType.Int16).Value = f.IsPublic ? 1 : 0;
+            cmd.Parameters.Add("?Locked", MySqlDbType.Int16).Value = f.Locked ? 1 : 0;
+            cmd.Parameters.Add("?SortOrder", MySqlDbType.Int32).Value = f.SortOrder;
+            cmd.Parameters.Add("?Theme", MySqlDbType.VarChar).Value = f.Theme ?? string.Empty;
+            cmd.Parameters.Add("?Manager", MySqlDbType.VarChar).Value = f.Manager;
+            cmd.Parameters.Add("?ForumType", MySqlDbType.Int32).Value = (int)f.ForumType;
         }
 
         #region IForumProvider 成员
 
         public void Bbs_UpdateForum(Spaces.BBS.Forum f)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"UPDATE `bbs_forums` SET `ParentID`=?ParentID,`Name`=?Name,`Description`=?Description,`Hidden`=?Hidden,
+ `IsPublic`=?IsPublic,`Locked`=?Locked,`SortOrder`=?SortOrder,`Theme`=?Theme,`Manager`=?Manager,`ForumType`=?ForumType WHERE `ID`=?ID";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddForumParameters(cmd, f);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = f.ID;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
 
         #region IClubProvider 成员
 
+        /// <summary>
+        /// One page of clubs by name, catchword, tag and city (parts of them), newest first;
+        /// query.TotalRecords gets the number of all.
+        /// </summary>
         public List<Club.ClubInfo> SearchClubs(Club.ClubQuery query)
         {
-            throw new Exception("The method or operation is not implemented.");
+            StringBuilder where = new StringBuilder(" FROM `clubs` c where 1=1 ");
+            if (query.ClubID > 0)
+                where.AppendFormat(" and c.`ClubID`={0} ", query.ClubID);
+            if (!string.IsNullOrEmpty(query.Name))
+                where.Append(" and c.`Name` like CONCAT('%',?Name,'%') ");
+            if (!string.IsNullOrEmpty(query.CatchWord))
+                where.Append(" and c.`Catchword` like CONCAT('%',?CatchWord,'%') ");
+            if (!string.IsNullOrEmpty(query.Tag))
+                where.Append(" and c.`Tags` like CONCAT('%',?Tag,'%') ");
+            if (!string.IsNullOrEmpty(query.City))
+                where.Append(" and c.`City` like CONCAT(?City,'%') ");
+            if (query.VerifyType != Club.ClubVerifyType.NoSet)
+                where.AppendFormat(" and c.`VerifyType`={0} ", (int)query.VerifyType);
+            List<Club.ClubInfo> list = new List<Club.ClubInfo>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT count(*) " + where, conn);
+                cmd.Parameters.Add("?Name", MySqlDbType.VarChar).Value = query.Name;
+                cmd.Parameters.Add("?CatchWord", MySqlDbType.VarChar).Value = query.CatchWord;
+                cmd.Parameters.Add("?Tag", MySqlDbType.VarChar).Value = query.Tag;
+                cmd.Parameters.Add("?City", MySqlDbType.VarChar).Value = query.City;
+                conn.Open();
+                query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
+                cmd.CommandText = string.Format("SELECT c.* {0} order by c.`Created` {1} limit {2},{3}", where,
+                    query.Order == SortOrder.Ascending ? "asc" : "desc", query.PageSize * (query.PageIndex - 1), query.PageSize);
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadClubInfo(dr));
+                }
+            }
+            return list;
         }
 
         #endregion
 
         #region IForumProvider 成员
 
+        /// <summary>
+        /// Deletes the forum with its sub-forums, their topics and replies; returns the number of
+        /// forums deleted.
+        /// </summary>
         public int Bbs_DeleteForum(int fid)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = string.Format(@"DELETE r FROM `bbs_replies` r inner join `bbs_topics` t on (t.ID=r.TopicID) inner join `bbs_forums` f on (f.ID=t.ForumID) where f.ID={0} or f.ParentID={0};
+DELETE t FROM `bbs_topics` t inner join `bbs_forums` f on (f.ID=t.ForumID) where f.ID={0} or f.ParentID={0};
+DELETE FROM `club_forums` WHERE `ForumID`={0};
+DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
+            int count = Convert.ToInt32(ExecuteScalar(string.Format("SELECT count(*) FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0}", fid)));
+            ExecuteNonQuery(sql);
+            return count;
         }
 
         #endregion
@@ -390,7 +495,19 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public Spaces.BBS.Topic Bbs_GetTopic(int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Spaces.BBS.Topic t = null;
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(BbsTopicSelect + " where t.`ID`=?ID", conn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        t = DataHelp.LoadBbsPost(dr);
+                }
+            }
+            return t;
         }
 
 
@@ -399,41 +516,162 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         #region IForumProvider 成员
 
+        /// <summary>
+        /// Puts forum sid under forum fid.
+        /// </summary>
         public void Bbs_MoveForum(int sid, int fid)
         {
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format("UPDATE `bbs_forums` SET `ParentID`={1} WHERE `ID`={0}", sid, fid));
         }
 
         #endregion
 
         #region IForumProvider 成员
 
+        /// <summary>
+        /// The most used tags of the topics in a forum (forumID above 0) or else in a club's forums
+        /// (clubID above 0), of one poster unless account is "*".
+        /// </summary>
         public List<TagItem> Bbs_GetForumTags(int clubID, int forumID, int count, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            StringBuilder sql = new StringBuilder(@"SELECT tag.TagName, count(tag.TagID) as RefCount FROM `tbl_tags` tag
+ inner join `tbl_entitytotag` pt on (tag.TagID=pt.TagID and pt.TagType=4) inner join `bbs_topics` t on (t.ID=pt.EntityID) where 1=1 ");
+            if (forumID > 0)
+                sql.AppendFormat(" and t.ForumID={0} ", forumID);
+            else if (clubID > 0)
+                sql.Append(" and t.ForumID in " + BbsClubForums);
+            if (account != "*")
+                sql.Append(" and t.Account=?Account ");
+            sql.AppendFormat(" group by tag.TagName order by RefCount desc limit 0,{0}", count);
+            List<TagItem> list = new List<TagItem>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql.ToString(), conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account ?? string.Empty;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadTagItem(dr));
+                }
+            }
+            return list;
         }
 
         #endregion
 
         #region IForumProvider 成员
 
+        /// <summary>
+        /// The filter of a topic list: the forum (ForumID above 0) or else the club's forums
+        /// (ClubID above 0), the tag and the poster unless "*".
+        /// </summary>
+        private string GetBbsTopicsWhere(ForumThreadQuery query)
+        {
+            StringBuilder where = new StringBuilder(" where 1=1 ");
+            if (query.ForumID > 0)
+                where.AppendFormat(" and t.ForumID={0} ", query.ForumID);
+            else if (query.ClubID > 0)
+                where.Append(" and t.ForumID in " + BbsClubForums);
+            if (!string.IsNullOrEmpty(query.Tag) && query.Tag != "*")
+                where.Append(" and t.ID in (SELECT `EntityID` FROM `view_tags` where TagType=4 and TagName=?Tag) ");
+            if (!string.IsNullOrEmpty(query.Account) && query.Account != "*")
+                where.Append(" and t.Account=?Account ");
+            return where.ToString();
+        }
+
+        private void AddBbsTopicsParameters(MySqlCommand cmd, ForumThreadQuery query)
+        {
+            cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = query.ClubID;
+            cmd.Parameters.Add("?Tag", MySqlDbType.VarChar).Value = query.Tag ?? string.Empty;
+            cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = query.Account ?? string.Empty;
+        }
+
+        /// <summary>
+        /// One page of topics, the last replied first; query.TotalRecords gets the number of all.
+        /// </summary>
         public List<BBS.Topic> Bbs_GetPostPaged(ForumThreadQuery query)
         {
-            return new List<BBS.Topic>();
+            string where = GetBbsTopicsWhere(query);
+            List<BBS.Topic> list = new List<BBS.Topic>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT count(*) FROM `bbs_topics` t " + where, conn);
+                AddBbsTopicsParameters(cmd, query);
+                conn.Open();
+                query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
+                cmd.CommandText = string.Format("{0} {1} order by t.`LastReplyDate` desc limit {2},{3}", BbsTopicSelect, where,
+                    query.PageSize * (query.PageIndex - 1), query.PageSize);
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadBbsPost(dr));
+                }
+            }
+            return list;
         }
 
+        /// <summary>
+        /// The topics that carry every flag of query.PostStatus (e.g. Top), at most
+        /// query.TotalRecords of them.
+        /// </summary>
         public List<BBS.Topic> bbs_GetPostByStatus(ForumThreadQuery query)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = string.Format("{0} {1} and (t.`Status` & {2})={2} order by t.`LastReplyDate` desc limit 0,{3}", BbsTopicSelect,
+                GetBbsTopicsWhere(query), (int)query.PostStatus, query.TotalRecords);
+            List<BBS.Topic> list = new List<BBS.Topic>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddBbsTopicsParameters(cmd, query);
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadBbsPost(dr));
+                }
+            }
+            return list;
         }
 
         #endregion
 
         #region IForumProvider 成员
 
+        /// <summary>
+        /// One page of a thread: the topic first, then its replies in order; query.TotalRecords
+        /// gets the topic and replies together. Reading the first page counts one read.
+        /// </summary>
         public List<BBS.PostItem> Bbs_GetPostViewPaged(ForumThreadQuery query)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string posts = string.Format(@"SELECT `ID`,`Account`,`Subject`,`Content`,`PublishDate`,0 as IsReply FROM `bbs_topics` where `ID`={0}
+ union all SELECT `ID`,`Account`,`Subject`,`Content`,`ReplyDate`,1 FROM `bbs_replies` where `TopicID`={0}", query.PostID);
+            List<BBS.PostItem> list = new List<BBS.PostItem>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("", conn);
+                conn.Open();
+                if (query.PageIndex == 1)
+                {
+                    cmd.CommandText = string.Format("UPDATE `bbs_topics` SET `ReadCount`=`ReadCount`+1 WHERE `ID`={0}", query.PostID);
+                    cmd.ExecuteNonQuery();
+                }
+                cmd.CommandText = string.Format("SELECT count(*) FROM ({0}) p", posts);
+                query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
+                cmd.CommandText = string.Format(BbsPostItemSelect, posts) + string.Format(" order by p.`IsReply`, p.`PublishDate`, p.`ID` limit {0},{1}",
+                    query.PageSize * (query.PageIndex - 1), query.PageSize);
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        BBS.PostItem item = DataHelp.LoadPostItem(dr);
+                        item.TopicID = query.PostID;
+                        list.Add(item);
+                    }
+                }
+            }
+            return list;
         }
 
 
@@ -451,12 +689,54 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
         /// </summary>
         public int Club_CreateForum(Club.ClubForum forum)
         {
-            throw new Exception("The method or operation is not implemented.");
+            forum.ForumType = BBS.ForumType.Club;
+            int forumID = Bbs_CreateForum(forum);
+            ExecuteNonQuery(string.Format("INSERT INTO `club_forums` (`ClubID`,`ForumID`) VALUES ({0},{1})", forum.ClubID, forumID));
+            return forumID;
         }
 
+        /// <summary>
+        /// The club's forum roots and the forums under them, roots first.
+        /// </summary>
         public List<Club.ClubForum> Club_GetClubForums(int clubID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"SELECT f.*, cf.`ClubID` FROM `bbs_forums` f inner join `club_forums` cf on (cf.ForumID=f.ID or cf.ForumID=f.ParentID)
+ where cf.`ClubID`=?ClubID order by (f.`ID`<>cf.`ForumID`), f.`SortOrder`, f.`ID`";
+            List<Club.ClubForum> list = new List<Club.ClubForum>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadClubForum(dr));
+                }
+            }
+            return list;
+        }
+
+        // A membership with the member's user data, as LoadClubMember reads it.
+        private const string ClubMemberSelect = @"SELECT m.*, u.`Username`, u.`NickName`, u.`Email`, u.`Gender`, u.`City`, uc.`AvatarImage`
+ FROM `club_members` m inner join `users` u on (u.Account=m.Account) left join `user_userconfig` uc on (uc.Account=m.Account) ";
+
+        private List<Club.ClubMember> GetClubMembers(string sql, int clubID, string account)
+        {
+            List<Club.ClubMember> list = new List<Club.ClubMember>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account ?? string.Empty;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadClubMember(dr));
+                }
+            }
+            return list;
         }
         #endregion
 
@@ -464,7 +744,8 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public Club.ClubMember Club_GetClubMember(int clubID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Club.ClubMember> list = GetClubMembers(ClubMemberSelect + " where m.`ClubID`=?ClubID and m.`Account`=?Account", clubID, account);
+            return list.Count > 0 ? list[0] : null;
         }
 
         #endregion
@@ -473,7 +754,15 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Club_DeleteMember(int clubID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"DELETE FROM `club_members` WHERE `ClubID`=?ClubID and `Account`=?Account;
+UPDATE `clubs` SET `MemberCount`=(SELECT count(*) FROM `club_members` m where m.ClubID=?ClubID) WHERE `ClubID`=?ClubID;", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -482,7 +771,25 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Club_UpdateMember(Club.ClubMember member)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"UPDATE `club_members` SET `MemberType`=?MemberType,`Status`=?Status,`Limits`=?Limits,`Active`=?Active
+ WHERE `ClubID`=?ClubID and `Account`=?Account", conn);
+                AddClubMemberParameters(cmd, member);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        private void AddClubMemberParameters(MySqlCommand cmd, Club.ClubMember member)
+        {
+            cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = member.ClubID;
+            cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = member.Account;
+            cmd.Parameters.Add("?MemberType", MySqlDbType.Int32).Value = (int)member.MemberType;
+            cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = member.Status;
+            cmd.Parameters.Add("?Limits", MySqlDbType.VarChar).Value = member.Limlits;
+            cmd.Parameters.Add("?Active", MySqlDbType.Int32).Value = member.Active;
+            cmd.Parameters.Add("?AddDated", MySqlDbType.DateTime).Value = member.AddDated == DateTime.MinValue ? DateTime.Now : member.AddDated;
         }
 
         #endregion
@@ -491,7 +798,18 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public Club.ClubInfo Club_GetInfo(int clubID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Club.ClubInfo info = null;
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(string.Format("SELECT * FROM `clubs` WHERE `ClubID`={0}", clubID), conn);
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        info = DataHelp.LoadClubInfo(dr);
+                }
+            }
+            return info;
         }
 
         #endregion
@@ -500,26 +818,97 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public List<Club.ClubMember> Club_GetUsers(int clubID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return GetClubMembers(ClubMemberSelect + " where m.`ClubID`=?ClubID order by m.`MemberType` desc, m.`AddDated`", clubID, null);
         }
 
         #endregion
 
         #region IClubProvider 成员
 
+        /// <summary>
+        /// Creates the club with the rights of each kind of member and returns its id: visitors
+        /// view and read, members also post and reply, the club's officers also edit, delete,
+        /// stick and moderate, and the owner administers.
+        /// </summary>
         public int Club_Create(Club.ClubInfo info)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `clubs` (`Type`,`Name`,`Catchword`,`Tags`,`Description`,`Theme`,`Memo`,`Locked`,`IsOpen`,`VerifyType`,`JoinCost`,
+ `IsVip`,`LogoUrl`,`BannerUrl`,`Creator`,`Owner`,`Layout`,`Language`,`City`,`Created`) VALUES (?Type,?Name,?Catchword,?Tags,?Description,?Theme,
+ ?Memo,?Locked,?IsOpen,?VerifyType,?JoinCost,?IsVip,?LogoUrl,?BannerUrl,?Creator,?Owner,?Layout,?Language,?City,?Created);
+SELECT LAST_INSERT_ID();";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddClubParameters(cmd, info);
+                cmd.Parameters.Add("?Creator", MySqlDbType.VarChar).Value = info.Creator ?? string.Empty;
+                cmd.Parameters.Add("?Created", MySqlDbType.DateTime).Value = info.Created == DateTime.MinValue ? DateTime.Now : info.Created;
+                conn.Open();
+                int clubID = Convert.ToInt32(cmd.ExecuteScalar());
+                long read = (long)(Permission.View | Permission.Read);
+                long member = read | (long)(Permission.Post | Permission.Reply);
+                long officer = member | (long)(Permission.Edit | Permission.Delete | Permission.Sticky | Permission.Announcement | Permission.Moderate);
+                cmd.CommandText = string.Format(@"INSERT INTO `club_permissions` (`ClubID`,`MemberType`,`AllowMask`) VALUES
+ ({0},{1},{6}),({0},{2},{7}),({0},{3},{7}),({0},{4},{8}),({0},{5},{9})", clubID, (int)Club.ClubMemberType.Noclubmember,
+                    (int)Club.ClubMemberType.Member, (int)Club.ClubMemberType.Distinguished, (int)Club.ClubMemberType.Portreeve,
+                    (int)Club.ClubMemberType.Owner, read, member, officer, officer | (long)Permission.Administer);
+                cmd.ExecuteNonQuery();
+                return clubID;
+            }
         }
 
+        private void AddClubParameters(MySqlCommand cmd, Club.ClubInfo info)
+        {
+            cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)info.Type;
+            cmd.Parameters.Add("?Name", MySqlDbType.VarChar).Value = info.Name;
+            cmd.Parameters.Add("?Catchword", MySqlDbType.VarChar).Value = info.Catchword;
+            cmd.Parameters.Add("?Tags", MySqlDbType.VarChar).Value = Utils.TagsToString(info.Tags);
+            cmd.Parameters.Add("?Description", MySqlDbType.VarChar).Value = info.Description;
+            cmd.Parameters.Add("?Theme", MySqlDbType.VarChar).Value = info.Theme;
+            cmd.Parameters.Add("?Memo", MySqlDbType.Text).Value = info.Memo;
+            cmd.Parameters.Add("?Locked", MySqlDbType.Int16).Value = info.Locked ? 1 : 0;
+            cmd.Parameters.Add("?IsOpen", MySqlDbType.Int16).Value = info.IsOpen ? 1 : 0;
+            cmd.Parameters.Add("?VerifyType", MySqlDbType.Int32).Value = (int)info.VerifyType;
+            cmd.Parameters.Add("?JoinCost", MySqlDbType.Double).Value = info.JoinCost;
+            cmd.Parameters.Add("?IsVip", MySqlDbType.Int16).Value = info.IsVip ? 1 : 0;
+            cmd.Parameters.Add("?LogoUrl", MySqlDbType.VarChar).Value = info.LogoUrl;
+            cmd.Parameters.Add("?BannerUrl", MySqlDbType.VarChar).Value = info.BannerUrl;
+            cmd.Parameters.Add("?Owner", MySqlDbType.VarChar).Value = info.Owner;
+            cmd.Parameters.Add("?Layout", MySqlDbType.Blob).Value = ((ConfigBase)info).Layout == null ? null : (byte[])((ConfigBase)info).Layout;
+            cmd.Parameters.Add("?Language", MySqlDbType.VarChar).Value = info.Language;
+            cmd.Parameters.Add("?City", MySqlDbType.VarChar).Value = info.City;
+        }
+
+        /// <summary>
+        /// Adds the member (a member already there is left as it is) and returns the rows added.
+        /// </summary>
         public int Club_Join(Club.ClubMember user)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT IGNORE INTO `club_members` (`ClubID`,`Account`,`MemberType`,`Status`,`Limits`,`Active`,`AddDated`)
+ VALUES (?ClubID,?Account,?MemberType,?Status,?Limits,?Active,?AddDated)", conn);
+                AddClubMemberParameters(cmd, user);
+                conn.Open();
+                int rows = cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE `clubs` SET `MemberCount`=(SELECT count(*) FROM `club_members` m where m.ClubID=?ClubID) WHERE `ClubID`=?ClubID";
+                cmd.ExecuteNonQuery();
+                return rows;
+            }
         }
 
         public void Club_Update(Club.ClubInfo info)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"UPDATE `clubs` SET `Type`=?Type,`Name`=?Name,`Catchword`=?Catchword,`Tags`=?Tags,`Description`=?Description,`Theme`=?Theme,
+ `Memo`=?Memo,`Locked`=?Locked,`IsOpen`=?IsOpen,`VerifyType`=?VerifyType,`JoinCost`=?JoinCost,`IsVip`=?IsVip,`LogoUrl`=?LogoUrl,
+ `BannerUrl`=?BannerUrl,`Owner`=?Owner,`Layout`=?Layout,`Language`=?Language,`City`=?City WHERE `ClubID`=?ClubID";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                AddClubParameters(cmd, info);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = info.ClubID;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -528,37 +917,114 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public List<ClubPermission> Club_GetPermissions(int clubID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<ClubPermission> list = new List<ClubPermission>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(string.Format("SELECT * FROM `club_permissions` WHERE `ClubID`={0} order by `MemberType`", clubID), conn);
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadClubPermission(dr));
+                }
+            }
+            return list;
         }
 
         public void Club_UpdatePermission(ClubPermission p)
         {
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format(@"INSERT INTO `club_permissions` (`ClubID`,`MemberType`,`AllowMask`) VALUES ({0},{1},{2})
+ ON DUPLICATE KEY UPDATE `AllowMask`=VALUES(`AllowMask`)", p.ClubID, (int)p.MemberType, (long)p.AllowMask));
         }
 
         public List<Club.ClubJoined> Club_GetClubsByJoined(string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            List<Club.ClubJoined> list = new List<Club.ClubJoined>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"SELECT m.`Account`,m.`AddDated`,m.`ClubID`,m.`Status`,m.`MemberType`,c.`Name`,c.`Description`
+ FROM `club_members` m inner join `clubs` c on (c.ClubID=m.ClubID) where m.`Account`=?Account order by m.`AddDated` desc", conn);
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadClubJoined(dr));
+                }
+            }
+            return list;
         }
 
+        // An application or invitation with the club's name and the member's nickname.
+        private List<Club.ApplyJoin> GetApplys(string where, int clubID, string account)
+        {
+            List<Club.ApplyJoin> list = new List<Club.ApplyJoin>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"SELECT a.*, c.`Name` as ClubName, u.`NickName` FROM `club_applys` a
+ inner join `clubs` c on (c.ClubID=a.ClubID) inner join `users` u on (u.Account=a.Account) " + where + " order by a.`ApplyDated` desc", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account ?? string.Empty;
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadApplyJoin(dr));
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// A club of -1 means every club, an account of "*" every member.
+        /// </summary>
         public List<Club.ApplyJoin> Club_GetApplys(int clubID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return GetApplys(" where (?ClubID=-1 or a.`ClubID`=?ClubID) and (?Account='*' or a.`Account`=?Account) ", clubID, account);
         }
 
         public void Club_DeleteApply(int clubID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM `club_applys` WHERE `ClubID`=?ClubID and `Account`=?Account", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
+        /// <summary>
+        /// Saves the application or invitation; a later one for the same club and member replaces it.
+        /// </summary>
         public void Club_SendApply(Club.ApplyJoin apply)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"REPLACE INTO `club_applys` (`ClubID`,`Account`,`FromAccount`,`Description`,`JoinMode`,`Status`,`ApplyDated`,`JoinDated`)
+ VALUES (?ClubID,?Account,?FromAccount,?Description,?JoinMode,?Status,?ApplyDated,?JoinDated)", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = apply.ClubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = apply.Account;
+                cmd.Parameters.Add("?FromAccount", MySqlDbType.VarChar).Value = apply.FromAccount;
+                cmd.Parameters.Add("?Description", MySqlDbType.VarChar).Value = apply.Description ?? string.Empty;
+                cmd.Parameters.Add("?JoinMode", MySqlDbType.Int32).Value = (int)apply.JoinMode;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)apply.Status;
+                cmd.Parameters.Add("?ApplyDated", MySqlDbType.DateTime).Value = apply.ApplyDated == DateTime.MinValue ? DateTime.Now : apply.ApplyDated;
+                cmd.Parameters.Add("?JoinDated", MySqlDbType.DateTime).Value = apply.JoinDated;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
+        /// <summary>
+        /// The invitations sent to the account (to one club when clubID is above 0), the accepted
+        /// ones when isJoined, else the open ones.
+        /// </summary>
         public List<Club.ApplyJoin> Club_GetMyInvitation(int clubID, string account, bool isJoined)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return GetApplys(string.Format(" where (?ClubID<1 or a.`ClubID`=?ClubID) and a.`Account`=?Account and a.`JoinMode`={0} and a.`Status`={1} ",
+                (int)Club.JoinMode.Invitation, (int)(isJoined ? Club.ClubApplyStatus.Joined : Club.ClubApplyStatus.Applying)), clubID, account);
         }
 
 
@@ -568,9 +1034,27 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
         #region IClubProvider 成员
 
 
+        /// <summary>
+        /// One page of a club's members of a kind (all for All) whose account or nickname holds
+        /// the keyword, officers first; query.TotalRecords gets the number of all.
+        /// </summary>
         public List<Club.ClubMember> Club_SearchMembers(Club.ClubMemberQuery query)
         {
-            throw new Exception("The method or operation is not implemented.");
+            StringBuilder where = new StringBuilder(" where m.`ClubID`=?ClubID ");
+            if (query.MemberType != Club.ClubMemberType.All)
+                where.AppendFormat(" and m.`MemberType`={0} ", (int)query.MemberType);
+            if (!string.IsNullOrEmpty(query.KeyWord))
+                where.Append(" and (m.`Account` like CONCAT('%',?Account,'%') or u.`NickName` like CONCAT('%',?Account,'%')) ");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT count(*) FROM `club_members` m inner join `users` u on (u.Account=m.Account) " + where, conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = query.ClubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = query.KeyWord ?? string.Empty;
+                conn.Open();
+                query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
+            }
+            return GetClubMembers(string.Format("{0} {1} order by m.`MemberType` desc, m.`AddDated` limit {2},{3}", ClubMemberSelect, where,
+                query.PageSize * (query.PageIndex - 1), query.PageSize), query.ClubID, query.KeyWord);
         }
 
         #endregion
@@ -583,26 +1067,131 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Club_Activtiy_Create(Club.Activity a)
         {
-            throw new Exception("The method or operation is not implemented.");
+            string sql = @"INSERT INTO `club_activities` (`ClubID`,`Account`,`Title`,`Place`,`Location`,`Contact`,`Charge`,`Content`,`Image`,`PlanAmount`,
+ `Status`,`SortOrder`,`ActionTime`,`ApplyTime`,`DateCreated`) VALUES (?ClubID,?Account,?Title,?Place,?Location,?Contact,?Charge,?Content,?Image,
+ ?PlanAmount,?Status,?SortOrder,?ActionTime,?ApplyTime,?DateCreated)";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = a.ClubID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = a.Account;
+                cmd.Parameters.Add("?Title", MySqlDbType.VarChar).Value = a.Title ?? string.Empty;
+                cmd.Parameters.Add("?Place", MySqlDbType.VarChar).Value = a.Place ?? string.Empty;
+                cmd.Parameters.Add("?Location", MySqlDbType.VarChar).Value = a.Location ?? string.Empty;
+                cmd.Parameters.Add("?Contact", MySqlDbType.VarChar).Value = a.Contact ?? string.Empty;
+                cmd.Parameters.Add("?Charge", MySqlDbType.VarChar).Value = a.Charge ?? string.Empty;
+                cmd.Parameters.Add("?Content", MySqlDbType.Text).Value = a.Content ?? string.Empty;
+                cmd.Parameters.Add("?Image", MySqlDbType.VarChar).Value = a.Image ?? string.Empty;
+                cmd.Parameters.Add("?PlanAmount", MySqlDbType.Int32).Value = a.PlanAmount;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)a.Status;
+                cmd.Parameters.Add("?SortOrder", MySqlDbType.Int32).Value = a.SortOrder;
+                cmd.Parameters.Add("?ActionTime", MySqlDbType.DateTime).Value = a.ActionTime;
+                cmd.Parameters.Add("?ApplyTime", MySqlDbType.DateTime).Value = a.ApplyTime;
+                cmd.Parameters.Add("?DateCreated", MySqlDbType.DateTime).Value = a.DateCreated == DateTime.MinValue ? DateTime.Now : a.DateCreated;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
+
+        // An activity with its organiser's nickname, as LoadActivity reads it.
+        private const string ActivitySelect = @"SELECT a.*, IFNULL(u.`NickName`,a.`Account`) as NickName FROM `club_activities` a
+ left join `users` u on (u.Account=a.Account) ";
 
         #endregion
 
         #region IClubActivtity 成员
 
+        /// <summary>
+        /// The club's activity, or null; with detail also its members and comments.
+        /// </summary>
         public Club.Activity Club_Activtiy_Get(int clubID, int id, bool detail)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Club.Activity a = null;
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(string.Format("{0} where a.`ClubID`={1} and a.`ID`={2}", ActivitySelect, clubID, id), conn);
+                conn.Open();
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        a = DataHelp.LoadActivity(dr);
+                }
+                if (a == null || !detail)
+                    return a;
+                a.Members = new List<Club.ActivityMember>();
+                cmd.CommandText = string.Format(@"SELECT m.*, IFNULL(u.`NickName`,m.`Account`) as NickName, IFNULL(uc.`AvatarImage`,'') as AvatarImage
+ FROM `club_activity_members` m left join `users` u on (u.Account=m.Account) left join `user_userconfig` uc on (uc.Account=m.Account)
+ where m.`ActivityID`={0} order by m.`DateAdded`", id);
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        a.Members.Add(DataHelp.LoadActivityMember(dr));
+                }
+                a.Comments = new List<Club.ActivityComment>();
+                cmd.CommandText = string.Format("SELECT * FROM `club_activity_comments` where `ActivityID`={0} order by `ID`", id);
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        Club.ActivityComment c = new Club.ActivityComment();
+                        c.ID = (int)dr["ID"];
+                        c.ActivityID = (int)dr["ActivityID"];
+                        c.Account = (string)dr["Account"];
+                        c.Title = (string)dr["Title"];
+                        c.Content = (string)dr["Content"];
+                        c.DateAdded = (DateTime)dr["DateAdded"];
+                        a.Comments.Add(c);
+                    }
+                }
+            }
+            return a;
         }
 
         public void Club_Activtiy_Delete(int clubID, int id)
         {
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format(@"DELETE m FROM `club_activity_members` m inner join `club_activities` a on (a.ID=m.ActivityID) where a.`ClubID`={0} and a.`ID`={1};
+DELETE c FROM `club_activity_comments` c inner join `club_activities` a on (a.ID=c.ActivityID) where a.`ClubID`={0} and a.`ID`={1};
+DELETE FROM `club_activities` WHERE `ClubID`={0} and `ID`={1};", clubID, id));
         }
 
+        /// <summary>
+        /// One page of activities of a club (ClubID above 0) by title, place, location and the
+        /// organiser, newest first; query.TotalRecords gets the number of all.
+        /// </summary>
         public List<Club.Activity> Club_SearchActivtiy(Club.ActivtiyQuery query)
         {
-            throw new Exception("The method or operation is not implemented.");
+            StringBuilder where = new StringBuilder(" where 1=1 ");
+            if (query.ClubID > 0)
+                where.AppendFormat(" and a.`ClubID`={0} ", query.ClubID);
+            if (query.Status != Club.ActivityStatus.NotSet)
+                where.AppendFormat(" and a.`Status`={0} ", (int)query.Status);
+            if (!string.IsNullOrEmpty(query.Title))
+                where.Append(" and a.`Title` like CONCAT('%',?Title,'%') ");
+            if (!string.IsNullOrEmpty(query.Place))
+                where.Append(" and a.`Place` like CONCAT('%',?Place,'%') ");
+            if (!string.IsNullOrEmpty(query.Location))
+                where.Append(" and a.`Location` like CONCAT('%',?Location,'%') ");
+            if (!string.IsNullOrEmpty(query.Account))
+                where.Append(" and a.`Account`=?Account ");
+            List<Club.Activity> list = new List<Club.Activity>();
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT count(*) FROM `club_activities` a " + where, conn);
+                cmd.Parameters.Add("?Title", MySqlDbType.VarChar).Value = query.Title;
+                cmd.Parameters.Add("?Place", MySqlDbType.VarChar).Value = query.Place;
+                cmd.Parameters.Add("?Location", MySqlDbType.VarChar).Value = query.Location;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = query.Account;
+                conn.Open();
+                query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
+                cmd.CommandText = string.Format("{0} {1} order by a.`DateCreated` {2} limit {3},{4}", ActivitySelect, where,
+                    query.Order == SortOrder.Ascending ? "asc" : "desc", query.PageSize * (query.PageIndex - 1), query.PageSize);
+                using (MySqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        list.Add(DataHelp.LoadActivity(dr));
+                }
+            }
+            return list;
         }
 
         #endregion
@@ -620,7 +1209,7 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Club_Activity_DeleteComments(int activityID, int commentID)
         {
-            throw new Exception("The method or operation is not implemented.");
+            ExecuteNonQuery(string.Format("DELETE FROM `club_activity_comments` WHERE `ActivityID`={0} and `ID`={1}", activityID, commentID));
         }
 
         #endregion
@@ -629,7 +1218,18 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Club_Activity_AddComments(Club.ActivityComment comment)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT INTO `club_activity_comments` (`ActivityID`,`Account`,`Title`,`Content`,`DateAdded`)
+ VALUES (?ActivityID,?Account,?Title,?Content,?DateAdded)", conn);
+                cmd.Parameters.Add("?ActivityID", MySqlDbType.Int32).Value = comment.ActivityID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = comment.Account;
+                cmd.Parameters.Add("?Title", MySqlDbType.VarChar).Value = comment.Title ?? string.Empty;
+                cmd.Parameters.Add("?Content", MySqlDbType.Text).Value = comment.Content ?? string.Empty;
+                cmd.Parameters.Add("?DateAdded", MySqlDbType.DateTime).Value = comment.DateAdded == DateTime.MinValue ? DateTime.Now : comment.DateAdded;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -663,18 +1263,46 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         #region IClubActivtity 成员
 
+        /// <summary>
+        /// Signs the account up for the activity with its own name and phone.
+        /// </summary>
         public void Club_Activity_Apply(int activityID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT IGNORE INTO `club_activity_members` (`ActivityID`,`Account`,`TrueName`,`IDNumber`,`Phone`,`Status`,`DateAdded`)
+ SELECT ?ActivityID, u.`Account`, u.`NickName`, IFNULL(u.`IDNumber`,''), IFNULL(u.`Phone`,''), 0, now() FROM `users` u where u.`Account`=?Account", conn);
+                cmd.Parameters.Add("?ActivityID", MySqlDbType.Int32).Value = activityID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
 
         #region IClubActivtity 成员
 
+        /// <summary>
+        /// Adds the member to the activity, or updates its details and status.
+        /// </summary>
         public void Club_Activity_Join(Club.ActivityMember m)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT INTO `club_activity_members` (`ActivityID`,`Account`,`TrueName`,`IDNumber`,`Phone`,`Status`,`DateAdded`)
+ VALUES (?ActivityID,?Account,?TrueName,?IDNumber,?Phone,?Status,?DateAdded)
+ ON DUPLICATE KEY UPDATE `TrueName`=VALUES(`TrueName`),`IDNumber`=VALUES(`IDNumber`),`Phone`=VALUES(`Phone`),`Status`=VALUES(`Status`)", conn);
+                cmd.Parameters.Add("?ActivityID", MySqlDbType.Int32).Value = m.ActivityID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = m.Account;
+                cmd.Parameters.Add("?TrueName", MySqlDbType.VarChar).Value = m.TrueName ?? string.Empty;
+                cmd.Parameters.Add("?IDNumber", MySqlDbType.VarChar).Value = m.IDNumber ?? string.Empty;
+                cmd.Parameters.Add("?Phone", MySqlDbType.VarChar).Value = m.Phone ?? string.Empty;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)m.Status;
+                cmd.Parameters.Add("?DateAdded", MySqlDbType.DateTime).Value = m.DateAdded == DateTime.MinValue ? DateTime.Now : m.DateAdded;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -683,7 +1311,14 @@ inner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)
 
         public void Club_Activity_DeleteMember(int activityID, string account)
         {
-            throw new Exception("The method or operation is not implemented.");
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM `club_activity_members` WHERE `ActivityID`=?ActivityID and `Account`=?Account", conn);
+                cmd.Parameters.Add("?ActivityID", MySqlDbType.Int32).Value = activityID;
+                cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion

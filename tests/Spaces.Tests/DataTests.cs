@@ -218,6 +218,93 @@ namespace Spaces.Tests
             Assert.Equal(new[] { "1", "1", "Hello", "Nick " + v[5], "How are you?", v[5], "True", "0", "0", "0" }, v);
         }
 
+        [Fact]
+        public void FriendsVisitorsLinksAndListsOfASpace()
+        {
+            string[] v = Run(() =>
+            {
+                ISpacesProvider p = SpacesDataProvider.Instance();
+                string a = Host.NewAccount(p), b = Host.NewAccount(p);
+                p.AddFriend(a, b, FriendType.Friend);
+                p.AddFriend(a, b, FriendType.Friend);
+                List<Friend> friends = p.GetFriends(a);
+                p.Visitor_UpdateList(a, b, "10.0.0.5", new DateTime(2024, 1, 1));
+                p.Visitor_UpdateList(a, b, "10.0.0.6", new DateTime(2024, 1, 2));
+                DataView visitors = p.Visitor_GetList(a, 10);
+                p.CreateUserLink(new UserLink { Account = a, UrlAddress = "http://example.org/", LinkName = "Example", LinkType = LinkType.Link, NewWindow = true });
+                UserLink link = p.GetUserLinks(a).Single();
+                link.LinkName = "Example site";
+                p.UpdateUserLink(link);
+                string linkName = p.GetUserLinks(a).Single().LinkName;
+                p.DelUserLinks(new List<int> { link.LinkID });
+                int listID = p.CreateUserList(new UserList { Account = a, ListType = UserListTyle.RSS, Title = "News", Parameter = "10", SourceUrl = "http://example.org/rss" });
+                UserList list = p.GetUserListByAccount(a).Single();
+                p.DelUserList(listID);
+                p.RemoveFriend(a, b);
+                return new[] { friends.Count.ToString(), friends[0].NickName == "Nick " + b ? "nick" : friends[0].NickName, friends[0].HomePage == "/" + b + "/" ? "home" : friends[0].HomePage,
+                    visitors.Count.ToString(), (string)visitors[0]["IPAddress"], link.NewWindow.ToString(), linkName, p.GetUserLinks(a).Count.ToString(),
+                    (list.ID == listID).ToString(), list.Title + ":" + list.ListType, p.GetUserListByAccount(a).Count.ToString(), p.GetFriends(a).Count.ToString() };
+            });
+            Assert.Equal(new[] { "1", "nick", "home", "1", "10.0.0.6", "True", "Example site", "0", "True", "News:RSS", "0", "0" }, v);
+        }
+
+        [Fact]
+        public void SiteSettingsRolesPermissionsAndWords()
+        {
+            string[] v = Run(() =>
+            {
+                ISpacesProvider p = SpacesDataProvider.Instance();
+                SiteSettings s = p.LoadSiteSettings();
+                s.SiteName = "Test site";
+                s.DisabledSpaces = false;
+                p.SaveSiteSettings(s);
+                string siteName = p.LoadSiteSettings().SiteName;
+                string acc = Host.NewAccount(p);
+                string roleName = "Editors" + acc;
+                int roleID = p.Roles_CreateRole(new Role { Name = roleName, Description = "edit" });
+                p.AddUserToRole(acc, roleName);
+                p.UpdatePermission(new PermissionBase { RoleID = roleID, ApplicationType = ApplicationType.Weblog, AllowMask = Permission.Post | Permission.Edit });
+                List<PermissionBase> perms = p.GetPermssions(roleID, ApplicationType.Weblog);
+                string userRoles = string.Join(",", p.GetUserRoles(acc).Select(r => r.Name));
+                int admins = p.GetPermssions(-1, ApplicationType.All).Count(x => x.RoleName == "Administrator" && x.ApplicationType == ApplicationType.System
+                    && x.AllowMask == Permission.SystemAdmin);
+                p.Roles_RemoveUserFromRole(acc, roleID);
+                p.DeleteRole(roleID);
+                p.CreateDisallowedWords(new List<string> { "bad", "worse" }, CheckType.Content);
+                string words = string.Join(",", p.GetDisallowedWords(CheckType.Content));
+                UserGroup g = p.GetUserGroups().Single(x => x.DefaultGroup);
+                SiteStatus st = p.GetSiteStatus();
+                return new[] { siteName, p.Roles_GetRole(roleID, "") == null ? "deleted" : "kept", perms.Single().AllowMask.ToString(), userRoles == roleName ? "in role" : userRoles,
+                    admins.ToString(), words, g.Name + ":" + g.DiskSize, (st.UserCount > 0).ToString(), p.GetUserRoles(acc).Count.ToString() };
+            });
+            Assert.Equal(new[] { "Test site", "deleted", "Post, Edit", "in role", "1", "bad,worse", "普通会员:100", "True", "0" }, v);
+        }
+
+        [Fact]
+        public void ClubForumTopicAndReply()
+        {
+            string[] v = Run(() =>
+            {
+                ISpacesProvider p = SpacesDataProvider.Instance();
+                string owner = Host.NewAccount(p), member = Host.NewAccount(p);
+                int club = Spaces.Club.Clubs.CreateClub(new Spaces.Club.ClubInfo { Name = "Hikers", Owner = owner, Creator = owner, Created = DateTime.Now });
+                p.Club_Join(new Spaces.Club.ClubMember { ClubID = club, Account = member, MemberType = Spaces.Club.ClubMemberType.Member });
+                List<Spaces.Club.ClubForum> forums = p.Club_GetClubForums(club);
+                int topic = p.Bbs_CreateTopic(new Spaces.BBS.Topic { ForumID = forums[1].ID, Account = owner, Subject = "First walk", Content = "Sunday?",
+                    PublishDate = DateTime.Now, Tags = new List<string>() });
+                p.Bbs_AddReply(new Spaces.BBS.PostItem { TopicID = topic, Account = member, Title = "Re", Content = "Yes", PublishDate = DateTime.Now });
+                ForumThreadQuery topics = new ForumThreadQuery(club, -1, 1, 10);
+                List<Spaces.BBS.Topic> list = p.Bbs_GetPostPaged(topics);
+                ForumThreadQuery thread = new ForumThreadQuery(topic, 1, 10);
+                List<Spaces.BBS.PostItem> posts = p.Bbs_GetPostViewPaged(thread);
+                return new[] { p.Club_GetInfo(club).MemberCount.ToString(), string.Join(",", forums.Select(f => f.Name)),
+                    p.Club_GetClubMember(club, owner).MemberType.ToString(), p.Club_GetPermissions(club).Single(x => x.MemberType == Spaces.Club.ClubMemberType.Member).Post.ToString(),
+                    topics.TotalRecords + ":" + list[0].Subject + ":" + list[0].ReplyCount + ":" + list[0].ClubID.Equals(club),
+                    thread.TotalRecords + ":" + string.Join(",", posts.Select(x => x.Title + "/" + x.IsReply)) };
+            });
+            Assert.Equal(new[] { "2", "Hikers讨论区,Hikers默认版块", "Owner", "True", "1:First walk:1:True", "2:First walk/False,Re/True" }, v);
+        }
+
         // ---- faults of the given SQL, mended
 
         /// <summary>The searches paged with an offset in pages ("limit PageIndex-1,PageSize").</summary>
