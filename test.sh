@@ -13,7 +13,8 @@ db_load spaces_web fresh
 # tests cannot read the image, so their site's settings row is a serialized Hashtable {EnableVerifyCode: false}
 sql spaces_web -e "CALL spaces_SiteSettings_Save(0, 0x0001000000FFFFFFFF010000000000000004010000001C53797374656D2E436F6C6C656374696F6E732E486173687461626C65070000000A4C6F6164466163746F720756657273696F6E08436F6D70617265721048617368436F646550726F7669646572084861736853697A65044B6579730656616C756573000003030005050B081C53797374656D2E436F6C6C656374696F6E732E49436F6D70617265722453797374656D2E436F6C6C656374696F6E732E4948617368436F646550726F766964657208EC51383F010000000A0A0300000009020000000903000000100200000001000000060400000010456E61626C65566572696679436F64651003000000010000000801000B)"
 
-# The web tests' site: site/ as it ships, but its web.config points at spaces_web and its data folder at .run/testsite/data
+# The web tests' site: site/ as it ships, but its web.config points at spaces_web, its data folder at
+# .run/testsite/data, and its cache factor is 1 (the shortest cache times the config allows)
 WEB_PORT=${SPACES_TEST_WEB_PORT:-8081}; FCGI_PORT=${SPACES_TEST_FCGI_PORT:-9009}
 RUN="$ROOT/.run/test"; mkdir -p "$RUN"
 TESTSITE="$ROOT/.run/testsite"
@@ -22,6 +23,7 @@ for f in "$ROOT"/site/*; do
     case "$(basename "$f")" in web.config|data) ;; *) ln -s "$f" "$TESTSITE/";; esac
 done
 sed -e "s|database=spaces;|database=spaces_web;|" -e "s|\"site/data/|\".run/testsite/data/|g" \
+    -e "s|cacheFactor=\"[0-9]*\"|cacheFactor=\"1\"|" \
     "$ROOT/site/web.config" > "$TESTSITE/web.config"
 cleanup() { web_stop; [ $started_db = 1 ] && db_stop; return 0; }
 trap cleanup EXIT
