@@ -10,7 +10,7 @@ export MONO_IOMAP=all            # the code joins paths with backslashes
 mkdir -p "$RUN"
 
 build() {
-    dotnet build "$ROOT/Spaces.sln" -nologo -v q -clp:ErrorsOnly "$@"
+    flock /tmp/spaces-build.lock dotnet build "$ROOT/Spaces.sln" -nologo -v q -clp:ErrorsOnly "$@"
     mkdir -p "$ROOT/site/bin" "$ROOT/site/plugs"
     for p in 003_LanguagePack 008_Spaces 007_SpacesData 001_SpacesControls stubs; do
         [ -d "$ROOT/$p/bin/Debug" ] && cp -u "$ROOT/$p/bin/Debug/"*.dll "$ROOT/site/bin/" 2>/dev/null

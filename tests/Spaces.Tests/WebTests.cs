@@ -15,6 +15,7 @@ namespace Spaces.Tests
     /// The site and account jobs over HTTP, against the site that test.sh starts (SPACES_TEST_URL) on its
     /// own fresh database: register, log in and out, system messages, the portal and the tag list.
     /// </summary>
+    [Collection("site")]
     public class WebTests : IClassFixture<WebTests.Accounts>
     {
         private readonly Accounts accounts;
