@@ -22,7 +22,7 @@ RUN="$ROOT/.run/test-$NAME"; mkdir -p "$RUN"
 TESTSITE="$ROOT/.run/testsite-$NAME"
 rm -rf "$TESTSITE"; mkdir -p "$TESTSITE/data"
 for f in "$ROOT"/site/*; do
-    case "$(basename "$f")" in web.config|data) ;; *) ln -s "$f" "$TESTSITE/";; esac
+    case "$(basename "$f")" in web.config|data) ;; *) ln -sfn "$f" "$TESTSITE/$(basename "$f")";; esac
 done
 sed -e "s|database=spaces;|database=${NAME}_web;|" -e "s|\"site/data/|\".run/testsite-$NAME/data/|g" \
     -e "s|cacheFactor=\"[0-9]*\"|cacheFactor=\"1\"|" \

@@ -6,7 +6,7 @@ DB_SOCK="$DB_DIR/mysqld.sock"
 DB_PORT=${SPACES_DB_PORT:-3307}
 WEB_PORT=${SPACES_WEB_PORT:-8080}
 FCGI_PORT=${SPACES_FCGI_PORT:-9008}
-export MONO_IOMAP=all            # the code joins paths with backslashes
+export MONO_IOMAP=all            # the code joins paths with backslashes (Mono 6.8 maps them when a file is opened only)
 mkdir -p "$RUN"
 
 build() {
@@ -41,7 +41,7 @@ db_start() {
 }
 
 db_stop() {
-    [ -f "$DB_DIR/mysqld.pid" ] && kill "$(cat "$DB_DIR/mysqld.pid")" 2>/dev/null
+    if [ -f "$DB_DIR/mysqld.pid" ]; then kill "$(cat "$DB_DIR/mysqld.pid")" 2>/dev/null || true; fi
     for i in $(seq 1 40); do [ -S "$DB_SOCK" ] || break; sleep 0.25; done
     return 0
 }
@@ -73,9 +73,8 @@ web_start() {
 }
 
 web_stop() {
-    [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null
-    [ -f "$RUN/fastcgi.pid" ] && kill -- -"$(cat "$RUN/fastcgi.pid")" 2>/dev/null
-    [ -f "$RUN/fastcgi.pid" ] && kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null
+    if [ -f "$RUN/nginx.pid" ]; then kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true; fi
+    if [ -f "$RUN/fastcgi.pid" ]; then kill -- -"$(cat "$RUN/fastcgi.pid")" 2>/dev/null || kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null || true; fi
     rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
     return 0
 }

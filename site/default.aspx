@@ -1,7 +1,7 @@
 <%@ Page Language="C#" %>
 <%@ Import Namespace="Spaces" %>
 <%@ Import Namespace="System.Collections.Generic" %>
-<%-- The site portal (HomePage): new, logged-in and updated spaces through their parts, the newest posts and the site's top tags. --%>
+<%-- The site portal (HomePage): new, logged-in and updated spaces through their parts, the newest posts, the newest clubs (MainNav_Groups) and the site's top tags. --%>
 <script runat="server">
     protected override void OnLoad(EventArgs e)
     {
@@ -25,6 +25,8 @@
         rptNewPosts.DataBind();
         rptTags.DataSource = Blogs.GetSiteTagTop(20);
         rptTags.DataBind();
+        rptClubs.DataSource = Spaces.Club.Clubs.SearchClubs(new Spaces.Club.ClubQuery());
+        rptClubs.DataBind();
     }
 
     protected string TagUrl(object tag)
@@ -68,6 +70,11 @@
                         <%# HttpUtility.HtmlEncode((string)Eval("Account")) %> <%# Formatter.FormatDateTime((DateTime)Eval("DateAdded")) %></li></ItemTemplate>
                 </asp:Repeater>
             </ul></div></div>
+            <div class="box" id="groups"><h3>圈子</h3><div class="body"><ul>
+                <asp:Repeater ID="rptClubs" runat="server">
+                    <ItemTemplate><li><a href="<%# Globals.GetSiteUrls().ClubHome((int)Eval("ClubID")) %>"><%# HttpUtility.HtmlEncode((string)Eval("Name")) %></a> <%# HttpUtility.HtmlEncode((string)Eval("Catchword")) %></li></ItemTemplate>
+                </asp:Repeater>
+            </ul><div><a href="<%= Globals.ApplicationPath %>/admin/club_main.aspx">我的圈子 / 创建圈子</a></div></div></div>
         </div>
         <div class="col col3">
             <Spaces:UpdatedBlogPart runat="server" />

@@ -57,7 +57,7 @@ CREATE TABLE IF NOT EXISTS user_userconfig (
   Theme             VARCHAR(50)   NULL,
   Language          VARCHAR(50)   NULL,
   Layout            MEDIUMBLOB    NULL,
-  GuestLimits       VARCHAR(20)   NOT NULL DEFAULT '',
+  GuestLimits       VARCHAR(20)   NOT NULL DEFAULT 'LR',
   Encoding          INT           NOT NULL DEFAULT 0,
   Server            VARCHAR(1000) NULL,
   FriendSet         INT           NOT NULL DEFAULT 1,
@@ -209,7 +209,7 @@ CREATE TABLE IF NOT EXISTS photo_categories (
   Password     VARCHAR(50)    NOT NULL DEFAULT '',
   Limits       VARCHAR(10)    NOT NULL DEFAULT '',
   Description  VARCHAR(1000)  NOT NULL DEFAULT '',
-  MainPhotoID  INT            NOT NULL DEFAULT 0,
+  MainPhotoID  INT            NOT NULL DEFAULT -1,
   NumPhotos    INT            NOT NULL DEFAULT 0,
   Created      DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
   Updated      DATETIME       NOT NULL DEFAULT CURRENT_TIMESTAMP,
@@ -1130,9 +1130,13 @@ BEGIN
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_GetDirectory $$
+-- DirectoryID 0 is the account's root folder (Directorys.GetUserRootDirectory); an empty Account
+-- finds a folder by its ID alone (Directorys.GetDirectory)
 CREATE PROCEDURE NetDisk_GetDirectory(IN DirectoryID INT, IN Account VARCHAR(50))
 BEGIN
-  SELECT d.* FROM netdisk_directory d WHERE d.DirectoryID = DirectoryID AND d.Account = Account;
+  SELECT d.* FROM netdisk_directory d
+   WHERE (DirectoryID > 0 AND d.DirectoryID = DirectoryID AND (IFNULL(Account,'') = '' OR d.Account = Account))
+      OR (DirectoryID = 0 AND d.Account = Account AND d.ParentID = 0 AND d.Directory = '/');
 END $$
 
 DROP PROCEDURE IF EXISTS NetDisk_DelDirectory $$
@@ -1513,3 +1517,7 @@ VALUES (1, '普通会员', 100, 0, 0, 1, 1);
 INSERT IGNORE INTO spaces_roles (RoleID, RoleName, Description) VALUES (1, 'Administrator', '系统管理员');
 INSERT IGNORE INTO spaces_permissions (RoleID, ApplicationType, AllowMask, DenyMask)
 VALUES (1, 9999, 4611686018427387904, 0);
+
+-- Forum topics and replies take their IDs from one sequence: a post ID names one post, as the thread's
+-- quote links (quote{id}, of the topic and of each reply) use it.
+CREATE SEQUENCE IF NOT EXISTS bbs_post_seq;

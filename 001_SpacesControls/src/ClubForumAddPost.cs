@@ -164,7 +164,7 @@ namespace Spaces.Controls
 			int quoteID = SpacesContext.GetIntFromQueryString(this.blogContext.Context, "QuoteID");
 			if (quoteID > 0)
 			{
-				PostItem quote = BbsPosts.bbs_GetPostItem(quoteID, true);
+				PostItem quote = BbsPosts.bbs_GetPostItem(quoteID, quoteID != blogContext.PostID);
 				if (quote == null)
 					return;
 

@@ -103,7 +103,7 @@ namespace Spaces.Controls
                 if (!(name == string.Empty))
                 {
                     Topic topic = BbsPosts.Bbs_GetTopic(this.PostID);
-                    if ((topic.PostStatus & BbsPostStatus.Close) <= 0)
+                    if ((topic.PostStatus & BbsPostStatus.Lock) <= 0)
                     {
                         PostItem reply = new PostItem();
                         reply.Account = name;
@@ -193,7 +193,7 @@ namespace Spaces.Controls
         {
             get
             {
-                return this.CheckStatus(BbsPostStatus.Close);
+                return this.CheckStatus(BbsPostStatus.Lock);
             }
         }
 

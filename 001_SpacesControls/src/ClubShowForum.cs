@@ -277,6 +277,7 @@ using Wellalix.Upload.UI;
             {
                 case "delete":
                     BbsPosts.Bbs_DelTopic(num);
+                    ClearTopPostCache();
                     break;
 
                 case "lock":

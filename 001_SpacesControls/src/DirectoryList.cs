@@ -177,7 +177,7 @@ namespace Spaces.Controls
                 string pass = blogContext.Context.Request.Form["dirPassword"];
                 if (pass.Trim() != string.Empty)
                 {
-                    dir.Password = Des.Encrypt(pass, "KEY_HERE");
+                    dir.Password = Utils.EncryptDir(pass);
                 }
                 else
                     dir.Password = "";
@@ -189,8 +189,8 @@ namespace Spaces.Controls
 
                 dir.Limits = GetParamList("limit_").Replace(",", "");
 
-                string dirpath = string.Format("{0}\\{1}\\{2}", Config.GetConfig().UploadFilesPath, Account, dir.Directory);
-                if (!IsUnderFolder(string.Format("{0}\\{1}", Config.GetConfig().UploadFilesPath, Account), dirpath))
+                string dirpath = string.Format("{0}\\{1}\\{2}", Config.GetConfig().UploadFilesPath, Account, dir.Directory).Replace('\\', '/');
+                if (!IsUnderFolder(string.Format("{0}/{1}", Config.GetConfig().UploadFilesPath, Account), dirpath))
                     return;
                 DirectoryInfo option = new DirectoryInfo(dirpath);
                 if (option.Exists)

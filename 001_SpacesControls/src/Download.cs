@@ -33,7 +33,7 @@ namespace Spaces.Controls
             string name= dr["SourceName"].ToString();
 
             string virtualPath = Config.GetConfig().UploadFilesPath + @"\" + account + directory.Replace("/", @"\");
-            virtualPath = Utils.Replace(virtualPath, @"[\\]+", @"\");
+            virtualPath = Utils.Replace(virtualPath, @"[\\/]+", "/");
             virtualPath = Path.Combine(virtualPath, name);
 
             if (!File.Exists(virtualPath))

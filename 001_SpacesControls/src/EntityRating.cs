@@ -51,6 +51,8 @@ namespace Spaces.Controls
             query.EntityID = this.blogContext.PostID; 
 
             this.entry = Blogs.GetRankDetail(query);
+            RankPager.RecordCount = query.TotalRecords;
+            RankPager.Pattern = Globals.GetSiteUrls().RankDetail(this.blogContext.Account, this.blogContext.PostID) + "?Page=-9999";
 
             BindRanks();
         }

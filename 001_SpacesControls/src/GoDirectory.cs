@@ -39,7 +39,7 @@ namespace Spaces.Controls
 			UserConfig uc = Users.GetCurrentUserConfig();
 			UserDirectory ud = Tools.GetCurrentDirectory();
 			string account = uc.Account;
-			string pwd = Des.Encrypt(Password.Text, "YOUR_KEY");
+			string pwd = Utils.EncryptDir(Password.Text);
 
 			if(ud.Password != pwd)
 			{

@@ -208,7 +208,7 @@ namespace Spaces.Controls
 			upFile.FileSize = 0;
             upFile.DirectoryID = CurrentDisk.CurrentFolder.DirectoryID;
 			upFile.Attribute = FileAttribute.Link;
-			upFile.SourceName = Utils.GetMusicURL(linkUrl);
+			upFile.SourceName = linkUrl;
 			upFile.Price = 0;
 			upFile.Description = txtLinkSinger.Text.Trim();
 			upFile.Hits = 0;
@@ -273,7 +273,7 @@ namespace Spaces.Controls
 
 				//删除的时候，需要把物理文件删除掉
 				string filePath = Path.Combine(Config.GetConfig().UploadFilesPath, UserConfig.Account);
-				filePath = filePath + file.Directory.Replace("/", "\\") + "\\" + file.SourceName;
+				filePath = (filePath + file.Directory.Replace("/", "\\") + "\\" + file.SourceName).Replace('\\', '/');
 				try
 				{
 					File.Delete(filePath);
@@ -281,6 +281,7 @@ namespace Spaces.Controls
 				catch{}
 
 				Files.DelFile(fileid);
+				ClearMusicFile(fileid);
 				blogContext.Context.Response.Redirect(Globals.GetSiteUrls().MusicBox(UserConfig.Account));
 			}
 		}
@@ -392,6 +393,7 @@ namespace Spaces.Controls
 			workDir = string.Format("{0}{1}", workDir, CurrentDisk.CurrentFolder.Directory.Replace("/", "\\"));
 			if (!workDir.EndsWith("\\"))
 				workDir = workDir + "\\";
+			workDir = workDir.Replace('\\', '/');
 
 			//上传文档,如果已经存在,那么加上数字
 			int i = 0;
@@ -462,6 +464,7 @@ namespace Spaces.Controls
             {
                 int price = 0;
                 int.TryParse(txtUpFilePrice.Text.Trim(), out price);
+                upFile.Price = price;
             }
 
             Cacher.ClearSpaceSize(UserConfig.Account);

@@ -50,7 +50,7 @@ namespace Spaces.Controls
                 return;
             }
 
-            blogContext.Context.Response.WriteFile(filePath);
+            blogContext.Context.Response.WriteFile(f.FullName);
         }
     }
 }

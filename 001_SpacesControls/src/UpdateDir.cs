@@ -182,8 +182,8 @@ namespace Spaces.Controls
                 {
                     string oldPath = string.Format("{0}\\{1}\\{2}", Config.GetConfig().UploadFilesPath, Account, oldDir.Replace("/", "\\"));
                     string newPath = string.Format("{0}\\{1}\\{2}", Config.GetConfig().UploadFilesPath, Account, CurrentDir.Directory.Replace("/", "\\"));
-                    DirectoryInfo d = new DirectoryInfo(Utils.Replace(oldPath, @"[\\]+", @"\"));
-                    d.MoveTo(Utils.Replace(newPath, @"[\\]+", @"\"));
+                    DirectoryInfo d = new DirectoryInfo(Utils.Replace(oldPath, @"[\\/]+", "/"));
+                    d.MoveTo(Utils.Replace(newPath, @"[\\/]+", "/"));
                 }
                 catch
                 {

@@ -323,7 +323,7 @@ namespace Spaces.Controls
 
 			string filecontent = FileTemplate.CreateText(fileExt);
 			string SavePath = string.Format(@"{0}\{1}\{2}\{3}", Config.GetConfig().UploadFilesPath, this.UserConfig.Account, CurrentDisk.CurrentFolder.Directory.Replace(@"/", @"\"), filename);
-			SavePath = Utils.Replace(SavePath, @"[\\]+", @"\");
+			SavePath = Utils.Replace(SavePath, @"[\\/]+", "/");
 			if (System.IO.File.Exists(SavePath))
 			{
 				return;
@@ -461,7 +461,7 @@ namespace Spaces.Controls
 			}
 
 			string TrueDirectoryPath = System.IO.Path.Combine(Config.GetConfig().UploadFilesPath, this.UserConfig.Account);
-			TrueDirectoryPath = TrueDirectoryPath + "\\" + dir.Directory.Replace("/", "\\");
+			TrueDirectoryPath = (TrueDirectoryPath + "\\" + dir.Directory.Replace("/", "\\")).Replace('\\', '/');
 
 			int i = 0;
 			while (System.IO.Directory.Exists(TrueDirectoryPath))
@@ -470,7 +470,7 @@ namespace Spaces.Controls
 				foldername = foldername + i.ToString();
 				dir.Directory = Utils.Replace(string.Format("{0}/{1}", parentFolder, foldername), "//", "/");
 				TrueDirectoryPath = System.IO.Path.Combine(Config.GetConfig().UploadFilesPath, this.UserConfig.Account);
-				TrueDirectoryPath = TrueDirectoryPath + "\\" + dir.Directory.Replace("/", "\\");
+				TrueDirectoryPath = (TrueDirectoryPath + "\\" + dir.Directory.Replace("/", "\\")).Replace('\\', '/');
 			}
 			System.IO.Directory.CreateDirectory(TrueDirectoryPath);
 
@@ -656,6 +656,7 @@ namespace Spaces.Controls
 
 			userPath = string.Format("{0}{1}", userPath, curDir.Directory.Replace("/", "\\"));
 			if (!userPath.EndsWith(@"\")) userPath += @"\";
+			userPath = userPath.Replace('\\', '/');
 			UploadFile upfile = UploadHelper.GetUploadFile("file1");
 
 			if (upfile == null)
@@ -841,7 +842,7 @@ namespace Spaces.Controls
 				}
 
 				string path = System.IO.Path.Combine(Config.GetConfig().UploadFilesPath, this.UserConfig.Account);
-				path = path + "\\" + disk.CurrentFolder.Directory.Replace("/", "\\");
+				path = (path + "\\" + disk.CurrentFolder.Directory.Replace("/", "\\")).Replace('\\', '/');
 				try
 				{
 					System.IO.Directory.Delete(path);
@@ -860,7 +861,7 @@ namespace Spaces.Controls
 				int fileID = System.Convert.ToInt32(e.CommandArgument);
 				UserFile ufile = Files.GetFile(fileID);
 				string path = System.IO.Path.Combine(Config.GetConfig().UploadFilesPath, this.UserConfig.Account);
-				path = path + ufile.Directory.Replace("/", "\\") + "\\" + ufile.SourceName;
+				path = (path + ufile.Directory.Replace("/", "\\") + "\\" + ufile.SourceName).Replace('\\', '/');
 				try
 				{
 					System.IO.File.Delete(path);

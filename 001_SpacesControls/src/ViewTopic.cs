@@ -455,6 +455,7 @@ namespace Spaces.Controls
                     ischecked = CheckUser(tbName.Text, pw);
                     if (!ischecked)
                         return;
+                    username = tbName.Text.ToLower();
                 }
             }
             WeblogPost parent = entry.Topic;

@@ -357,10 +357,13 @@ namespace Spaces.Data
                 // This one ?TagName parameter serves both the count query and the page query,
                 // because the command object is reused.
                 cmd.Parameters.Add("?TagName", MySqlDbType.VarChar).Value = p.TagName;
+                // A blog's tag page (BlogID above 0) counts and lists only that blog's posts.
+                cmd.Parameters.Add("?BlogID", MySqlDbType.Int32).Value = p.BlogID;
+                string blogFilter = p.BlogID > 0 ? " and pt.entityID in (SELECT b.`ID` FROM `blog_content` b WHERE b.`BlogID`=?BlogID)" : "";
                 // The total counts tag-to-post link rows for this tag with TagType 1. It uses the
                 // same join as the page query below, so the total and the pages draw from the same
                 // set.
-                cmd.CommandText = "SELECT count(pt.entityID) FROM \r\n `tbl_tags` tag join `tbl_entitytotag` pt \r\n on tag.TagID=pt.TagID and tag.TagName=?TagName and pt.TagType=1;";
+                cmd.CommandText = "SELECT count(pt.entityID) FROM \r\n `tbl_tags` tag join `tbl_entitytotag` pt \r\n on tag.TagID=pt.TagID and tag.TagName=?TagName and pt.TagType=1" + blogFilter + ";";
              
 
                 // TotalRecords is assigned before the page is read. The out parameter therefore
@@ -371,7 +374,7 @@ namespace Spaces.Data
                 // Offset is PageSize * (PageIndex - 1), so PageIndex counts from 1: PageSize 10
                 // with PageIndex 3 gives "limit 20,10". Both values are ints, so only numbers are
                 // formatted into the SQL text, and the tag name stays a parameter.
-                cmd.CommandText = string.Format("select DISTINCT c.*,bc.Account from `blog_content` c\r\ninner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)\r\n where c.`ID` in(\r\n SELECT pt.entityID FROM \r\n `tbl_tags` tag join `tbl_entitytotag` pt \r\n on tag.TagID=pt.TagID and tag.TagName=?TagName and pt.TagType=1)  \r\n\r\n order by `ID` desc limit {0},{1};", p.PageSize * (p.PageIndex - 1), p.PageSize);
+                cmd.CommandText = string.Format("select DISTINCT c.*,bc.Account from `blog_content` c\r\ninner JOIN `blog_config` bc on (bc.BLogID=c.BlogID)\r\n where c.`ID` in(\r\n SELECT pt.entityID FROM \r\n `tbl_tags` tag join `tbl_entitytotag` pt \r\n on tag.TagID=pt.TagID and tag.TagName=?TagName and pt.TagType=1" + blogFilter + ")  \r\n\r\n order by `ID` desc limit {0},{1};", p.PageSize * (p.PageIndex - 1), p.PageSize);
 
                 using (MySqlDataReader reader = cmd.ExecuteReader())
                 {

@@ -35,6 +35,17 @@ namespace Spaces.Data
                         post.Topic = DataHelp.LoadWeblogPost(reader);
                     }
                 }
+                cmd.CommandText = "SELECT `Rank`,count(*) as NumOfPeople FROM `tbl_rank` where `EntityID`=?EntityID and `Type`=?Type group by `Rank` order by `Rank`";
+                cmd.Parameters.Add("?EntityID", MySqlDbType.Int32).Value = p.ParentID;
+                cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)TagType.BlogTopic;
+                using (MySqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        post.Ranks.Add(new RankInfo(Convert.ToInt32(reader["Rank"]), Convert.ToInt32(reader["NumOfPeople"])));
+                    }
+                }
+                cmd.Parameters.Clear();
                 if (p.PageIndex == 1)
                 {
                     cmd.CommandText = string.Format(

@@ -120,7 +120,7 @@ namespace Spaces.Data
         /// </summary>
         public void Bbs_AddReply(PostItem p)
         {
-            string sql = @"INSERT INTO `bbs_replies` (`TopicID`,`Account`,`Subject`,`Content`,`ReplyDate`) VALUES (?TopicID,?Account,?Subject,?Content,?ReplyDate);
+            string sql = @"INSERT INTO `bbs_replies` (`ID`,`TopicID`,`Account`,`Subject`,`Content`,`ReplyDate`) VALUES (NEXTVAL(bbs_post_seq),?TopicID,?Account,?Subject,?Content,?ReplyDate);
 UPDATE `bbs_topics` SET `ReplyCount`=`ReplyCount`+1,`LastReplyAccount`=?Account,`LastReplyDate`=?ReplyDate WHERE `ID`=?TopicID;
 UPDATE `bbs_forums` f inner join `bbs_topics` t on (t.ForumID=f.ID) SET f.`NumPosts`=f.`NumPosts`+1,f.`LastPosted`=?ReplyDate,
  f.`LastAccount`=?Account,f.`LastNickName`=(SELECT u.`NickName` FROM `users` u where u.Account=?Account),f.`LastTopicID`=t.ID WHERE t.`ID`=?TopicID;
@@ -142,10 +142,11 @@ INSERT INTO `bbs_userconfig` (`Account`,`NumReply`) VALUES (?Account,1) ON DUPLI
         /// </summary>
         public int Bbs_CreateTopic(Topic t)
         {
-            string sql = @"INSERT INTO `bbs_topics` (`ForumID`,`Account`,`Subject`,`Content`,`Summary`,`Tags`,`Type`,`Status`,`PersonalForumID`,
- `LastReplyAccount`,`LastReplyDate`,`PublishDate`) VALUES (?ForumID,?Account,?Subject,?Content,?Summary,?Tags,?Type,?Status,?PersonalForumID,
+            // Topics and replies share one sequence of IDs, so that a post ID names one post (the quote links).
+            string sql = @"INSERT INTO `bbs_topics` (`ID`,`ForumID`,`Account`,`Subject`,`Content`,`Summary`,`Tags`,`Type`,`Status`,`PersonalForumID`,
+ `LastReplyAccount`,`LastReplyDate`,`PublishDate`) VALUES (NEXTVAL(bbs_post_seq),?ForumID,?Account,?Subject,?Content,?Summary,?Tags,?Type,?Status,?PersonalForumID,
  ?Account,?PublishDate,?PublishDate);
-SELECT LAST_INSERT_ID();";
+SELECT LASTVAL(bbs_post_seq);";
             using (MySqlConnection cnn = this.GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand(sql, cnn);

@@ -146,6 +146,11 @@ namespace Spaces.Data
                         {
                             query1.AppendFormat(" and d.`CategoryID`={0} ", query.CategoryID);
                         }
+                        if (!string.IsNullOrEmpty(query.KeyWord))
+                        {
+                            query1.Append(" and c.`Title` like ?KeyWord ");
+                            cmd.Parameters.Add("?KeyWord", MySqlDbType.VarChar).Value = "%" + query.KeyWord + "%";
+                        }
                         switch (query.BlogThreadSortBy)
                         {
                             case BlogThreadSortBy.MostRecent:
@@ -1041,7 +1046,8 @@ SELECT LAST_INSERT_ID();";
         public List<Club.ClubMember> Club_SearchMembers(Club.ClubMemberQuery query)
         {
             StringBuilder where = new StringBuilder(" where m.`ClubID`=?ClubID ");
-            if (query.MemberType != Club.ClubMemberType.All)
+            // ClubMembersPart's "newest members" (type 9999) is no member type: no filter either.
+            if (query.MemberType != Club.ClubMemberType.All && Enum.IsDefined(typeof(Club.ClubMemberType), query.MemberType))
                 where.AppendFormat(" and m.`MemberType`={0} ", (int)query.MemberType);
             if (!string.IsNullOrEmpty(query.KeyWord))
                 where.Append(" and (m.`Account` like CONCAT('%',?Account,'%') or u.`NickName` like CONCAT('%',?Account,'%')) ");

@@ -104,7 +104,7 @@ namespace Spaces
         /// <param name="ud"></param>
         private static void createFolder(UserDirectory ud)
         {
-            string path = string.Format("{0}\\{1}\\{2}", Config.GetConfig().UploadFilesPath, ud.Account, ud.Directory.Replace("/", "\\"));
+            string path = string.Format("{0}\\{1}\\{2}", Config.GetConfig().UploadFilesPath, ud.Account, ud.Directory.Replace("/", "\\")).Replace('\\', '/');
             // Directory.CreateDirectory makes any missing parent folders and does nothing if the
             // folder already exists.
             Directory.CreateDirectory(path);

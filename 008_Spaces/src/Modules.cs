@@ -85,7 +85,7 @@ namespace Spaces
 
             // The cache is cleared before the file is written, so the next read reloads from disk
             // even if the save below fails.
-            IFCache.Remove(IFCache.KeyWords.ModulesKey);
+            IFCache.RemoveByPrefix(IFCache.KeyWords.ModulesKey);
 
             string file = "/" + moduleXmlFile;
             string path = HttpContext.Current.Server.MapPath(Globals.SystemFilePath + file);
@@ -146,7 +146,7 @@ namespace Spaces
 
             // Here the cache is cleared after saving, the reverse of the order used in delete and
             // remove.
-            IFCache.Remove(IFCache.KeyWords.ModulesKey);
+            IFCache.RemoveByPrefix(IFCache.KeyWords.ModulesKey);
 
         }
 
@@ -161,7 +161,7 @@ namespace Spaces
             if (GetModule(m.Name) == null) return;
 
             //移除Cache
-            IFCache.Remove(IFCache.KeyWords.ModulesKey);
+            IFCache.RemoveByPrefix(IFCache.KeyWords.ModulesKey);
 
             string file = "/" + moduleXmlFile;
             string path = HttpContext.Current.Server.MapPath(Globals.SystemFilePath + file);
@@ -288,6 +288,7 @@ namespace Spaces
             node.AppendChild(module);
 
             xmlDoc.Save(path);
+            IFCache.RemoveByPrefix(IFCache.KeyWords.ModulesKey);
 
             moduleList.Add(m);
 

@@ -18,9 +18,18 @@ namespace Spaces
 	{
 		#region IHttpModule 成员
 
+		// runs the jobs of the site (CacheJob: drops the expired entries of the post cache) every
+		// five minutes, one timer for all the application instances
+		private static System.Threading.Timer jobTimer;
+
 		public void Init(HttpApplication application)
 		{
 			application.BeginRequest += new EventHandler(application_BeginRequest);
+			lock (typeof(SpacesHttpModule))
+			{
+				if (jobTimer == null)
+					jobTimer = new System.Threading.Timer(delegate { new CacheJob().Execute(); }, null, 300000, 300000);
+			}
 		}
 
 		private void  application_EndRequest(object sender, EventArgs e)

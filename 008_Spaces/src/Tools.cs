@@ -38,7 +38,7 @@ namespace Spaces
 			string root = Config.GetConfig().UploadFilesPath;
 			string path = Path.Combine(root, account);
 			path += dir.Replace("/", "\\");
-			path = Path.Combine(path, fileName);
+			path = Path.Combine(path, fileName).Replace('\\', '/');
 			return EnsureUnderRoot(root, path);
 		}
 
@@ -137,14 +137,14 @@ namespace Spaces
 			string path = Path.Combine(Config.GetConfig().UploadFilesPath, account);
 			path += uf.Directory.Replace("/", "\\").Replace("..", "");
 			path = Path.Combine(path, uf.SourceName);
-			return path;
+			return path.Replace('\\', '/');
 		}
 
 		public static string GetFileDirectory(string account, UserFile uf)
 		{
 			string path = Path.Combine(Config.GetConfig().UploadFilesPath, account);
 			path += uf.Directory.Replace("/", "\\").Replace("..", "");
-			return path;
+			return path.Replace('\\', '/');
 		}
 
 		public static HttpWebResponse GetResponse(string url)

@@ -93,6 +93,17 @@ namespace Wellalix.WebUI
                 handler(this, e);
         }
 
+        /// <summary>
+        /// URL paging: on a first request (no postback) the page comes from the URL, and the
+        /// pager raises PageChanged for it, as a postback page change does.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (!Page.IsPostBack && (Pattern.Length > 0 || HttpContext.Current.Request.QueryString["page"] != null))
+                OnPageChanged(EventArgs.Empty);
+        }
+
         void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
         {
             int index;

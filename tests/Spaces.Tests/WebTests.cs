@@ -200,7 +200,7 @@ namespace Spaces.Tests
 
             public Reply Get(string path)
             {
-                return Send(path, null);
+                return Send(path, null, null);
             }
 
             /// <summary>
@@ -209,16 +209,52 @@ namespace Spaces.Tests
             /// </summary>
             public Reply PostForm(string path, Dictionary<string, string> values)
             {
+                return PostForm(path, values, null, null);
+            }
+
+            /// <summary>
+            /// As PostForm; with a file (fileName, not null) the form goes as multipart/form-data, the file in
+            /// field "file1" (the upload field UploadHelper reads). A given value replaces a hidden field of its name.
+            /// </summary>
+            public Reply PostForm(string path, Dictionary<string, string> values, string fileName, byte[] file)
+            {
                 string html = Get(path).Body;
-                StringBuilder form = new StringBuilder();
+                Dictionary<string, string> fields = new Dictionary<string, string>();
                 foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                    Add(form, m.Groups[1].Value, HttpUtility.HtmlDecode(m.Groups[2].Value));
+                    fields[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
                 foreach (KeyValuePair<string, string> v in values)
                 {
                     Match name = Regex.Match(html, "name=\"((?:[^\"]*\\$)?" + v.Key + ")\"");
-                    Add(form, name.Success ? name.Groups[1].Value : v.Key, v.Value);
+                    fields[name.Success ? name.Groups[1].Value : v.Key] = v.Value;
                 }
-                return Send(path, form.ToString());
+                if (fileName == null)
+                {
+                    StringBuilder form = new StringBuilder();
+                    foreach (KeyValuePair<string, string> f in fields)
+                        Add(form, f.Key, f.Value);
+                    return Send(path, Encoding.UTF8.GetBytes(form.ToString()), "application/x-www-form-urlencoded");
+                }
+                string boundary = Guid.NewGuid().ToString("N");
+                MemoryStream body = new MemoryStream();
+                foreach (KeyValuePair<string, string> f in fields)
+                    Write(body, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
+                Write(body, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"file1\"; filename=\"" + fileName
+                    + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+                body.Write(file, 0, file.Length);
+                Write(body, "\r\n--" + boundary + "--\r\n");
+                return Send(path, body.ToArray(), "multipart/form-data; boundary=" + boundary);
+            }
+
+            private static void Write(Stream s, string text)
+            {
+                byte[] data = Encoding.UTF8.GetBytes(text);
+                s.Write(data, 0, data.Length);
+            }
+
+            /// <summary>Posts the given urlencoded form as it is (no page state).</summary>
+            public Reply Post(string path, string form)
+            {
+                return Send(path, Encoding.UTF8.GetBytes(form), "application/x-www-form-urlencoded");
             }
 
             private static void Add(StringBuilder form, string name, string value)
@@ -227,7 +263,7 @@ namespace Spaces.Tests
                 form.Append(HttpUtility.UrlEncode(name)).Append('=').Append(HttpUtility.UrlEncode(value));
             }
 
-            private Reply Send(string path, string form)
+            private Reply Send(string path, byte[] form, string contentType)
             {
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(Site, path));
                 req.CookieContainer = cookies;
@@ -236,9 +272,8 @@ namespace Spaces.Tests
                 if (form != null)
                 {
                     req.Method = "POST";
-                    req.ContentType = "application/x-www-form-urlencoded";
-                    byte[] data = Encoding.UTF8.GetBytes(form);
-                    using (Stream s = req.GetRequestStream()) s.Write(data, 0, data.Length);
+                    req.ContentType = contentType;
+                    using (Stream s = req.GetRequestStream()) s.Write(form, 0, form.Length);
                 }
                 HttpWebResponse resp;
                 try

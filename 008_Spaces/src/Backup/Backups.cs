@@ -30,7 +30,7 @@ namespace Spaces.Backup
             WriteStartElement("body");
             // Declares the XHTML namespace on body only, so just its contents are read as XHTML.
             WriteAttributeString("xmlns", "http://www.w3.org/1999/xhtml");
-            WriteRaw(SpacesContext.Current.Context.Server.HtmlEncode(entry.Title));
+            WriteRaw(SpacesContext.Current.Context.Server.HtmlEncode(entry.Text));
             WriteEndElement();
 
             // When comments are not allowed, the entry gets no comments element at all, not even

@@ -129,7 +129,7 @@ namespace Spaces.Syndication
         protected void GetChannel(out string title, out string link, out string description)
         {
             SpacesContext context = SpacesContext.Current;
-            UserConfig uc = context.UserConfig;
+            UserConfig uc = context.Account.Length > 0 ? context.UserConfig : null;
             if (uc != null)
             {
                 title = uc.Title;

@@ -45,6 +45,8 @@ namespace Spaces.Syndication
            int cid = SpacesContext.Current.CategoryID;
            // First page of twenty blog posts.
            BlogThreadQuery query = new BlogThreadQuery(bid, cid, 1, 20, PostType.BlogPost);
+           // The account names the cached post list, which Blogs.ClearWeblogCache drops on a new post.
+           query.Account = SpacesContext.Current.Account;
            WeblogAtomWriter writer = new WeblogAtomWriter(Blogs.GetWeblogPosts(query));
            // The writer is closed even if building the Xml fails.
            try

@@ -14,3 +14,7 @@ function setHome() {
 function dialog() { }
 dialog.prototype.init = function () { };
 dialog.prototype.event = function (msg) { alert(msg); };
+// SendMessage links: the message form in a pop-up window
+function openWindow(url, width, height, title) {
+    window.open(url, '_blank', 'width=' + width + ',height=' + height + ',resizable=yes,scrollbars=yes');
+}

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<Spaces:DorsaniaVersion ID="myblogVersion" runat="server" />

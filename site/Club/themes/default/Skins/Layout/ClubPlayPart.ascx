@@ -1,0 +1,3 @@
+<%@ Control Language="C#" %>
+<%-- Module clubplay (ClubPlayPart): the club's activities. --%>
+<Spaces:ClubPlays runat="server" />

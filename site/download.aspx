@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="Spaces.Controls.Download" EnableViewState="false" %><%-- A file shared by extraction key (Download.aspx?key=, the address FileKey gives): the Download class writes the file. --%>

@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using MySql.Data.MySqlClient;
+using Xunit;
+using Browser = Spaces.Tests.WebTests.Browser;
+using Reply = Spaces.Tests.WebTests.Reply;
+
+namespace Spaces.Tests
+{
+    /// <summary>
+    /// The personal space over HTTP: the space home and its modules, the owner's layout, style and saved layouts,
+    /// visitors and the counter, friends, RSS and HTML modules, private messages. Friends and RSS/HTML lists have
+    /// no page of their own yet, so those rows are put into the site's database directly.
+    /// </summary>
+    [Collection("site")]
+    public class SpaceTests
+    {
+        private static readonly string Run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
+        private static int count;
+
+        /// <summary>A new account, registered and signed in.</summary>
+        private static Browser NewUser(string prefix, out string account)
+        {
+            account = prefix + Run + Interlocked.Increment(ref count);
+            Browser b = new Browser();
+            Assert.Equal(302, WebTests.Accounts.Register(b, account, WebTests.Accounts.Password).Status);
+            return b;
+        }
+
+        private static Reply Post(Browser b, string path, Dictionary<string, string> fields)
+        {
+            // a plain form post (no page state), as the layout editor's and TweakUI's scripts send it
+            return b.Post(path, Form(fields));
+        }
+
+        private static string Form(Dictionary<string, string> fields)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (KeyValuePair<string, string> f in fields)
+                sb.Append(sb.Length > 0 ? "&" : "").Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value));
+            return sb.ToString();
+        }
+
+        private static void Sql(string sql, params object[] args)
+        {
+            string cs = (Environment.GetEnvironmentVariable("SPACES_TEST_CS") ?? "").Replace("_test;", "_web;");
+            using (MySqlConnection conn = new MySqlConnection(cs))
+            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
+            {
+                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("?p" + i, args[i]);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        private static object Scalar(string sql, params object[] args)
+        {
+            string cs = (Environment.GetEnvironmentVariable("SPACES_TEST_CS") ?? "").Replace("_test;", "_web;");
+            using (MySqlConnection conn = new MySqlConnection(cs))
+            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
+            {
+                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("?p" + i, args[i]);
+                conn.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        private static string SaveLayout(Browser b, string layout, params string[][] rows)
+        {
+            StringBuilder xml = new StringBuilder("<L><Rs>");
+            foreach (string[] row in rows)
+            {
+                xml.Append("<R><Ps>");
+                foreach (string p in row) xml.Append("<P T=\"").Append(SecurityEscape(p)).Append("\"/>");
+                xml.Append("</Ps></R>");
+            }
+            xml.Append("</Rs></L>");
+            Reply r = Post(b, "dllayoutsettings.aspx", new Dictionary<string, string> {
+                { "homePageLayout", xml.ToString() }, { "rLayout", layout }, { "rColor", "default" } });
+            return r.Status + " " + r.Location;
+        }
+
+        private static string SecurityEscape(string s)
+        {
+            return System.Security.SecurityElement.Escape(s);
+        }
+
+        /// <summary>The headings of the modules in column n of the space home.</summary>
+        private static string Column(string body, int n)
+        {
+            Match m = Regex.Match(body, "id=\"ctl00_TH" + n + "\"[^>]*>(.*?)(?=<div id=\"ctl00_TH" + (n + 1) + "\"|<img src=\"/webcount)", RegexOptions.Singleline);
+            StringBuilder sb = new StringBuilder();
+            foreach (Match h in Regex.Matches(m.Groups[1].Value, "<h3>([^<]*)<"))
+                sb.Append(sb.Length > 0 ? "," : "").Append(h.Groups[1].Value);
+            return sb.ToString();
+        }
+
+        [Fact]
+        public void SpaceHomeShowsTheDefaultLayoutModules()
+        {
+            string a;
+            NewUser("sa", out a);
+            Reply home = new Browser().Get(a + "/default.aspx");
+            Assert.Equal(200, home.Status);
+            // the rows of Themes.config's default theme, in order
+            Assert.Equal("个人资料,日志分类,最新评论,标签,友情链接,最近访客", Column(home.Body, 1));
+            Assert.Equal("博客,相册,音乐盒,好友", Column(home.Body, 2));
+            Assert.Contains("欢迎来到我的空间", home.Body);
+            Assert.Contains("href=\"/" + a + "/friends.aspx\"", home.Body);
+            Assert.Contains("/Photoxml.aspx?Account=" + a + "&classID=", home.Body);
+            Assert.Contains("/webcount.aspx?Account=" + a + "&amp;Page=", home.Body);
+            Assert.DoesNotContain("修改布局", home.Body);
+            Assert.DoesNotContain("layoutEditor", new Browser().Get(a + "/default.aspx?owner=1").Body);
+
+            // an unknown account goes to the system message (ConfigFileError)
+            Assert.Equal("/message.aspx?messageID=8", new Browser().Get("no" + a + "/default.aspx").Location);
+            Assert.Equal("/message.aspx?messageID=8", new Browser().Get("no" + a + "/friends.aspx").Location);
+        }
+
+        [Fact]
+        public void OwnerEditsTheLayoutOthersCannot()
+        {
+            string a, b;
+            Browser owner = NewUser("sb", out a);
+            Browser other = NewUser("sc", out b);
+            Reply home = owner.Get(a + "/default.aspx");
+            Assert.Contains("href=\"/" + a + "/default.aspx?owner=1\"", home.Body);
+            Reply edit = owner.Get(a + "/default.aspx?owner=1");
+            Assert.Contains("layoutEditor", edit.Body);
+            Assert.Contains("data-part=\"visitor\"", edit.Body);
+            Assert.Contains("<option selected=\"selected\" value=\"classictwocol\">", edit.Body);
+            Assert.DoesNotContain("layoutEditor", other.Get(a + "/default.aspx?owner=1").Body);
+            Assert.DoesNotContain("修改布局", other.Get(a + "/default.aspx").Body);
+
+            // a saved layout: its rows in the columns; twealui and adpart are never stored
+            Assert.Equal("302 /" + a + "/default.aspx", SaveLayout(owner, "classicthreecol",
+                new[] { "profile", "twealui" }, new[] { "blog", "visitor" }, new[] { "friends", "adpart" }));
+            Reply saved = new Browser().Get(a + "/default.aspx");
+            Assert.Equal("个人资料", Column(saved.Body, 1));
+            Assert.Equal("博客,最近访客", Column(saved.Body, 2));
+            Assert.Equal("好友", Column(saved.Body, 3));
+            Assert.DoesNotContain("自定义样式", saved.Body);
+            Assert.Contains("<option selected=\"selected\" value=\"classicthreecol\">", owner.Get(a + "/default.aspx?owner=1").Body);
+
+            // only a signed-in user saves, and only the own layout
+            Reply anon = Post(new Browser(), "dllayoutsettings.aspx", new Dictionary<string, string> { { "rLayout", "onecol" } });
+            Assert.Equal(200, anon.Status);
+            Assert.Contains("登录", anon.Body);
+            SaveLayout(other, "onecol", new[] { "blog" });
+            Assert.Equal("博客,最近访客", Column(new Browser().Get(a + "/default.aspx").Body, 2));
+        }
+
+        [Fact]
+        public void TweakUIStyleIsSavedAndKeptWithTheLayout()
+        {
+            string a;
+            Browser owner = NewUser("sd", out a);
+            Assert.DoesNotContain("tweakStyle", owner.Get(a + "/default.aspx?owner=1").Body);
+            Assert.Contains("tweakStyle", owner.Get(a + "/default.aspx?owner=2").Body);
+
+            Reply saved = Post(owner, "style.aspx", new Dictionary<string, string> { { "style", ".box h3 { color: red; } </style><b>" } });
+            Assert.Equal(302, saved.Status);
+            Assert.Equal("/" + a + "/default.aspx?owner=2", saved.Location);
+            string home = new Browser().Get(a + "/default.aspx").Body;
+            Assert.Contains("<style><!--\n.box h3 { color: red; } <\\/style><b>\n--></style>", home);
+            Assert.Contains("color: red; } &lt;/style&gt;&lt;b&gt;</textarea>", owner.Get(a + "/default.aspx?owner=2").Body);
+
+            // the layout editor keeps the style
+            SaveLayout(owner, "onecol", new[] { "blog" });
+            Assert.Contains(".box h3 { color: red; }", new Browser().Get(a + "/default.aspx").Body);
+
+            Reply anon = Post(new Browser(), "style.aspx", new Dictionary<string, string> { { "style", "x" } });
+            Assert.Equal(302, anon.Status);
+            Assert.Contains("login.aspx", anon.Location);
+        }
+
+        [Fact]
+        public void SavedLayoutsAreAddedAppliedAndDeleted()
+        {
+            string a;
+            Browser owner = NewUser("se", out a);
+            string edit = a + "/default.aspx?owner=1";
+            SaveLayout(owner, "onecol", new[] { "blog", "friends" });
+            Reply added = owner.PostForm(edit, new Dictionary<string, string> { { "tbFavName", "Mine" }, { "btnAddFav", "x" } });
+            Assert.Equal(200, added.Status);
+            Assert.Contains("Mine (default,", added.Body);
+
+            SaveLayout(owner, "classictwocol", new[] { "profile" }, new[] { "blog" });
+            Assert.Equal("个人资料", Column(new Browser().Get(a + "/default.aspx").Body, 1));
+            string apply = Regex.Match(added.Body, "__doPostBack\\(&#39;([^&]*lbtnApply)&#39;").Groups[1].Value;
+            Reply applied = owner.PostForm(edit, new Dictionary<string, string> { { "__EVENTTARGET", apply } });
+            Assert.Equal(302, applied.Status);
+            Assert.Equal("博客,好友", Column(new Browser().Get(a + "/default.aspx").Body, 1));
+
+            string page = owner.Get(edit).Body;
+            string del = Regex.Match(page, "__doPostBack\\(&#39;([^&]*lbtnDelete)&#39;").Groups[1].Value;
+            Reply deleted = owner.PostForm(edit, new Dictionary<string, string> { { "__EVENTTARGET", del } });
+            Assert.DoesNotContain("Mine (default,", deleted.Body);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM fav_layout WHERE Account = ?p0", a)));
+        }
+
+        [Fact]
+        public void VisitorsAreListedAndVisitsCounted()
+        {
+            string a, b;
+            Browser owner = NewUser("sf", out a);
+            Browser visitor = NewUser("sg", out b);
+            owner.Get(b + "/default.aspx");       // b's list is read here, before a's visit is stored
+            visitor.Get(a + "/default.aspx");
+            owner.Get(a + "/default.aspx");       // the owner's own visits are not listed
+            string list = Regex.Match(new Browser().Get(a + "/default.aspx").Body, "最近访客</h3>(.*?)</ul>", RegexOptions.Singleline).Groups[1].Value;
+            Assert.Contains("href=\"/" + b + "/default.aspx\">N" + b + "</a>", list);
+            Assert.DoesNotContain("N" + a + "<", list);
+
+            // the counter: one row a day per visitor, kept in a cookie, its page views counted
+            string cookie = Count(a, "/p1", null);
+            Assert.StartsWith("I_favourite_sta_Cookies" + a + "=SiteLogID=", cookie);
+            Assert.Null(Count(a, "/p2", cookie.Split(';')[0]));
+            Count(a, "/p3", null);
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM tbl_sitelog WHERE Account = ?p0", a)));
+            Assert.Equal("/p2", Scalar("SELECT Page FROM tbl_sitelog WHERE Account = ?p0 AND PageViews = 2", a));
+        }
+
+        /// <summary>
+        /// One hit of webcount.aspx with the given Cookie header; returns the counter's Set-Cookie. (Mono writes the
+        /// empty cookie domain as "domain=", which browsers ignore but .NET's CookieContainer refuses.)
+        /// </summary>
+        private static string Count(string account, string page, string cookie)
+        {
+            Uri site = new Uri(Environment.GetEnvironmentVariable("SPACES_TEST_URL") ?? "http://127.0.0.1:8081/");
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(site, "webcount.aspx?Account=" + account + "&Page=" + HttpUtility.UrlEncode(page) + "&ref="));
+            if (cookie != null) req.Headers[HttpRequestHeader.Cookie] = cookie;
+            using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+            {
+                Assert.Equal(HttpStatusCode.OK, resp.StatusCode);
+                return resp.Headers[HttpResponseHeader.SetCookie];
+            }
+        }
+
+        [Fact]
+        public void FriendsAreShownOnTheHomeAndTheFriendList()
+        {
+            string a, f, x;
+            Browser owner = NewUser("sh", out a);
+            NewUser("si", out f);
+            NewUser("sj", out x);
+            Sql("INSERT INTO tbl_friends (Account, FAccount, FriendType) VALUES (?p0, ?p1, 1), (?p0, ?p2, 3)", a, f, x);
+
+            string list = new Browser().Get(a + "/friends.aspx").Body;
+            Assert.Contains(">N" + f + "</a>", list);
+            Assert.DoesNotContain("N" + x, list);
+            // guests get a login link to send a message, signed-in users the pop-up
+            Assert.Contains("/login.aspx?backUrl=", list);
+            Assert.Contains("openWindow(&#39;/system/SendMessage.aspx?ToUser=" + f + "&#39;", owner.Get(a + "/friends.aspx").Body);
+            Assert.Contains("还没有好友", new Browser().Get(f + "/friends.aspx").Body);
+
+            string home = new Browser().Get(a + "/default.aspx").Body;
+            Assert.Contains(">N" + f + "</a>", home);
+        }
+
+        [Fact]
+        public void PrivateMessageIsSentToAnExistingAccountBySignedInUsers()
+        {
+            string a, b;
+            NewUser("sk", out a);
+            Browser sender = NewUser("sl", out b);
+            Reply anon = new Browser().Get("system/SendMessage.aspx?ToUser=" + a);
+            Assert.Equal(302, anon.Status);
+            Assert.Contains("login.aspx", anon.Location);
+            Assert.Contains("用户不存在", sender.Get("system/SendMessage.aspx?ToUser=nobody" + a).Body);
+
+            string page = "system/SendMessage.aspx?ToUser=" + a;
+            Assert.Contains("N" + a + " (" + a + ")", sender.Get(page).Body);
+            Reply empty = sender.PostForm(page, new Dictionary<string, string> { { "tbSubject", "Hi" }, { "tbBody", " " }, { "btnSend", "x" } });
+            Assert.Contains("请填写标题和内容", empty.Body);
+            Reply sent = sender.PostForm(page, new Dictionary<string, string> { { "tbSubject", "Hi" }, { "tbBody", "Hello there" }, { "btnSend", "x" } });
+            Assert.Contains("消息已发送", sent.Body);
+            Assert.Equal("Hi|Hello there|2", Scalar("SELECT CONCAT(Subject, '|', Body, '|', MessageType) FROM tbl_messages WHERE Account = ?p0 AND FromAccount = ?p1", a, b));
+        }
+
+        [Fact]
+        public void RssAndHtmlModulesShowTheirListsThroughTheProxy()
+        {
+            string a;
+            Browser owner = NewUser("sm", out a);
+            int port;
+            HttpListener feed = FeedServer(out port);
+            try
+            {
+                string url = "http://127.0.0.1:" + port + "/feed.xml";
+                Sql("INSERT INTO user_list (Account, ListType, Title, Parameter, SourceUrl, Description) VALUES (?p0, 1, 'News', '2', ?p1, ''), (?p0, 3, 'Note', '', '', '<b>hello html</b>')", a, url);
+                string rss = Convert.ToString(Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'News'", a));
+                string html = Convert.ToString(Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'Note'", a));
+
+                // the lists are offered in the layout editor, then shown once placed
+                string edit = owner.Get(a + "/default.aspx?owner=1").Body;
+                Assert.Contains("data-part=\"rsspart:" + rss + "\"", edit);
+                Assert.Contains("data-part=\"htmlpart:" + html + "\"", edit);
+                SaveLayout(owner, "classictwocol", new[] { "rsspart:" + rss }, new[] { "htmlpart:" + html });
+                string home = new Browser().Get(a + "/default.aspx").Body;
+                Assert.Equal("News", Column(home, 1));
+                Assert.Contains("'/RssProxy.aspx?url=" + HttpUtility.UrlEncode(url) + "&n=2'", home);
+                Assert.Contains("<b>hello html</b>", home);
+
+                Reply proxied = new Browser().Get("RssProxy.aspx?url=" + HttpUtility.UrlEncode(url) + "&n=2");
+                Assert.Equal(200, proxied.Status);
+                Assert.Equal(2, Regex.Matches(proxied.Body, "<item>").Count);
+                Assert.Contains("<title>one</title>", proxied.Body);
+                Assert.Equal(3, Regex.Matches(new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(url)).Body, "<item>").Count);
+                Assert.Equal(502, new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode("http://127.0.0.1:" + port + "/bad")).Status);
+                Assert.Equal(404, new Browser().Get("rssproxy.aspx").Status);
+            }
+            finally
+            {
+                feed.Close();
+            }
+        }
+
+        /// <summary>A local feed: /feed.xml is RSS with three items, anything else is not XML.</summary>
+        private static HttpListener FeedServer(out int port)
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            HttpListener l = new HttpListener();
+            l.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            l.Start();
+            new Thread(delegate()
+            {
+                while (l.IsListening)
+                {
+                    HttpListenerContext c;
+                    try { c = l.GetContext(); } catch (Exception) { return; }
+                    string body = c.Request.Url.AbsolutePath == "/feed.xml"
+                        ? "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>t</title><item><title>one</title><link>http://x/1</link></item><item><title>two</title><link>http://x/2</link></item><item><title>three</title><link>http://x/3</link></item></channel></rss>"
+                        : "<html>not a feed";
+                    byte[] data = Encoding.UTF8.GetBytes(body);
+                    c.Response.ContentType = "text/xml; charset=utf-8";
+                    c.Response.OutputStream.Write(data, 0, data.Length);
+                    c.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return l;
+        }
+    }
+}
