@@ -22,7 +22,11 @@ RUN="$ROOT/.run/test-$NAME"; mkdir -p "$RUN"
 TESTSITE="$ROOT/.run/testsite-$NAME"
 rm -rf "$TESTSITE"; mkdir -p "$TESTSITE/data"
 for f in "$ROOT"/site/*; do
-    case "$(basename "$f")" in web.config|data) ;; *) ln -sfn "$f" "$TESTSITE/$(basename "$f")";; esac
+    case "$(basename "$f")" in
+        web.config|data) ;;
+        SystemFiles) cp -r "$f" "$TESTSITE/";;   # the admin pages write modules.config
+        *) ln -sfn "$f" "$TESTSITE/$(basename "$f")";;
+    esac
 done
 sed -e "s|database=spaces;|database=${NAME}_web;|" -e "s|\"site/data/|\".run/testsite-$NAME/data/|g" \
     -e "s|cacheFactor=\"[0-9]*\"|cacheFactor=\"1\"|" \
@@ -35,5 +39,5 @@ web_start "$TESTSITE"
 
 export SPACES_TEST_CS="server=127.0.0.1;port=$DB_PORT;user id=root;password=;database=${NAME}_test;charset=utf8mb4;"
 export SPACES_TEST_URL="http://127.0.0.1:$WEB_PORT/"
-export SPACES_SITE="$ROOT/site"
+export SPACES_SITE="$ROOT/site" SPACES_TEST_SITE="$TESTSITE"
 dotnet test "$ROOT/tests/Spaces.Tests/Spaces.Tests.csproj" --no-build -nologo -v q "$@"

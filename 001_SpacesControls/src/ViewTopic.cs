@@ -55,7 +55,6 @@ namespace Spaces.Controls
             {
                 CommentPager.PageChanged += new EventHandler(CommentPager_PageChanged);
                 CommentPager.PageSize = UserConfig.ShowCommentCount;
-                if (CommentPager.CurrentPageIndex <= 1)
                 {
                     PagedFeedBack pb = new PagedFeedBack(blogContext.PostID, CommentPager.CurrentPageIndex, CommentPager.PageSize);
                     int recordCount;

@@ -27,6 +27,8 @@
         <li><a href="links.aspx">链接</a></li>
         <li><a href="friends.aspx">好友</a></li>
         <li><a href="messages.aspx">短消息</a></li>
+        <li><a href="albums.aspx">相册管理</a></li>
+        <li><a href="club_main.aspx">我的圈子</a></li>
         <li><asp:HyperLink ID="lnkManage" runat="server" Text="系统管理" /></li>
     </ul>
 </asp:Content>

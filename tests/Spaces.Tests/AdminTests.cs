@@ -39,7 +39,7 @@ namespace Spaces.Tests
 
             WebTests.Reply panel = Admin.Get("admin/main.aspx");
             Assert.Equal(200, panel.Status);
-            foreach (string page in new[] { "profile", "categories", "comments", "links", "friends", "messages" })
+            foreach (string page in new[] { "profile", "categories", "comments", "links", "friends", "messages", "albums", "club_main" })
                 Assert.Contains("href=\"" + page + ".aspx\"", panel.Body);
             Assert.Contains("href=\"/" + SiteAdmin.Account + "/default.aspx?owner=1\"", panel.Body);
             Assert.Contains("href=\"/admin/system/default.aspx\"", panel.Body);
@@ -140,28 +140,25 @@ namespace Spaces.Tests
         [Fact]
         public void InstallingAPlugInOffersItAsASpaceModuleAndRemovingTakesItBack()
         {
-            string config = Path.Combine(TestSite.Root, "SystemFiles", "modules.config");
-            byte[] original = File.ReadAllBytes(config);
-            try
-            {
-                WebTests.Reply list = Admin.Get("admin/system/plugs.aspx");
-                Assert.Contains("<td>BlogCalendar</td><td>博客日历</td>", list.Body);
-                Assert.Contains("rptPlugs$ctl00$lbtnInstall", list.Body);
+            string config = Path.Combine(TestSite.Web, "SystemFiles", "modules.config");
+            WebTests.Reply list = Admin.Get("admin/system/plugs.aspx");
+            Assert.Contains("<td>BlogCalendar</td><td>博客日历</td>", list.Body);
+            Assert.Contains("rptPlugs$ctl00$lbtnInstall", list.Body);
 
-                WebTests.Reply installed = Admin.PostForm("admin/system/plugs.aspx", new Dictionary<string, string> {
-                    { "__EVENTTARGET", "rptPlugs$ctl00$lbtnInstall" } });
-                Assert.Contains("rptPlugs$ctl00$lbtnRemove", installed.Body);
-                Assert.Contains("<Name>BlogCalendar</Name>", File.ReadAllText(config));
+            WebTests.Reply installed = Admin.PostForm("admin/system/plugs.aspx", new Dictionary<string, string> {
+                { "__EVENTTARGET", "rptPlugs$ctl00$lbtnInstall" } });
+            Assert.Contains("rptPlugs$ctl00$lbtnRemove", installed.Body);
+            Assert.Contains("<Name>BlogCalendar</Name>", File.ReadAllText(config));
 
-                WebTests.Reply removed = Admin.PostForm("admin/system/plugs.aspx", new Dictionary<string, string> {
-                    { "__EVENTTARGET", "rptPlugs$ctl00$lbtnRemove" } });
-                Assert.Contains("rptPlugs$ctl00$lbtnInstall", removed.Body);
-                Assert.DoesNotContain("BlogCalendar", File.ReadAllText(config));
-            }
-            finally
-            {
-                File.WriteAllBytes(config, original);
-            }
+            // an owner who puts the module in the layout gets the plug-in's control on the space home
+            string layout = "<L><Rs><R><Ps><P T=\"BlogCalendar\"/><P T=\"blog\"/></Ps></R></Rs></L>";
+            Assert.Equal(302, member.Browser.Post("dllayoutsettings.aspx", "rLayout=onecol&rColor=&homePageLayout=" + Uri.EscapeDataString(layout)).Status);
+            Assert.Contains("<b>" + DateTime.Now.Month + "月 - " + DateTime.Now.Year + "年</b>", member.Browser.Get(member.Account + "/default.aspx").Body);
+
+            WebTests.Reply removed = Admin.PostForm("admin/system/plugs.aspx", new Dictionary<string, string> {
+                { "__EVENTTARGET", "rptPlugs$ctl00$lbtnRemove" } });
+            Assert.Contains("rptPlugs$ctl00$lbtnInstall", removed.Body);
+            Assert.DoesNotContain("BlogCalendar", File.ReadAllText(config));
         }
 
         [Fact]

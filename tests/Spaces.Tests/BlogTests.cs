@@ -73,6 +73,9 @@ namespace Spaces.Tests
             // the calendar of this month marks the days with posts, with ?d= links to the months around it
             Assert.Contains("<A HREF=\"/" + a + "/blog/", list.Body);
             Assert.Contains("/" + a + "/blog.aspx?d=", list.Body);
+            Reply february = new Browser().Get(a + "/blog.aspx?d=2000-2");
+            Assert.Contains("<b>2月 - 2000年</b>", february.Body);
+            Assert.DoesNotContain("<A HREF=", february.Body);
 
             // the new category shows in the sidebar; its page lists only its posts
             Match cat = Regex.Match(list.Body, "href=\"/" + a + "/blog/c(\\d+)\\.aspx\">Notes" + Run + "<");

@@ -203,8 +203,7 @@ namespace Spaces.Tests
         {
             get
             {
-                string name = Environment.GetEnvironmentVariable("SPACES_TEST_NAME") ?? "spaces";
-                return Path.Combine(Path.GetDirectoryName(TestSite.Root), ".run", "testsite-" + name, "data");
+                return Path.Combine(TestSite.Web, "data");
             }
         }
 

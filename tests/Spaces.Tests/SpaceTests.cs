@@ -249,7 +249,9 @@ namespace Spaces.Tests
             Browser owner = NewUser("sh", out a);
             NewUser("si", out f);
             NewUser("sj", out x);
-            Sql("INSERT INTO tbl_friends (Account, FAccount, FriendType) VALUES (?p0, ?p1, 1), (?p0, ?p2, 3)", a, f, x);
+            owner.PostForm("admin/friends.aspx", new Dictionary<string, string> { { "tbAccount", f }, { "btnAdd", "x" } });
+            // the control panel adds friends only; a blacklisted one (FriendType 3) is put in the table
+            Sql("INSERT INTO tbl_friends (Account, FAccount, FriendType) VALUES (?p0, ?p1, 3)", a, x);
 
             string list = new Browser().Get(a + "/friends.aspx").Body;
             Assert.Contains(">N" + f + "</a>", list);

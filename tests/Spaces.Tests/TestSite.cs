@@ -18,5 +18,15 @@ namespace Spaces.Tests
                 return Path.Combine(dir ?? ".", "site");
             }
         }
+
+        /// <summary>The copy of the site that test.sh starts for the web tests (.run/testsite-NAME).</summary>
+        public static string Web
+        {
+            get
+            {
+                return Environment.GetEnvironmentVariable("SPACES_TEST_SITE") ?? Path.Combine(Path.GetDirectoryName(Root), ".run",
+                    "testsite-" + (Environment.GetEnvironmentVariable("SPACES_TEST_NAME") ?? "spaces"));
+            }
+        }
     }
 }
