@@ -28,7 +28,7 @@ for f in "$ROOT"/site/*; do
         *) ln -sfn "$f" "$TESTSITE/$(basename "$f")";;
     esac
 done
-sed -e "s|database=spaces;|database=${NAME}_web;|" -e "s|\"site/data/|\".run/testsite-$NAME/data/|g" \
+sed -e "s|port=3307;\(.*\)database=spaces;|port=$DB_PORT;\1database=${NAME}_web;|" -e "s|\"site/data/|\".run/testsite-$NAME/data/|g" \
     -e "s|cacheFactor=\"[0-9]*\"|cacheFactor=\"1\"|" \
     "$ROOT/site/web.config" > "$TESTSITE/web.config"
 # SPACES_KEEP_SITE=1 leaves the test site (and the database) running after the tests, to look at it
