@@ -119,14 +119,14 @@ namespace Spaces.Controls {
 					url = Globals.GetSiteUrls().EditDoc( UserConfig.Account, file.FileID );
 					break;
 				case ".js":
-					img = "perl.gif";
+					img = string.Format( "{0}/images/icons/perl.gif", Globals.GetSkinPath() );
 					break;
 				case ".vbs":
 					img = string.Format( "{0}/images/icons/edit.gif", Globals.GetSkinPath() );
 					url = Globals.GetSiteUrls().EditDoc( UserConfig.Account, file.FileID );
 					break;
 				case ".asp":
-					img = "asp.gif";
+					img = string.Format( "{0}/images/icons/asp.gif", Globals.GetSkinPath() );
 					break;
 				case ".asmx":
 				case ".ascx":

@@ -122,6 +122,7 @@ namespace Spaces.Controls
                 {
                     if (this.Request.QueryString["owner"] == "2")
                     {
+                        tr = ((UserLayout)this.UserConfig.Layout.Clone()).Rows;
                         ThemeCell cell = new ThemeCell();
                         cell.ModuleName = "twealui";
                         tr[0].Add(cell);

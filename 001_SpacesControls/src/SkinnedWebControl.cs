@@ -35,7 +35,7 @@ namespace Spaces.Controls
 
             string filename = Globals.GetSkinPath() + "/Skins/" + this.SkinFilename.TrimStart('/');
 
-            string defaultSkin = Globals.ApplicationPath + "/Themes/default/Skins/" + this.SkinFilename.TrimStart('/');
+            string defaultSkin = Globals.ApplicationPath + "/themes/default/Skins/" + this.SkinFilename.TrimStart('/');
 
             Control skin;
 

@@ -402,7 +402,7 @@ where m.ID={0};", msgID);
                 sql.Append(" and `Domain`=?Domain ");
             }
             if (d.Flag != DomainFlag.All) {
-                sql.AppendFormat(" and `DomainFlag`={0} ", (int)d.Flag);
+                sql.Append(" and `DomainFlag`=?DomainFlag ");
             }
             List<Domain> list = new List<Domain>();
             using (MySqlConnection conn = GetMySqlConnection()) {
@@ -411,6 +411,7 @@ where m.ID={0};", msgID);
                 cmd.Parameters.Add("?Enable", MySqlDbType.Int16).Value = d.Enable ? 1 : 0;
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = d.Account;
                 cmd.Parameters.Add("?Domain", MySqlDbType.VarChar).Value = d.DomainName;
+                cmd.Parameters.Add("?DomainFlag", MySqlDbType.Int32).Value = (int)d.Flag;
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader()) {
                     while (dr.Read()) {
@@ -622,13 +623,15 @@ SELECT count(*) FROM `tbl_rank` where `EntityID`=?EntityID and `Type`=?Type;
 SELECT r.`Account`,r.`Type`,r.`Rank`,r.`DateAdded`,r.`DateUpdated`,u.`Username`,u.`NickName`,u.`Email`,u.`Gender`,
  COALESCE(u.`City`,'') as City,COALESCE(c.`AvatarImage`,'') as AvatarImage FROM `tbl_rank` r
  inner join `users` u on (u.Account=r.Account) inner join `user_userconfig` c on (c.Account=r.Account)
- where r.`EntityID`=?EntityID and r.`Type`=?Type order by r.`DateUpdated` desc limit {1},{2}",
-                entitySql, query.PageSize * (query.PageIndex - 1), query.PageSize);
+ where r.`EntityID`=?EntityID and r.`Type`=?Type order by r.`DateUpdated` desc limit ?Offset,?PageSize",
+                entitySql);
             using (MySqlConnection conn = GetMySqlConnection()) {
                 MySqlCommand cmd = new MySqlCommand(sql, conn);
                 cmd.CommandType = CommandType.Text;
                 cmd.Parameters.Add("?EntityID", MySqlDbType.Int32).Value = query.EntityID;
                 cmd.Parameters.Add("?Type", MySqlDbType.Int32).Value = (int)query.EntityType;
+                cmd.Parameters.Add("?Offset", MySqlDbType.Int32).Value = query.PageSize * (query.PageIndex - 1);
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = query.PageSize;
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader()) {
                     if (dr.Read()) {
@@ -683,7 +686,8 @@ SELECT r.`Account`,r.`Type`,r.`Rank`,r.`DateAdded`,r.`DateUpdated`,u.`Username`,
                 cmd.Parameters.Add("?VisitTime", MySqlDbType.DateTime).Value = visitor.VisitTime;
                 conn.Open();
                 if (visitor.DetailID > 0) {
-                    cmd.CommandText = string.Format("UPDATE `tbl_sitelog` SET `PageViews`=`PageViews`+1,`Page`=?Page,`LastVisited`=?VisitTime WHERE `ID`={0}", visitor.DetailID);
+                    cmd.CommandText = "UPDATE `tbl_sitelog` SET `PageViews`=`PageViews`+1,`Page`=?Page,`LastVisited`=?VisitTime WHERE `ID`=?ID";
+                    cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = visitor.DetailID;
                     cmd.ExecuteNonQuery();
                     return visitor.DetailID;
                 }

@@ -177,18 +177,31 @@ INSERT INTO `bbs_userconfig` (`Account`,`NumTopics`) VALUES (?Account,1) ON DUPL
         }
         public void Bbs_DelReply(int id)
         {
-            ExecuteNonQuery(string.Format(@"UPDATE `bbs_topics` t inner join `bbs_replies` r on (r.TopicID=t.ID) SET t.`ReplyCount`=GREATEST(t.`ReplyCount`-1,0) WHERE r.`ID`={0};
-DELETE FROM `bbs_replies` WHERE `ID`={0};", id));
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"UPDATE `bbs_topics` t inner join `bbs_replies` r on (r.TopicID=t.ID) SET t.`ReplyCount`=GREATEST(t.`ReplyCount`-1,0) WHERE r.`ID`=?ID;
+DELETE FROM `bbs_replies` WHERE `ID`=?ID;", cnn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
         /// <summary>
         /// Deletes the topic, its replies and its tags.
         /// </summary>
         public void Bbs_DelTopic(int id)
         {
-            ExecuteNonQuery(string.Format(@"UPDATE `bbs_forums` f inner join `bbs_topics` t on (t.ForumID=f.ID) SET f.`NumTopics`=GREATEST(f.`NumTopics`-1,0) WHERE t.`ID`={0};
-DELETE FROM `bbs_replies` WHERE `TopicID`={0};
-DELETE FROM `bbs_topics` WHERE `ID`={0};
-DELETE FROM `tbl_entitytotag` WHERE `EntityID`={0} and `TagType`={1};", id, (int)TagType.BbsTag));
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"UPDATE `bbs_forums` f inner join `bbs_topics` t on (t.ForumID=f.ID) SET f.`NumTopics`=GREATEST(f.`NumTopics`-1,0) WHERE t.`ID`=?ID;
+DELETE FROM `bbs_replies` WHERE `TopicID`=?ID;
+DELETE FROM `bbs_topics` WHERE `ID`=?ID;
+DELETE FROM `tbl_entitytotag` WHERE `EntityID`=?ID and `TagType`=?TagType;", cnn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
+                cmd.Parameters.Add("?TagType", MySqlDbType.Int32).Value = (int)TagType.BbsTag;
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
         /// <summary>
         /// A reply (isReply) or a topic by its id, as a post item; an empty item when none.
@@ -196,12 +209,13 @@ DELETE FROM `tbl_entitytotag` WHERE `EntityID`={0} and `TagType`={1};", id, (int
         public PostItem bbs_GetPostItem(int id, bool isReply)
         {
             string posts = isReply
-                ? string.Format("SELECT `ID`,`TopicID`,`Account`,`Subject`,`Content`,`ReplyDate` as PublishDate,1 as IsReply FROM `bbs_replies` where `ID`={0}", id)
-                : string.Format("SELECT `ID`,`ID` as TopicID,`Account`,`Subject`,`Content`,`PublishDate`,0 as IsReply FROM `bbs_topics` where `ID`={0}", id);
+                ? "SELECT `ID`,`TopicID`,`Account`,`Subject`,`Content`,`ReplyDate` as PublishDate,1 as IsReply FROM `bbs_replies` where `ID`=?ID"
+                : "SELECT `ID`,`ID` as TopicID,`Account`,`Subject`,`Content`,`PublishDate`,0 as IsReply FROM `bbs_topics` where `ID`=?ID";
             PostItem item = new PostItem();
             using (MySqlConnection cnn = this.GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand(string.Format(BbsPostItemSelect.Replace("p.`IsReply`,", "p.`IsReply`, p.`TopicID`,"), posts), cnn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
                 cnn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -253,7 +267,14 @@ SELECT u.`Account`,u.`NickName`,IFNULL(uc.`AvatarImage`,'') as AvatarImage,b.`Ap
         }
         public void Bbs_SetTopicStatus(int topicID, BbsPostStatus s)
         {
-            ExecuteNonQuery(string.Format("UPDATE `bbs_topics` SET `Status`={1} WHERE `ID`={0}", topicID, (int)s));
+            using (MySqlConnection cnn = this.GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("UPDATE `bbs_topics` SET `Status`=?Status WHERE `ID`=?ID", cnn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = topicID;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)s;
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
         public void Bbs_UpdateUserForumConfig(UserForumConfig ufc)
         {

@@ -441,7 +441,7 @@ SELECT LAST_INSERT_ID();";
         {
             StringBuilder where = new StringBuilder(" FROM `clubs` c where 1=1 ");
             if (query.ClubID > 0)
-                where.AppendFormat(" and c.`ClubID`={0} ", query.ClubID);
+                where.Append(" and c.`ClubID`=?ClubID ");
             if (!string.IsNullOrEmpty(query.Name))
                 where.Append(" and c.`Name` like CONCAT('%',?Name,'%') ");
             if (!string.IsNullOrEmpty(query.CatchWord))
@@ -451,19 +451,23 @@ SELECT LAST_INSERT_ID();";
             if (!string.IsNullOrEmpty(query.City))
                 where.Append(" and c.`City` like CONCAT(?City,'%') ");
             if (query.VerifyType != Club.ClubVerifyType.NoSet)
-                where.AppendFormat(" and c.`VerifyType`={0} ", (int)query.VerifyType);
+                where.Append(" and c.`VerifyType`=?VerifyType ");
             List<Club.ClubInfo> list = new List<Club.ClubInfo>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand("SELECT count(*) " + where, conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = query.ClubID;
+                cmd.Parameters.Add("?VerifyType", MySqlDbType.Int32).Value = (int)query.VerifyType;
                 cmd.Parameters.Add("?Name", MySqlDbType.VarChar).Value = query.Name;
                 cmd.Parameters.Add("?CatchWord", MySqlDbType.VarChar).Value = query.CatchWord;
                 cmd.Parameters.Add("?Tag", MySqlDbType.VarChar).Value = query.Tag;
                 cmd.Parameters.Add("?City", MySqlDbType.VarChar).Value = query.City;
                 conn.Open();
                 query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
-                cmd.CommandText = string.Format("SELECT c.* {0} order by c.`Created` {1} limit {2},{3}", where,
-                    query.Order == SortOrder.Ascending ? "asc" : "desc", query.PageSize * (query.PageIndex - 1), query.PageSize);
+                cmd.CommandText = string.Format("SELECT c.* {0} order by c.`Created` {1} limit ?Offset,?PageSize", where,
+                    query.Order == SortOrder.Ascending ? "asc" : "desc");
+                cmd.Parameters.Add("?Offset", MySqlDbType.Int32).Value = query.PageSize * (query.PageIndex - 1);
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = query.PageSize;
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     while (dr.Read())
@@ -483,13 +487,20 @@ SELECT LAST_INSERT_ID();";
         /// </summary>
         public int Bbs_DeleteForum(int fid)
         {
-            string sql = string.Format(@"DELETE r FROM `bbs_replies` r inner join `bbs_topics` t on (t.ID=r.TopicID) inner join `bbs_forums` f on (f.ID=t.ForumID) where f.ID={0} or f.ParentID={0};
-DELETE t FROM `bbs_topics` t inner join `bbs_forums` f on (f.ID=t.ForumID) where f.ID={0} or f.ParentID={0};
-DELETE FROM `club_forums` WHERE `ForumID`={0};
-DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
-            int count = Convert.ToInt32(ExecuteScalar(string.Format("SELECT count(*) FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0}", fid)));
-            ExecuteNonQuery(sql);
-            return count;
+            string sql = @"DELETE r FROM `bbs_replies` r inner join `bbs_topics` t on (t.ID=r.TopicID) inner join `bbs_forums` f on (f.ID=t.ForumID) where f.ID=?ID or f.ParentID=?ID;
+DELETE t FROM `bbs_topics` t inner join `bbs_forums` f on (f.ID=t.ForumID) where f.ID=?ID or f.ParentID=?ID;
+DELETE FROM `club_forums` WHERE `ForumID`=?ID;
+DELETE FROM `bbs_forums` WHERE `ID`=?ID or `ParentID`=?ID;";
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("SELECT count(*) FROM `bbs_forums` WHERE `ID`=?ID or `ParentID`=?ID", conn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = fid;
+                conn.Open();
+                int count = Convert.ToInt32(cmd.ExecuteScalar());
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+                return count;
+            }
         }
 
         #endregion
@@ -526,7 +537,14 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
         /// </summary>
         public void Bbs_MoveForum(int sid, int fid)
         {
-            ExecuteNonQuery(string.Format("UPDATE `bbs_forums` SET `ParentID`={1} WHERE `ID`={0}", sid, fid));
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("UPDATE `bbs_forums` SET `ParentID`=?ParentID WHERE `ID`=?ID", conn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = sid;
+                cmd.Parameters.Add("?ParentID", MySqlDbType.Int32).Value = fid;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion
@@ -542,16 +560,18 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
             StringBuilder sql = new StringBuilder(@"SELECT tag.TagName, count(tag.TagID) as RefCount FROM `tbl_tags` tag
  inner join `tbl_entitytotag` pt on (tag.TagID=pt.TagID and pt.TagType=4) inner join `bbs_topics` t on (t.ID=pt.EntityID) where 1=1 ");
             if (forumID > 0)
-                sql.AppendFormat(" and t.ForumID={0} ", forumID);
+                sql.Append(" and t.ForumID=?ForumID ");
             else if (clubID > 0)
                 sql.Append(" and t.ForumID in " + BbsClubForums);
             if (account != "*")
                 sql.Append(" and t.Account=?Account ");
-            sql.AppendFormat(" group by tag.TagName order by RefCount desc limit 0,{0}", count);
+            sql.Append(" group by tag.TagName order by RefCount desc limit 0,?Count");
             List<TagItem> list = new List<TagItem>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand(sql.ToString(), conn);
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32).Value = forumID;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Value = count;
                 cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account ?? string.Empty;
                 conn.Open();
@@ -576,7 +596,7 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
         {
             StringBuilder where = new StringBuilder(" where 1=1 ");
             if (query.ForumID > 0)
-                where.AppendFormat(" and t.ForumID={0} ", query.ForumID);
+                where.Append(" and t.ForumID=?ForumID ");
             else if (query.ClubID > 0)
                 where.Append(" and t.ForumID in " + BbsClubForums);
             if (!string.IsNullOrEmpty(query.Tag) && query.Tag != "*")
@@ -588,6 +608,7 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
 
         private void AddBbsTopicsParameters(MySqlCommand cmd, ForumThreadQuery query)
         {
+            cmd.Parameters.Add("?ForumID", MySqlDbType.Int32).Value = query.ForumID;
             cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = query.ClubID;
             cmd.Parameters.Add("?Tag", MySqlDbType.VarChar).Value = query.Tag ?? string.Empty;
             cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = query.Account ?? string.Empty;
@@ -606,8 +627,9 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
                 AddBbsTopicsParameters(cmd, query);
                 conn.Open();
                 query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
-                cmd.CommandText = string.Format("{0} {1} order by t.`LastReplyDate` desc limit {2},{3}", BbsTopicSelect, where,
-                    query.PageSize * (query.PageIndex - 1), query.PageSize);
+                cmd.CommandText = string.Format("{0} {1} order by t.`LastReplyDate` desc limit ?Offset,?PageSize", BbsTopicSelect, where);
+                cmd.Parameters.Add("?Offset", MySqlDbType.Int32).Value = query.PageSize * (query.PageIndex - 1);
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = query.PageSize;
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     while (dr.Read())
@@ -623,13 +645,15 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
         /// </summary>
         public List<BBS.Topic> bbs_GetPostByStatus(ForumThreadQuery query)
         {
-            string sql = string.Format("{0} {1} and (t.`Status` & {2})={2} order by t.`LastReplyDate` desc limit 0,{3}", BbsTopicSelect,
-                GetBbsTopicsWhere(query), (int)query.PostStatus, query.TotalRecords);
+            string sql = string.Format("{0} {1} and (t.`Status` & ?Status)=?Status order by t.`LastReplyDate` desc limit 0,?Count", BbsTopicSelect,
+                GetBbsTopicsWhere(query));
             List<BBS.Topic> list = new List<BBS.Topic>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand(sql, conn);
                 AddBbsTopicsParameters(cmd, query);
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)query.PostStatus;
+                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Value = query.TotalRecords;
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -650,22 +674,24 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
         /// </summary>
         public List<BBS.PostItem> Bbs_GetPostViewPaged(ForumThreadQuery query)
         {
-            string posts = string.Format(@"SELECT `ID`,`Account`,`Subject`,`Content`,`PublishDate`,0 as IsReply FROM `bbs_topics` where `ID`={0}
- union all SELECT `ID`,`Account`,`Subject`,`Content`,`ReplyDate`,1 FROM `bbs_replies` where `TopicID`={0}", query.PostID);
+            string posts = @"SELECT `ID`,`Account`,`Subject`,`Content`,`PublishDate`,0 as IsReply FROM `bbs_topics` where `ID`=?ID
+ union all SELECT `ID`,`Account`,`Subject`,`Content`,`ReplyDate`,1 FROM `bbs_replies` where `TopicID`=?ID";
             List<BBS.PostItem> list = new List<BBS.PostItem>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand("", conn);
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = query.PostID;
                 conn.Open();
                 if (query.PageIndex == 1)
                 {
-                    cmd.CommandText = string.Format("UPDATE `bbs_topics` SET `ReadCount`=`ReadCount`+1 WHERE `ID`={0}", query.PostID);
+                    cmd.CommandText = "UPDATE `bbs_topics` SET `ReadCount`=`ReadCount`+1 WHERE `ID`=?ID";
                     cmd.ExecuteNonQuery();
                 }
                 cmd.CommandText = string.Format("SELECT count(*) FROM ({0}) p", posts);
                 query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
-                cmd.CommandText = string.Format(BbsPostItemSelect, posts) + string.Format(" order by p.`IsReply`, p.`PublishDate`, p.`ID` limit {0},{1}",
-                    query.PageSize * (query.PageIndex - 1), query.PageSize);
+                cmd.CommandText = string.Format(BbsPostItemSelect, posts) + " order by p.`IsReply`, p.`PublishDate`, p.`ID` limit ?Offset,?PageSize";
+                cmd.Parameters.Add("?Offset", MySqlDbType.Int32).Value = query.PageSize * (query.PageIndex - 1);
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = query.PageSize;
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     while (dr.Read())
@@ -696,7 +722,14 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
         {
             forum.ForumType = BBS.ForumType.Club;
             int forumID = Bbs_CreateForum(forum);
-            ExecuteNonQuery(string.Format("INSERT INTO `club_forums` (`ClubID`,`ForumID`) VALUES ({0},{1})", forum.ClubID, forumID));
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("INSERT INTO `club_forums` (`ClubID`,`ForumID`) VALUES (?ClubID,?ForumID)", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = forum.ClubID;
+                cmd.Parameters.Add("?ForumID", MySqlDbType.Int32).Value = forumID;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
             return forumID;
         }
 
@@ -726,7 +759,7 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
         private const string ClubMemberSelect = @"SELECT m.*, u.`Username`, u.`NickName`, u.`Email`, u.`Gender`, u.`City`, uc.`AvatarImage`
  FROM `club_members` m inner join `users` u on (u.Account=m.Account) left join `user_userconfig` uc on (uc.Account=m.Account) ";
 
-        private List<Club.ClubMember> GetClubMembers(string sql, int clubID, string account)
+        private List<Club.ClubMember> GetClubMembers(string sql, int clubID, string account, params MySqlParameter[] parameters)
         {
             List<Club.ClubMember> list = new List<Club.ClubMember>();
             using (MySqlConnection conn = GetMySqlConnection())
@@ -734,6 +767,7 @@ DELETE FROM `bbs_forums` WHERE `ID`={0} or `ParentID`={0};", fid);
                 MySqlCommand cmd = new MySqlCommand(sql, conn);
                 cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account ?? string.Empty;
+                cmd.Parameters.AddRange(parameters);
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -806,7 +840,8 @@ UPDATE `clubs` SET `MemberCount`=(SELECT count(*) FROM `club_members` m where m.
             Club.ClubInfo info = null;
             using (MySqlConnection conn = GetMySqlConnection())
             {
-                MySqlCommand cmd = new MySqlCommand(string.Format("SELECT * FROM `clubs` WHERE `ClubID`={0}", clubID), conn);
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `clubs` WHERE `ClubID`=?ClubID", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -852,10 +887,19 @@ SELECT LAST_INSERT_ID();";
                 long read = (long)(Permission.View | Permission.Read);
                 long member = read | (long)(Permission.Post | Permission.Reply);
                 long officer = member | (long)(Permission.Edit | Permission.Delete | Permission.Sticky | Permission.Announcement | Permission.Moderate);
-                cmd.CommandText = string.Format(@"INSERT INTO `club_permissions` (`ClubID`,`MemberType`,`AllowMask`) VALUES
- ({0},{1},{6}),({0},{2},{7}),({0},{3},{7}),({0},{4},{8}),({0},{5},{9})", clubID, (int)Club.ClubMemberType.Noclubmember,
-                    (int)Club.ClubMemberType.Member, (int)Club.ClubMemberType.Distinguished, (int)Club.ClubMemberType.Portreeve,
-                    (int)Club.ClubMemberType.Owner, read, member, officer, officer | (long)Permission.Administer);
+                cmd.CommandText = @"INSERT INTO `club_permissions` (`ClubID`,`MemberType`,`AllowMask`) VALUES
+ (?ClubID,?Noclubmember,?ReadMask),(?ClubID,?Member,?MemberMask),(?ClubID,?Distinguished,?MemberMask),(?ClubID,?Portreeve,?OfficerMask),
+ (?ClubID,?OwnerType,?OwnerMask)";
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?Noclubmember", MySqlDbType.Int32).Value = (int)Club.ClubMemberType.Noclubmember;
+                cmd.Parameters.Add("?Member", MySqlDbType.Int32).Value = (int)Club.ClubMemberType.Member;
+                cmd.Parameters.Add("?Distinguished", MySqlDbType.Int32).Value = (int)Club.ClubMemberType.Distinguished;
+                cmd.Parameters.Add("?Portreeve", MySqlDbType.Int32).Value = (int)Club.ClubMemberType.Portreeve;
+                cmd.Parameters.Add("?OwnerType", MySqlDbType.Int32).Value = (int)Club.ClubMemberType.Owner;
+                cmd.Parameters.Add("?ReadMask", MySqlDbType.Int64).Value = read;
+                cmd.Parameters.Add("?MemberMask", MySqlDbType.Int64).Value = member;
+                cmd.Parameters.Add("?OfficerMask", MySqlDbType.Int64).Value = officer;
+                cmd.Parameters.Add("?OwnerMask", MySqlDbType.Int64).Value = officer | (long)Permission.Administer;
                 cmd.ExecuteNonQuery();
                 return clubID;
             }
@@ -925,7 +969,8 @@ SELECT LAST_INSERT_ID();";
             List<ClubPermission> list = new List<ClubPermission>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
-                MySqlCommand cmd = new MySqlCommand(string.Format("SELECT * FROM `club_permissions` WHERE `ClubID`={0} order by `MemberType`", clubID), conn);
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `club_permissions` WHERE `ClubID`=?ClubID order by `MemberType`", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -938,8 +983,16 @@ SELECT LAST_INSERT_ID();";
 
         public void Club_UpdatePermission(ClubPermission p)
         {
-            ExecuteNonQuery(string.Format(@"INSERT INTO `club_permissions` (`ClubID`,`MemberType`,`AllowMask`) VALUES ({0},{1},{2})
- ON DUPLICATE KEY UPDATE `AllowMask`=VALUES(`AllowMask`)", p.ClubID, (int)p.MemberType, (long)p.AllowMask));
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"INSERT INTO `club_permissions` (`ClubID`,`MemberType`,`AllowMask`) VALUES (?ClubID,?MemberType,?AllowMask)
+ ON DUPLICATE KEY UPDATE `AllowMask`=VALUES(`AllowMask`)", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = p.ClubID;
+                cmd.Parameters.Add("?MemberType", MySqlDbType.Int32).Value = (int)p.MemberType;
+                cmd.Parameters.Add("?AllowMask", MySqlDbType.Int64).Value = (long)p.AllowMask;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         public List<Club.ClubJoined> Club_GetClubsByJoined(string account)
@@ -961,7 +1014,7 @@ SELECT LAST_INSERT_ID();";
         }
 
         // An application or invitation with the club's name and the member's nickname.
-        private List<Club.ApplyJoin> GetApplys(string where, int clubID, string account)
+        private List<Club.ApplyJoin> GetApplys(string where, int clubID, string account, params MySqlParameter[] parameters)
         {
             List<Club.ApplyJoin> list = new List<Club.ApplyJoin>();
             using (MySqlConnection conn = GetMySqlConnection())
@@ -970,6 +1023,7 @@ SELECT LAST_INSERT_ID();";
  inner join `clubs` c on (c.ClubID=a.ClubID) inner join `users` u on (u.Account=a.Account) " + where + " order by a.`ApplyDated` desc", conn);
                 cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account ?? string.Empty;
+                cmd.Parameters.AddRange(parameters);
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -1028,8 +1082,9 @@ SELECT LAST_INSERT_ID();";
         /// </summary>
         public List<Club.ApplyJoin> Club_GetMyInvitation(int clubID, string account, bool isJoined)
         {
-            return GetApplys(string.Format(" where (?ClubID<1 or a.`ClubID`=?ClubID) and a.`Account`=?Account and a.`JoinMode`={0} and a.`Status`={1} ",
-                (int)Club.JoinMode.Invitation, (int)(isJoined ? Club.ClubApplyStatus.Joined : Club.ClubApplyStatus.Applying)), clubID, account);
+            return GetApplys(" where (?ClubID<1 or a.`ClubID`=?ClubID) and a.`Account`=?Account and a.`JoinMode`=?JoinMode and a.`Status`=?Status ",
+                clubID, account, new MySqlParameter("?JoinMode", (int)Club.JoinMode.Invitation),
+                new MySqlParameter("?Status", (int)(isJoined ? Club.ClubApplyStatus.Joined : Club.ClubApplyStatus.Applying)));
         }
 
 
@@ -1048,7 +1103,7 @@ SELECT LAST_INSERT_ID();";
             StringBuilder where = new StringBuilder(" where m.`ClubID`=?ClubID ");
             // ClubMembersPart's "newest members" (type 9999) is no member type: no filter either.
             if (query.MemberType != Club.ClubMemberType.All && Enum.IsDefined(typeof(Club.ClubMemberType), query.MemberType))
-                where.AppendFormat(" and m.`MemberType`={0} ", (int)query.MemberType);
+                where.Append(" and m.`MemberType`=?MemberType ");
             if (!string.IsNullOrEmpty(query.KeyWord))
                 where.Append(" and (m.`Account` like CONCAT('%',?Account,'%') or u.`NickName` like CONCAT('%',?Account,'%')) ");
             using (MySqlConnection conn = GetMySqlConnection())
@@ -1056,11 +1111,13 @@ SELECT LAST_INSERT_ID();";
                 MySqlCommand cmd = new MySqlCommand("SELECT count(*) FROM `club_members` m inner join `users` u on (u.Account=m.Account) " + where, conn);
                 cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = query.ClubID;
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = query.KeyWord ?? string.Empty;
+                cmd.Parameters.Add("?MemberType", MySqlDbType.Int32).Value = (int)query.MemberType;
                 conn.Open();
                 query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
             }
-            return GetClubMembers(string.Format("{0} {1} order by m.`MemberType` desc, m.`AddDated` limit {2},{3}", ClubMemberSelect, where,
-                query.PageSize * (query.PageIndex - 1), query.PageSize), query.ClubID, query.KeyWord);
+            return GetClubMembers(string.Format("{0} {1} order by m.`MemberType` desc, m.`AddDated` limit ?Offset,?PageSize", ClubMemberSelect, where),
+                query.ClubID, query.KeyWord, new MySqlParameter("?MemberType", (int)query.MemberType),
+                new MySqlParameter("?Offset", query.PageSize * (query.PageIndex - 1)), new MySqlParameter("?PageSize", query.PageSize));
         }
 
         #endregion
@@ -1115,7 +1172,9 @@ SELECT LAST_INSERT_ID();";
             Club.Activity a = null;
             using (MySqlConnection conn = GetMySqlConnection())
             {
-                MySqlCommand cmd = new MySqlCommand(string.Format("{0} where a.`ClubID`={1} and a.`ID`={2}", ActivitySelect, clubID, id), conn);
+                MySqlCommand cmd = new MySqlCommand(ActivitySelect + " where a.`ClubID`=?ClubID and a.`ID`=?ID", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
                 conn.Open();
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -1125,16 +1184,16 @@ SELECT LAST_INSERT_ID();";
                 if (a == null || !detail)
                     return a;
                 a.Members = new List<Club.ActivityMember>();
-                cmd.CommandText = string.Format(@"SELECT m.*, IFNULL(u.`NickName`,m.`Account`) as NickName, IFNULL(uc.`AvatarImage`,'') as AvatarImage
+                cmd.CommandText = @"SELECT m.*, IFNULL(u.`NickName`,m.`Account`) as NickName, IFNULL(uc.`AvatarImage`,'') as AvatarImage
  FROM `club_activity_members` m left join `users` u on (u.Account=m.Account) left join `user_userconfig` uc on (uc.Account=m.Account)
- where m.`ActivityID`={0} order by m.`DateAdded`", id);
+ where m.`ActivityID`=?ID order by m.`DateAdded`";
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     while (dr.Read())
                         a.Members.Add(DataHelp.LoadActivityMember(dr));
                 }
                 a.Comments = new List<Club.ActivityComment>();
-                cmd.CommandText = string.Format("SELECT * FROM `club_activity_comments` where `ActivityID`={0} order by `ID`", id);
+                cmd.CommandText = "SELECT * FROM `club_activity_comments` where `ActivityID`=?ID order by `ID`";
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     while (dr.Read())
@@ -1155,9 +1214,16 @@ SELECT LAST_INSERT_ID();";
 
         public void Club_Activtiy_Delete(int clubID, int id)
         {
-            ExecuteNonQuery(string.Format(@"DELETE m FROM `club_activity_members` m inner join `club_activities` a on (a.ID=m.ActivityID) where a.`ClubID`={0} and a.`ID`={1};
-DELETE c FROM `club_activity_comments` c inner join `club_activities` a on (a.ID=c.ActivityID) where a.`ClubID`={0} and a.`ID`={1};
-DELETE FROM `club_activities` WHERE `ClubID`={0} and `ID`={1};", clubID, id));
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand(@"DELETE m FROM `club_activity_members` m inner join `club_activities` a on (a.ID=m.ActivityID) where a.`ClubID`=?ClubID and a.`ID`=?ID;
+DELETE c FROM `club_activity_comments` c inner join `club_activities` a on (a.ID=c.ActivityID) where a.`ClubID`=?ClubID and a.`ID`=?ID;
+DELETE FROM `club_activities` WHERE `ClubID`=?ClubID and `ID`=?ID;", conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = clubID;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         /// <summary>
@@ -1168,9 +1234,9 @@ DELETE FROM `club_activities` WHERE `ClubID`={0} and `ID`={1};", clubID, id));
         {
             StringBuilder where = new StringBuilder(" where 1=1 ");
             if (query.ClubID > 0)
-                where.AppendFormat(" and a.`ClubID`={0} ", query.ClubID);
+                where.Append(" and a.`ClubID`=?ClubID ");
             if (query.Status != Club.ActivityStatus.NotSet)
-                where.AppendFormat(" and a.`Status`={0} ", (int)query.Status);
+                where.Append(" and a.`Status`=?Status ");
             if (!string.IsNullOrEmpty(query.Title))
                 where.Append(" and a.`Title` like CONCAT('%',?Title,'%') ");
             if (!string.IsNullOrEmpty(query.Place))
@@ -1183,14 +1249,18 @@ DELETE FROM `club_activities` WHERE `ClubID`={0} and `ID`={1};", clubID, id));
             using (MySqlConnection conn = GetMySqlConnection())
             {
                 MySqlCommand cmd = new MySqlCommand("SELECT count(*) FROM `club_activities` a " + where, conn);
+                cmd.Parameters.Add("?ClubID", MySqlDbType.Int32).Value = query.ClubID;
+                cmd.Parameters.Add("?Status", MySqlDbType.Int32).Value = (int)query.Status;
                 cmd.Parameters.Add("?Title", MySqlDbType.VarChar).Value = query.Title;
                 cmd.Parameters.Add("?Place", MySqlDbType.VarChar).Value = query.Place;
                 cmd.Parameters.Add("?Location", MySqlDbType.VarChar).Value = query.Location;
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = query.Account;
                 conn.Open();
                 query.TotalRecords = Convert.ToInt32(cmd.ExecuteScalar());
-                cmd.CommandText = string.Format("{0} {1} order by a.`DateCreated` {2} limit {3},{4}", ActivitySelect, where,
-                    query.Order == SortOrder.Ascending ? "asc" : "desc", query.PageSize * (query.PageIndex - 1), query.PageSize);
+                cmd.CommandText = string.Format("{0} {1} order by a.`DateCreated` {2} limit ?Offset,?PageSize", ActivitySelect, where,
+                    query.Order == SortOrder.Ascending ? "asc" : "desc");
+                cmd.Parameters.Add("?Offset", MySqlDbType.Int32).Value = query.PageSize * (query.PageIndex - 1);
+                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = query.PageSize;
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
                     while (dr.Read())
@@ -1215,7 +1285,14 @@ DELETE FROM `club_activities` WHERE `ClubID`={0} and `ID`={1};", clubID, id));
 
         public void Club_Activity_DeleteComments(int activityID, int commentID)
         {
-            ExecuteNonQuery(string.Format("DELETE FROM `club_activity_comments` WHERE `ActivityID`={0} and `ID`={1}", activityID, commentID));
+            using (MySqlConnection conn = GetMySqlConnection())
+            {
+                MySqlCommand cmd = new MySqlCommand("DELETE FROM `club_activity_comments` WHERE `ActivityID`=?ActivityID and `ID`=?ID", conn);
+                cmd.Parameters.Add("?ActivityID", MySqlDbType.Int32).Value = activityID;
+                cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = commentID;
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         #endregion

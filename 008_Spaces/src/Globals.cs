@@ -326,10 +326,10 @@ namespace Spaces
 			switch (theme.ToLower())
 			{
 				case "msn":
-					path = string.Format("{0}/Themes/{1}/style/{2}/{2}.css", Globals.ApplicationPath, theme, skin);
+					path = string.Format("{0}/themes/{1}/style/{2}/{2}.css", Globals.ApplicationPath, theme, skin);
 					break;
 				case "if2007":
-					path = string.Format("{0}/Themes/{1}/style/{2}/color.css", Globals.ApplicationPath, theme, skin);
+					path = string.Format("{0}/themes/{1}/style/{2}/color.css", Globals.ApplicationPath, theme, skin);
 					break;
 			}
 			return path;

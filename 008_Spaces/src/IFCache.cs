@@ -118,9 +118,9 @@ namespace Spaces
             Insert(key, obj, null, MinuteFactor, Priority.Normal);
         }
 
-        public static void Insert(string key, object obj, int seconds)
+        public static void Insert(string key, object obj, int units)
         {
-            Insert(key, obj, null, seconds, Priority.Normal);
+            Insert(key, obj, null, units, Priority.Normal);
         }
 
         public static void Insert(string key, object obj, Priority priority)
@@ -132,10 +132,10 @@ namespace Spaces
         /// A null value is not cached (the cache refuses it), so the next read goes back to the
         /// source.
         /// </summary>
-        public static void Insert(string key, object obj, CacheDependency dep, int seconds, Priority priority)
+        public static void Insert(string key, object obj, CacheDependency dep, int units, Priority priority)
         {
             if (obj == null) return;
-            cache.Insert(key, obj, dep, DateTime.Now.AddSeconds(factor * seconds),
+            cache.Insert(key, obj, dep, DateTime.Now.AddSeconds(factor * units),
                 Cache.NoSlidingExpiration, (CacheItemPriority)priority, null);
         }
 

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="Spaces.Controls.AdminPage" %>
 <%@ Import Namespace="Spaces" %>
-<%-- The owner's profile: nick name and e-mail (Users.UpdateUser), space title, description and language (Users.UpdateUserConfig). --%>
+<%-- The owner's profile: nick name and e-mail (Users.UpdateUser), space title, description and language and who may visit the space (Users.UpdateUserConfig). --%>
 <script runat="server">
     protected override void OnLoad(EventArgs e)
     {
@@ -16,6 +16,7 @@
             dropLanguage.Items.Add(new ListItem(l.Value, l.Key));
         if (dropLanguage.Items.FindByValue(UserConfig.Language ?? string.Empty) != null)
             dropLanguage.SelectedValue = UserConfig.Language;
+        dropPermission.SelectedValue = ((int)UserConfig.SpaceVisitPermission).ToString();
     }
 
     protected void btnSave_Click(object sender, EventArgs e)
@@ -34,6 +35,7 @@
         uc.Title = tbTitle.Text.Trim();
         uc.Description = tbDescription.Text;
         uc.Language = dropLanguage.SelectedValue;
+        uc.SpaceVisitPermission = (SpaceVisitPermission)int.Parse(dropPermission.SelectedValue);
         Users.UpdateUserConfig(uc);
         Message = "个人资料已保存";
     }
@@ -46,6 +48,9 @@
     <p>空间标题：<asp:TextBox ID="tbTitle" runat="server" MaxLength="200" Columns="50" /></p>
     <p>空间介绍：<br /><asp:TextBox ID="tbDescription" runat="server" TextMode="MultiLine" Rows="5" Columns="60" /></p>
     <p>语言：<asp:DropDownList ID="dropLanguage" runat="server" /></p>
+    <p>谁可以访问空间：<asp:DropDownList ID="dropPermission" runat="server">
+        <asp:ListItem Value="0" Text="所有人" /><asp:ListItem Value="1" Text="仅好友" /><asp:ListItem Value="2" Text="仅自己" />
+    </asp:DropDownList></p>
     <p><asp:Button ID="btnSave" runat="server" Text="保存" OnClick="btnSave_Click" /> <a href="main.aspx">控制面板</a></p>
     </div>
 </asp:Content>

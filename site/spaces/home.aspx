@@ -43,7 +43,7 @@
 
         lnkView.NavigateUrl = Globals.GetSiteUrls().Default(Owner.Account);
         lnkTweak.NavigateUrl = lnkEdit.NavigateUrl.Replace("owner=1", "owner=2");
-        if (Request.QueryString["owner"] == "2")
+        if (Request.QueryString["owner"] == "2" && !(Master is MsnTemplate))
             Spaces.Controls.Modules.LoadModule(phTweak, "twealui");
 
         Theme theme = Globals.GetThemes().FindSpacesTheme(Owner.Theme);

@@ -1,5 +1,5 @@
 // A small replacement, written from its callers, of the maker's library that can't be had
-// (Wellalix.Upload.UploadHelper; the callers of Xiaoxiao.Upload use this one).
+// (Wellalix.Upload.UploadHelper; the callers of the second upload namespace use this one).
 namespace Wellalix.Upload
 {
     using System;

@@ -1,5 +1,5 @@
 // A small replacement, written from its callers, of the maker's library that can't be had
-// (Wellalix.Upload.UploadState; the callers of Xiaoxiao.Upload use this one, which holds the
+// (Wellalix.Upload.UploadState; the callers of the second upload namespace use this one, which holds the
 // member names of both: FileLengthBanned is LengthBanned).
 namespace Wellalix.Upload
 {

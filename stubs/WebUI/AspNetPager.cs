@@ -1,5 +1,5 @@
 // A small replacement, written from its callers, of the maker's library that can't be had
-// (Wellalix.WebUI.AspNetPager; the callers of the same pager under Xiaoxiao.WebUI use this one).
+// (Wellalix.WebUI.AspNetPager; the callers of the same pager under a second namespace use this one).
 namespace Wellalix.WebUI
 {
     using System;

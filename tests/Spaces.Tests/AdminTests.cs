@@ -11,7 +11,7 @@ namespace Spaces.Tests
     /// (admin/system/*.aspx, ManagePage) with site settings, roles and permissions and plug-ins.
     /// </summary>
     [Collection("site")]
-    public class AdminTests : IClassFixture<AdminTests.Member>
+    public class AdminTests : IClassFixture<Member>
     {
         private static readonly LanguagePack.Text text = LanguagePack.Resources.GetText("zh-CN", Path.Combine(TestSite.Root, "Languages"));
         private readonly SiteAdmin admin;
@@ -214,8 +214,7 @@ namespace Spaces.Tests
             Assert.DoesNotContain(subject, b.Get("admin/messages.aspx").Body);
 
             // a comment on the member's post: another owner's panel does not delete it, the member does
-            WebTests.Browser other = new WebTests.Browser();
-            WebTests.Accounts.Register(other, "gc" + member.Account.Substring(2), WebTests.Accounts.Password);
+            WebTests.Browser other = WebTests.Accounts.New("gc", out _);
             WebTests.Reply post = b.PostForm("admin/editPost.aspx", new Dictionary<string, string> {
                 { "tbTitle", "Commented" }, { "tbText", "<p>text</p>" }, { "chkComment", "on" }, { "btnSave", "x" } });
             string comment = "comment for " + member.Account;
@@ -243,18 +242,6 @@ namespace Spaces.Tests
         {
             return b.PostForm("admin/system/login.aspx", new Dictionary<string, string> {
                 { "tbName", account }, { "tbPassword", WebTests.Accounts.Password }, { "btnLogin", "x" } });
-        }
-
-        /// <summary>A member of the site (not the Administrator), registered and signed in.</summary>
-        public class Member
-        {
-            public readonly string Account = "gm" + (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000);
-            public readonly WebTests.Browser Browser = new WebTests.Browser();
-
-            public Member()
-            {
-                WebTests.Accounts.Register(Browser, Account, WebTests.Accounts.Password);
-            }
         }
     }
 }

@@ -6,8 +6,7 @@ using System.Threading;
 using System.Web;
 using LanguagePack;
 using Xunit;
-using Browser = Spaces.Tests.WebTests.Browser;
-using Reply = Spaces.Tests.WebTests.Reply;
+using static Spaces.Tests.WebTests;
 
 namespace Spaces.Tests
 {
@@ -20,16 +19,6 @@ namespace Spaces.Tests
     public class BlogTests
     {
         private static readonly Text text = Resources.GetText("zh-CN", Path.Combine(TestSite.Root, "Languages"));
-        private static readonly string Run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
-        private static int count;
-
-        private static Browser NewUser(string prefix, out string account)
-        {
-            account = prefix + Run + Interlocked.Increment(ref count);
-            Browser b = new Browser();
-            Assert.Equal(302, WebTests.Accounts.Register(b, account, WebTests.Accounts.Password).Status);
-            return b;
-        }
 
         /// <summary>Writes a post through editPost.aspx; returns its id.</summary>
         private static int Write(Browser b, string account, string title, string tags, string newCategory = "", string category = "0")
@@ -58,14 +47,14 @@ namespace Spaces.Tests
         public void WrittenPostShowsInTheListItsCategoryItsTagAndTheCalendar()
         {
             string a;
-            Browser b = NewUser("ca", out a);
-            int id = Write(b, a, "Categorized", "ctag" + Run, "Notes" + Run);
+            Browser b = Accounts.New("ca", out a);
+            int id = Write(b, a, "Categorized", "ctag" + Accounts.Run, "Notes" + Accounts.Run);
 
             Reply post = new Browser().Get(a + "/blog/" + id + ".aspx");
             Assert.Equal(200, post.Status);
             Assert.Contains("Categorized", post.Body);
             Assert.Contains("<p>body of Categorized</p>", post.Body);
-            Assert.Contains("/" + a + "/tag.aspx?tagName=ctag" + Run, post.Body);
+            Assert.Contains("/" + a + "/tag.aspx?tagName=ctag" + Accounts.Run, post.Body);
 
             Reply list = new Browser().Get(a + "/blog.aspx");
             Assert.Contains(PostLink(a, id), list.Body);
@@ -78,13 +67,13 @@ namespace Spaces.Tests
             Assert.DoesNotContain("<A HREF=", february.Body);
 
             // the new category shows in the sidebar; its page lists only its posts
-            Match cat = Regex.Match(list.Body, "href=\"/" + a + "/blog/c(\\d+)\\.aspx\">Notes" + Run + "<");
+            Match cat = Regex.Match(list.Body, "href=\"/" + a + "/blog/c(\\d+)\\.aspx\">Notes" + Accounts.Run + "<");
             Assert.True(cat.Success);
             Reply inCategory = new Browser().Get(a + "/blog/c" + cat.Groups[1].Value + ".aspx");
             Assert.Contains(PostLink(a, id), inCategory.Body);
             Assert.DoesNotContain("欢迎来到我的空间", inCategory.Body);
 
-            Reply tagged = new Browser().Get(a + "/tag.aspx?tagName=ctag" + Run);
+            Reply tagged = new Browser().Get(a + "/tag.aspx?tagName=ctag" + Accounts.Run);
             Assert.Contains(PostLink(a, id), tagged.Body);
             Assert.DoesNotContain("欢迎来到我的空间", tagged.Body);
         }
@@ -93,8 +82,10 @@ namespace Spaces.Tests
         public void BlogListPagesByTenFindsByTitleAndSortsByCommentsAndDate()
         {
             string a;
-            Browser b = NewUser("cp", out a);
-            Thread.Sleep(1100); // posts are sorted by the second they were written in
+            Browser b = Accounts.New("cp", out a);
+            // DateAdded keeps whole seconds and the list sorts by it alone: a second after the welcome post
+            // (written at registration), the posts below sort after it
+            Thread.Sleep(1100);
             List<int> ids = new List<int>();
             for (int i = 1; i <= 11; i++) ids.Add(Write(b, a, "Paged" + i, ""));
             Comment(new Browser(), a, ids[0], "Guest", "first!");
@@ -120,8 +111,8 @@ namespace Spaces.Tests
         public void GuestsAndMembersCommentAndOnlyTheOwnerDeletes()
         {
             string a, m;
-            Browser owner = NewUser("cc", out a);
-            NewUser("cm", out m);
+            Browser owner = Accounts.New("cc", out a);
+            Accounts.New("cm", out m);
             int id = Write(owner, a, "Discussed", "");
 
             Assert.Equal(302, Comment(new Browser(), a, id, "Passer", "guest words").Status);
@@ -155,7 +146,7 @@ namespace Spaces.Tests
         public void CommentsPageByTenNewestFirst()
         {
             string a;
-            Browser owner = NewUser("cq", out a);
+            Browser owner = Accounts.New("cq", out a);
             int id = Write(owner, a, "Popular", "");
             for (int i = 1; i <= 11; i++) Comment(new Browser(), a, id, "G" + i, "comment number " + i + ".");
 
@@ -172,8 +163,8 @@ namespace Spaces.Tests
         public void MembersRateAPostOnceEach()
         {
             string a, m;
-            Browser owner = NewUser("cr", out a);
-            Browser member = NewUser("cs", out m);
+            Browser owner = Accounts.New("cr", out a);
+            Browser member = Accounts.New("cs", out m);
             int id = Write(owner, a, "Rated", "");
             string ratings = a + "/blog/" + id + "/ratings.aspx";
 
@@ -200,9 +191,9 @@ namespace Spaces.Tests
         public void OwnerEditsAndDeletesAPostOthersCannot()
         {
             string a, o;
-            Browser owner = NewUser("ce", out a);
-            Browser other = NewUser("cf", out o);
-            int id = Write(owner, a, "Draft title", "", "Old" + Run);
+            Browser owner = Accounts.New("ce", out a);
+            Browser other = Accounts.New("cf", out o);
+            int id = Write(owner, a, "Draft title", "", "Old" + Accounts.Run);
             string edit = "admin/editPost.aspx?postid=" + id;
 
             // the owner's post page links the editor (as /Admin/..., which the server sends on to /admin/...)
@@ -212,7 +203,7 @@ namespace Spaces.Tests
 
             Reply form = owner.Get(edit);
             Assert.Contains("value=\"Draft title\"", form.Body);
-            Match category = Regex.Match(form.Body, "selected=\"selected\" value=\"(\\d+)\">Old" + Run);
+            Match category = Regex.Match(form.Body, "selected=\"selected\" value=\"(\\d+)\">Old" + Accounts.Run);
             Assert.True(category.Success);
             Assert.Equal(302, owner.PostForm(edit, new Dictionary<string, string> {
                 { "tbTitle", "Final title" }, { "ddlCategory", "0" }, { "btnSave", "x" } }).Status);
@@ -241,11 +232,11 @@ namespace Spaces.Tests
         public void FeedsListTheBlogTheCategoryAndTheTag()
         {
             string a;
-            Browser b = NewUser("cg", out a);
+            Browser b = Accounts.New("cg", out a);
             Reply atom = new Browser().Get(a + "/atom.aspx");
             Assert.Equal(200, atom.Status);
             Assert.Contains("<feed xmlns=\"http://www.w3.org/2005/Atom\">", atom.Body);
-            int id = Write(b, a, "Fed", "ftag" + Run, "Feed" + Run);
+            int id = Write(b, a, "Fed", "ftag" + Accounts.Run, "Feed" + Accounts.Run);
             string link = "/" + a + "/blog/" + id + ".aspx</link>";
 
             Reply rss = new Browser().Get(a + "/rss.aspx");
@@ -255,7 +246,7 @@ namespace Spaces.Tests
             Assert.Contains("欢迎来到我的空间", rss.Body);
             Assert.Contains("/" + a + "/Trackback.aspx?postID=" + id + "</trackback:ping>", rss.Body);
 
-            string category = Regex.Match(b.Get("admin/editPost.aspx").Body, "value=\"(\\d+)\">Feed" + Run).Groups[1].Value;
+            string category = Regex.Match(b.Get("admin/editPost.aspx").Body, "value=\"(\\d+)\">Feed" + Accounts.Run).Groups[1].Value;
             Reply inCategory = new Browser().Get(a + "/rss.aspx?CategoryID=" + category);
             Assert.Contains(link, inCategory.Body);
             Assert.DoesNotContain("欢迎来到我的空间", inCategory.Body);
@@ -263,12 +254,12 @@ namespace Spaces.Tests
             // the Atom feed shows the new post at once: the post clears the blog's cached list
             Assert.Contains("/" + a + "/blog/" + id + ".aspx\" />", new Browser().Get(a + "/atom.aspx").Body);
 
-            Reply tag = new Browser().Get("tagfeed.aspx?tag=ftag" + Run);
+            Reply tag = new Browser().Get("tagfeed.aspx?tag=ftag" + Accounts.Run);
             Assert.Equal(200, tag.Status);
             Assert.Contains(link, tag.Body);
             Assert.DoesNotContain("欢迎来到我的空间", tag.Body);
 
-            Assert.Equal(404, new Browser().Get("nobody" + Run + "/rss.aspx").Status);
+            Assert.Equal(404, new Browser().Get("nobody" + Accounts.Run + "/rss.aspx").Status);
             Assert.Equal(404, new Browser().Get("tagfeed.aspx").Status);
         }
 
@@ -276,8 +267,8 @@ namespace Spaces.Tests
         public void TrackbackPingsBecomeFeedbackOfThePost()
         {
             string a, o;
-            Browser b = NewUser("ct", out a);
-            NewUser("cu", out o);
+            Browser b = Accounts.New("ct", out a);
+            Accounts.New("cu", out o);
             int id = Write(b, a, "Linked", "");
             string ping = "url=" + HttpUtility.UrlEncode("http://elsewhere.example/p/1") + "&title=Reply+post&excerpt=I+wrote+back&blog_name=Elsewhere";
 
@@ -299,9 +290,9 @@ namespace Spaces.Tests
         public void ABlogsTagPageListsOnlyItsOwnPosts()
         {
             string a, o;
-            Browser b = NewUser("cv", out a);
-            Browser other = NewUser("cw", out o);
-            string tag = "shared" + Run;
+            Browser b = Accounts.New("cv", out a);
+            Browser other = Accounts.New("cw", out o);
+            string tag = "shared" + Accounts.Run;
             int mine = Write(b, a, "Mine", tag);
             int theirs = Write(other, o, "Theirs", tag);
 

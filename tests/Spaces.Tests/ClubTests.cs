@@ -24,18 +24,15 @@ namespace Spaces.Tests
         public class Club
         {
             public readonly string Owner, Member;
-            public readonly Browser OwnerBrowser = new Browser(), MemberBrowser = new Browser();
+            public readonly Browser OwnerBrowser, MemberBrowser;
             public readonly Reply Created;
             public readonly int ID;
 
             public Club()
             {
-                string run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
-                Owner = "co" + run;
-                Member = "cm" + run;
-                Accounts.Register(OwnerBrowser, Owner, Accounts.Password);
-                Accounts.Register(MemberBrowser, Member, Accounts.Password);
-                Created = Create(OwnerBrowser, "Hikers" + run, false);
+                OwnerBrowser = Accounts.New("co", out Owner);
+                MemberBrowser = Accounts.New("cm", out Member);
+                Created = Create(OwnerBrowser, "Hikers" + Accounts.Run, false);
                 ID = IdOf(Created);
                 JoinReply = Join(MemberBrowser, ID);
             }
@@ -105,9 +102,8 @@ namespace Spaces.Tests
         public void OnlyMembersPostAndJoiningAnOpenClubMakesAMember()
         {
             Assert.Contains("login.aspx", new Browser().Get(Url("forum/" + Root() + "/post.aspx")).Location);
-            Browser b = new Browser();
-            string account = "cj" + club.Member.Substring(2);
-            Accounts.Register(b, account, Accounts.Password);
+            string account;
+            Browser b = Accounts.New("cj", out account);
             Assert.Equal("/club/" + club.ID + "/message2.aspx", b.Get(Url("forum/" + Root() + "/post.aspx")).Location);
             Assert.Contains("没有在这个圈子发帖的权限", b.Get(Url("message2.aspx")).Body);
 
@@ -122,9 +118,8 @@ namespace Spaces.Tests
         public void AClubThatVerifiesTakesApplicationsTheOwnerAccepts()
         {
             int id = Club.IdOf(Club.Create(club.OwnerBrowser, "Closed" + club.Owner, true));
-            Browser b = new Browser();
-            string account = "cv" + club.Member.Substring(2);
-            Accounts.Register(b, account, Accounts.Password);
+            string account;
+            Browser b = Accounts.New("cv", out account);
             Assert.Contains("申请已发送", b.PostForm("System/JoinClub.aspx?ClubID=" + id, new Dictionary<string, string> {
                 { "tbDesc", "let me in" }, { "btnJoin", "x" } }).Body);
             Assert.Contains("正在等待圈主审核", b.Get("System/JoinClub.aspx?ClubID=" + id).Body);

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Web;
-using System.Web.Hosting;
 using System.Web.UI;
 using Spaces.Controls;
 using Xunit;
@@ -13,13 +11,12 @@ namespace Spaces.Tests
         [Fact]
         public void SkinComesFromTheOwnersThemeElseFromTheDefaultTheme()
         {
-            string site = ControlsHost.NewSite();
-            ControlsHost.Write(site, "Themes/default/Skins/Probe.ascx", "default-probe");
-            ControlsHost.Write(site, "Themes/default/Skins/Both.ascx", "default-both");
-            ControlsHost.Write(site, "themes/blue/Skins/Both.ascx", "blue-both");
+            const string skin = "<%@ Control Language=\"C#\" %>";
+            string site = TestHost.NewSite("controls", "themes/default/Skins/Probe.ascx", skin + "default-probe",
+                "themes/default/Skins/Both.ascx", skin + "default-both", "themes/blue/Skins/Both.ascx", skin + "blue-both");
             try
             {
-                ControlsHost host = ControlsHost.Create(site);
+                ControlsHost host = TestHost.Create<ControlsHost>(site);
                 Assert.Equal("default-probe", host.RenderSkin("tom", "blue", "Probe.ascx"));
                 Assert.Equal("blue-both", host.RenderSkin("tom", "blue", "Both.ascx"));
                 Assert.Throws<Exception>(() => host.RenderSkin("tom", "blue", "Missing.ascx"));
@@ -30,12 +27,12 @@ namespace Spaces.Tests
         [Fact]
         public void UserPlugFindsBlogCalendarInThePlugsFolder()
         {
-            string site = ControlsHost.NewSite();
+            string site = TestHost.NewSite("controls");
             Directory.CreateDirectory(Path.Combine(site, "plugs"));
             File.Copy(typeof(BlogCalendar.BlogCalendar).Assembly.Location, Path.Combine(site, "plugs", "BlogCalendar.dll"));
             try
             {
-                ControlsHost host = ControlsHost.Create(site);
+                ControlsHost host = TestHost.Create<ControlsHost>(site);
                 Assert.Equal("BlogCalendar.BlogCalendar", host.LoadPlug("blogcalendar"));
                 Assert.Null(host.LoadPlug("nosuchplug"));
             }
@@ -43,37 +40,9 @@ namespace Spaces.Tests
         }
     }
 
-    /// <summary>Runs code inside an ASP.NET application domain whose root is a temporary folder.</summary>
-    public class ControlsHost : MarshalByRefObject
+    /// <summary>Renders skins and loads plug-ins in a test application (TestHost) with no web.config.</summary>
+    public class ControlsHost : TestHost
     {
-        public static string NewSite()
-        {
-            string site = Path.Combine(Path.GetTempPath(), "spaces-controls-" + Guid.NewGuid().ToString("N"));
-            string bin = Path.Combine(site, "bin");
-            Directory.CreateDirectory(bin);
-            foreach (Type t in new Type[] { typeof(ControlsHost), typeof(Globals), typeof(SkinnedWebControl), typeof(LanguagePack.Resources) })
-                File.Copy(t.Assembly.Location, Path.Combine(bin, Path.GetFileName(t.Assembly.Location)), true);
-            return site;
-        }
-
-        public static void Write(string site, string path, string text)
-        {
-            string file = Path.Combine(site, path);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, "<%@ Control Language=\"C#\" %>" + text);
-        }
-
-        public static ControlsHost Create(string site)
-        {
-            return (ControlsHost)ApplicationHost.CreateApplicationHost(typeof(ControlsHost), "/", site);
-        }
-
-        private static void Begin(string query)
-        {
-            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("default.aspx", query, new StringWriter()));
-            HttpContext.Current.Items["SpacesContext"] = new SpacesContext(ContextType.WebSite);
-        }
-
         public string RenderSkin(string account, string theme, string skinFile)
         {
             Begin("Account=" + account);

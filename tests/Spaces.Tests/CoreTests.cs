@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
-using System.Web;
-using System.Web.Hosting;
 using Spaces.Data;
 using Xunit;
 
 namespace Spaces.Tests
 {
     /// <summary>
-    /// The core at work in a small ASP.NET application made for these tests: a web.config with the
-    /// spaces/spaces section and a SiteUrls.config, hosted by ApplicationHost in an application
-    /// domain of its own, so that its config, cache and data provider touch no other test. The
-    /// lambdas given to Run execute there; they capture nothing, so they can cross.
+    /// The core at work in a small ASP.NET application (TestHost) made for these tests: a web.config
+    /// with the spaces/spaces section and a SiteUrls.config.
     /// </summary>
     public class CoreTests : IClassFixture<CoreTests.Site>
     {
@@ -121,29 +116,12 @@ namespace Spaces.Tests
             Assert.Equal(new[] { "|2", "seven", "False" }, values);
         }
 
-        /// <summary>
-        /// The web root of the test application; its bin holds a copy of the test's assemblies.
-        /// </summary>
-        public class Site : IDisposable
+        /// <summary>The test application: the web.config and SiteUrls.config below.</summary>
+        public class Site : TestHost.Site<Host>
         {
-            public readonly string Root = Path.Combine(Path.GetTempPath(), "spaces-core-" + Guid.NewGuid().ToString("N"));
-            public readonly Host Host;
-
-            public Site()
+            public Site() : base("core", "web.config", string.Format(WebConfig, (int)UrlRewriteType.FullyQualifiedUrl,
+                (int)UserPasswordFormat.MD5Hash32, ProviderType), "SystemFiles/SiteUrls.config", SiteUrlsConfig)
             {
-                Directory.CreateDirectory(Path.Combine(Root, "bin"));
-                Directory.CreateDirectory(Path.Combine(Root, "SystemFiles"));
-                foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
-                    File.Copy(dll, Path.Combine(Root, "bin", Path.GetFileName(dll)));
-                File.WriteAllText(Path.Combine(Root, "web.config"), string.Format(WebConfig,
-                    (int)UrlRewriteType.FullyQualifiedUrl, (int)UserPasswordFormat.MD5Hash32, ProviderType));
-                File.WriteAllText(Path.Combine(Root, "SystemFiles", "SiteUrls.config"), SiteUrlsConfig);
-                Host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", Root);
-            }
-
-            public void Dispose()
-            {
-                Directory.Delete(Root, true);
             }
 
             private const string WebConfig = @"<configuration>
@@ -175,11 +153,10 @@ namespace Spaces.Tests
         }
 
         /// <summary>
-        /// Lives in the test application's domain: runs each call inside a request for
-        /// /default.aspx, and defines the configured provider type, which records how
+        /// Defines, in the test application's domain, the configured provider type, which records how
         /// SpacesDataProvider built it.
         /// </summary>
-        public class Host : MarshalByRefObject
+        public class Host : TestHost
         {
             public static string Owner, Connection;
             public static int Created;
@@ -189,30 +166,11 @@ namespace Spaces.Tests
                 DefineProvider();
             }
 
-            public T Run<T>(Func<T> f)
-            {
-                HttpContext.Current = new HttpContext(new SimpleWorkerRequest("default.aspx", "", TextWriter.Null));
-                HttpContext.Current.Items["SpacesContext"] = new SpacesContext(ContextType.WebSite);
-                try
-                {
-                    return f();
-                }
-                finally
-                {
-                    HttpContext.Current = null;
-                }
-            }
-
             public static void Record(string owner, string connection)
             {
                 Owner = owner;
                 Connection = connection;
                 Created++;
-            }
-
-            public override object InitializeLifetimeService()
-            {
-                return null;
             }
 
             /// <summary>

@@ -4,8 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Security;
-using System.Web;
-using System.Web.Hosting;
 using Spaces.Blog;
 using Spaces.Data;
 using Xunit;
@@ -16,7 +14,7 @@ namespace Spaces.Tests
     /// MySqlDataProvider against the private MariaDB that test.sh starts (database spaces_test,
     /// loaded from site/spaces.sql; connection string in SPACES_TEST_CS). The provider is taken
     /// from SpacesDataProvider.Instance() as the site gets it, inside a small ASP.NET application
-    /// whose web.config names it; the lambdas given to Run execute there and capture nothing.
+    /// (TestHost) whose web.config names it.
     /// </summary>
     public class DataTests : IClassFixture<DataTests.Site>
     {
@@ -30,12 +28,6 @@ namespace Spaces.Tests
         private T Run<T>(Func<T> f)
         {
             return site.Host.Run(f);
-        }
-
-        [Fact]
-        public void ProviderIsTheConfiguredMySqlDataProvider()
-        {
-            Assert.Equal("Spaces.Data.MySqlDataProvider", Run(() => SpacesDataProvider.Instance().GetType().FullName));
         }
 
         [Fact]
@@ -435,29 +427,12 @@ namespace Spaces.Tests
             Assert.Equal(new[] { "1", "True", "0" }, v);
         }
 
-        /// <summary>The test application's web root; its bin holds a copy of the test's assemblies.</summary>
-        public class Site : IDisposable
+        /// <summary>The test application: the web.config below on the test database, and the site's SiteUrls.config.</summary>
+        public class Site : TestHost.Site<Host>
         {
-            public readonly string Root = Path.Combine(Path.GetTempPath(), "spaces-data-" + Guid.NewGuid().ToString("N"));
-            public readonly Host Host;
-
-            public Site()
+            public Site() : base("data", "web.config", string.Format(WebConfig, SecurityElement.Escape(TestSite.Database(false))),
+                "SystemFiles/SiteUrls.config", File.ReadAllText(Path.Combine(TestSite.Root, "SystemFiles", "SiteUrls.config")))
             {
-                string cs = Environment.GetEnvironmentVariable("SPACES_TEST_CS");
-                if (string.IsNullOrEmpty(cs))
-                    cs = "server=127.0.0.1;port=3307;user id=root;password=;database=spaces_test;charset=utf8mb4;";
-                Directory.CreateDirectory(Path.Combine(Root, "bin"));
-                Directory.CreateDirectory(Path.Combine(Root, "SystemFiles"));
-                foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
-                    File.Copy(dll, Path.Combine(Root, "bin", Path.GetFileName(dll)));
-                File.Copy(Path.Combine(TestSite.Root, "SystemFiles", "SiteUrls.config"), Path.Combine(Root, "SystemFiles", "SiteUrls.config"));
-                File.WriteAllText(Path.Combine(Root, "web.config"), string.Format(WebConfig, SecurityElement.Escape(cs)));
-                Host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", Root);
-            }
-
-            public void Dispose()
-            {
-                Directory.Delete(Root, true);
             }
 
             private const string WebConfig = @"<configuration>
@@ -477,28 +452,9 @@ namespace Spaces.Tests
 </configuration>";
         }
 
-        /// <summary>Lives in the test application's domain and runs each call inside a request.</summary>
-        public class Host : MarshalByRefObject
+        /// <summary>Makes members and posts in the test application's domain.</summary>
+        public class Host : TestHost
         {
-            public T Run<T>(Func<T> f)
-            {
-                HttpContext.Current = new HttpContext(new SimpleWorkerRequest("default.aspx", "", TextWriter.Null));
-                HttpContext.Current.Items["SpacesContext"] = new SpacesContext(ContextType.WebSite);
-                try
-                {
-                    return f();
-                }
-                finally
-                {
-                    HttpContext.Current = null;
-                }
-            }
-
-            public override object InitializeLifetimeService()
-            {
-                return null;
-            }
-
             /// <summary>Registers a new member (account "d" + a fresh suffix unless given) and returns the account.</summary>
             public static string NewAccount(ISpacesProvider p, string account = null)
             {

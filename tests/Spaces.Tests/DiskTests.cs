@@ -13,12 +13,12 @@ namespace Spaces.Tests
     /// settings, online edit, delete, download, read, play, and sharing by extraction key.
     /// </summary>
     [Collection("site")]
-    public class DiskTests : IClassFixture<DiskTests.Owner>
+    public class DiskTests : IClassFixture<Member>
     {
-        private readonly Owner owner;
+        private readonly Member owner;
         private string A { get { return owner.Account; } }
 
-        public DiskTests(Owner owner)
+        public DiskTests(Member owner)
         {
             this.owner = owner;
         }
@@ -101,8 +101,7 @@ namespace Spaces.Tests
         {
             Assert.Equal(302, NewFile("ed1", ".txt").Status);
             string file = FileLink("ed1.txt");
-            Browser other = new Browser();
-            WebTests.Accounts.Register(other, owner.Account + "x", WebTests.Accounts.Password);
+            Browser other = WebTests.Accounts.New("dx", out _);
             Assert.Equal("/" + A + "/disk.aspx", other.Get(file + "/settings.aspx").Location);
             Assert.Equal("/" + A + "/disk.aspx", other.Get(file + "/edit.aspx").Location);
 
@@ -135,8 +134,7 @@ namespace Spaces.Tests
             Assert.Equal("read me", owner.Browser.Get(txt + "/read.aspx").Body);
             // downloads need a signed-in member (the default DownloadLimitType), not the owner
             Assert.Contains("请先登录后再下载", new Browser().Get(txt + ".aspx").Body);
-            Browser member = new Browser();
-            WebTests.Accounts.Register(member, owner.Account + "m", WebTests.Accounts.Password);
+            Browser member = WebTests.Accounts.New("dm", out _);
             Assert.Equal("read me", member.Get(txt + ".aspx").Body);
 
             string mp3 = FileLink("pl1.mp3");
@@ -208,18 +206,6 @@ namespace Spaces.Tests
             Match m = Regex.Match(body, "href=\"(" + pattern + ")\\.aspx\">" + Regex.Escape(name) + "</a>");
             Assert.True(m.Success, name);
             return m.Groups[1].Value;
-        }
-
-        /// <summary>A new account, signed in, whose disk the tests fill.</summary>
-        public class Owner
-        {
-            public readonly string Account = "dk" + (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000);
-            public readonly Browser Browser = new Browser();
-
-            public Owner()
-            {
-                WebTests.Accounts.Register(Browser, Account, WebTests.Accounts.Password);
-            }
         }
     }
 }

@@ -16,26 +16,14 @@ namespace Spaces.Tests
     /// Album, ShowPhoto, Photoxml.aspx) and video, which the unlicensed site keeps switched off.
     /// </summary>
     [Collection("site")]
-    public class MediaTests : IClassFixture<MediaTests.Owner>
+    public class MediaTests : IClassFixture<Member>
     {
         private static readonly Text text = Resources.GetText("zh-CN", Path.Combine(TestSite.Root, "Languages"));
-        private readonly Owner owner;
+        private readonly Member owner;
 
-        public MediaTests(Owner owner)
+        public MediaTests(Member owner)
         {
             this.owner = owner;
-        }
-
-        /// <summary>An account registered (and signed in) for these tests.</summary>
-        public class Owner
-        {
-            public readonly string Account = "me" + (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000);
-            public readonly Browser Browser = new Browser();
-
-            public Owner()
-            {
-                Accounts.Register(Browser, Account, Accounts.Password);
-            }
         }
 
         private string Music { get { return "/" + owner.Account + "/music.aspx"; } }
@@ -167,8 +155,7 @@ namespace Spaces.Tests
             Assert.False(File.Exists(Path.Combine(DataFolder, "photos", owner.Account, id, "fake.png")));
 
             // another user cannot add a photo to this album
-            Browser other = new Browser();
-            Accounts.Register(other, "mo" + owner.Account.Substring(2), Accounts.Password);
+            Browser other = Accounts.New("mo", out _);
             Reply foreign = other.PostForm("admin/albums.aspx", new Dictionary<string, string> {
                 { "ddlAlbum", id }, { "tbTitle", "Foreign" }, { "btnUpload", "x" } }, "f.bmp", Bitmap(10, 10));
             Assert.NotEqual(302, foreign.Status);

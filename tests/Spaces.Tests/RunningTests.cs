@@ -2,15 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Text.RegularExpressions;
-using System.Web;
-using System.Web.Hosting;
 using System.Xml;
-using MySql.Data.MySqlClient;
 using Spaces.Backup;
 using Spaces.Data;
 using Xunit;
+using Browser = Spaces.Tests.WebTests.Browser;
+using Reply = Spaces.Tests.WebTests.Reply;
 
 namespace Spaces.Tests
 {
@@ -23,7 +21,7 @@ namespace Spaces.Tests
     [Collection("site")]
     public class RunningTests : IClassFixture<DataTests.Site>
     {
-        private static readonly Uri Site = new Uri(Environment.GetEnvironmentVariable("SPACES_TEST_URL") ?? "http://127.0.0.1:8081/");
+        private static readonly Uri Site = Browser.Site;
         private const string Counter = "I_favourite_sta_Cookies";
         private readonly DataTests.Site data;
 
@@ -36,37 +34,37 @@ namespace Spaces.Tests
         public void CounterNamesItsCookieInLowerCaseAndStartsANewVisitOnAnotherDay()
         {
             string account = "cnt" + DateTime.Now.Ticks % 100000000;
-            Raw first = Request("webcount.aspx?Account=" + account.ToUpper() + "&Page=%2Fa&ref=http%3A%2F%2Fx%2F", null, null);
+            Reply first = Browser.Raw("webcount.aspx?Account=" + account.ToUpper() + "&Page=%2Fa&ref=http%3A%2F%2Fx%2F", null, null);
             Assert.Equal(200, first.Status);
             Match c = Regex.Match(first.SetCookie ?? "", "^" + Counter + account + "=SiteLogID=(\\d+)&DateVisited=" + DateTime.Now.ToString("yyyy-MM-dd") + ";");
             Assert.True(c.Success, first.SetCookie);
             int id = int.Parse(c.Groups[1].Value);
-            Assert.Equal(new object[] { account, "/a", "http://x/", 1 }, Row(id));
+            Assert.Equal(account + "|/a|http://x/|1", Row(id));
 
-            // a cookie from another day starts a new visit and leaves the old one as it was
-            Raw nextDay = Request("webcount.aspx?Account=" + account + "&Page=%2Fb", null, Counter + account + "=SiteLogID=" + id + "&DateVisited=2000-01-01");
+            // a cookie from another day starts a new visit and leaves the old one as it was (SpaceTests has a same-day visit)
+            Reply nextDay = Browser.Raw("webcount.aspx?Account=" + account + "&Page=%2Fb", null, Counter + account + "=SiteLogID=" + id + "&DateVisited=2000-01-01");
             Match n = Regex.Match(nextDay.SetCookie ?? "", "^" + Counter + account + "=SiteLogID=(\\d+)");
             Assert.True(n.Success && int.Parse(n.Groups[1].Value) > id, nextDay.SetCookie);
-            Assert.Equal(new object[] { account, "/b", "", 1 }, Row(int.Parse(n.Groups[1].Value)));
-            Assert.Equal(new object[] { account, "/a", "http://x/", 1 }, Row(id));
+            Assert.Equal(account + "|/b||1", Row(int.Parse(n.Groups[1].Value)));
+            Assert.Equal(account + "|/a|http://x/|1", Row(id));
         }
 
         [Fact]
         public void NotFoundPathsGoThroughHttp404ToTheFolderHome()
         {
             // a space name without its page, an unknown one too, and a missing file: the folder's default.aspx
-            Assert.EndsWith("/" + SiteAdmin.Account + "/default.aspx", Request(SiteAdmin.Account, null, null).Location);
-            Raw unknown = Request("nosuchspace", null, null);
+            Assert.EndsWith("/" + SiteAdmin.Account + "/default.aspx", Browser.Raw(SiteAdmin.Account, null, null).Location);
+            Reply unknown = Browser.Raw("nosuchspace", null, null);
             Assert.Equal(302, unknown.Status);
             Assert.Equal(new Uri(Site, "/nosuchspace/default.aspx"), new Uri(Site, unknown.Location));
-            Assert.Equal(new Uri(Site, "/themes/default.aspx"), new Uri(Site, Request("themes/nosuch.gif", null, null).Location));
+            Assert.Equal(new Uri(Site, "/themes/default.aspx"), new Uri(Site, Browser.Raw("themes/nosuch.gif", null, null).Location));
             // the handler reads the IIS form of the error URL itself
-            Assert.Equal(new Uri(Site, "/x/y/default.aspx"), new Uri(Site, Request("404.aspx?404;" + new Uri(Site, "/x/y"), null, null).Location));
+            Assert.Equal(new Uri(Site, "/x/y/default.aspx"), new Uri(Site, Browser.Raw("404.aspx?404;" + new Uri(Site, "/x/y"), null, null).Location));
 
             // files are served as they are; a 404 of a page (.aspx) is ASP.NET's, or the page's own
-            Assert.Equal(200, Request("themes/default/style.css", null, null).Status);
-            Assert.Equal(404, Request("nosuchpage.aspx", null, null).Status);
-            Assert.Equal(404, Request("message.aspx?messageID=99", null, null).Status);
+            Assert.Equal(200, Browser.Raw("themes/default/style.css", null, null).Status);
+            Assert.Equal(404, Browser.Raw("nosuchpage.aspx", null, null).Status);
+            Assert.Equal(404, Browser.Raw("message.aspx?messageID=99", null, null).Status);
         }
 
         [Fact]
@@ -75,10 +73,10 @@ namespace Spaces.Tests
             // Unlicensed, "{account}.host" is not read as that account's space: the counter gets no
             // account from the host, and /blog.aspx is not rewritten to /{account}/blog.aspx
             string host = SiteAdmin.Account + ".spaces.test:" + Site.Port;
-            Raw count = Request("webcount.aspx", host, null);
+            Reply count = Browser.Raw("webcount.aspx", host, null);
             Assert.StartsWith(Counter + "=SiteLogID=", count.SetCookie);
-            Assert.Equal(404, Request("blog.aspx", host, null).Status);
-            Assert.StartsWith(Counter + "bob=", Request("webcount.aspx?Account=bob", host, null).SetCookie);
+            Assert.Equal(404, Browser.Raw("blog.aspx", host, null).Status);
+            Assert.StartsWith(Counter + "bob=", Browser.Raw("webcount.aspx?Account=bob", host, null).SetCookie);
         }
 
         [Fact]
@@ -130,9 +128,7 @@ namespace Spaces.Tests
                 reply.ParentID = post.ID;
                 reply.Text = "A comment";
                 p.CreatePost(reply);
-                // the request of a backup of the space ?Account=acc
-                HttpContext.Current = new HttpContext(new SimpleWorkerRequest("default.aspx", "Account=" + acc, TextWriter.Null));
-                HttpContext.Current.Items["SpacesContext"] = new SpacesContext(ContextType.WebSite);
+                TestHost.Begin("Account=" + acc); // the request of a backup of the space ?Account=acc
                 return new[] { acc, new BackupWriter(new List<WeblogPost> { p.GetPost(post.ID, blogID) }).GetXml, added.ToUniversalTime().ToString("r") };
             });
             XmlDocument doc = new XmlDocument();
@@ -147,48 +143,10 @@ namespace Spaces.Tests
                     entry["comments"]["Author"].InnerText, entry["comments"]["Content"].InnerText });
         }
 
-        /// <summary>Account, Page, Referrer, PageViews of a visit row in the web site's database.</summary>
-        private static object[] Row(int id)
+        /// <summary>Account|Page|Referrer|PageViews of a visit row in the web site's database.</summary>
+        private static string Row(int id)
         {
-            string cs = (Environment.GetEnvironmentVariable("SPACES_TEST_CS") ?? "server=127.0.0.1;port=3307;user id=root;database=spaces_test;").Replace("_test;", "_web;");
-            using (MySqlConnection conn = new MySqlConnection(cs))
-            {
-                MySqlCommand cmd = new MySqlCommand("SELECT `Account`,`Page`,`Referrer`,`PageViews` FROM `tbl_sitelog` WHERE `ID`=?ID", conn);
-                cmd.Parameters.AddWithValue("?ID", id);
-                conn.Open();
-                using (MySqlDataReader r = cmd.ExecuteReader())
-                {
-                    Assert.True(r.Read());
-                    return new object[] { r.GetString(0), r.GetString(1), r.GetString(2), Convert.ToInt32(r[3]) };
-                }
-            }
-        }
-
-        private class Raw
-        {
-            public int Status;
-            public string Location, SetCookie;
-        }
-
-        /// <summary>One request with an optional Host and Cookie header; redirects are not followed.</summary>
-        private static Raw Request(string path, string host, string cookie)
-        {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(Site, path));
-            req.AllowAutoRedirect = false;
-            req.Timeout = 120000;
-            if (host != null) req.Host = host;
-            if (cookie != null) req.Headers[HttpRequestHeader.Cookie] = cookie;
-            HttpWebResponse resp;
-            try
-            {
-                resp = (HttpWebResponse)req.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                resp = (HttpWebResponse)e.Response;
-            }
-            using (resp)
-                return new Raw { Status = (int)resp.StatusCode, Location = resp.Headers["Location"], SetCookie = resp.Headers["Set-Cookie"] };
+            return (string)TestSite.Scalar("SELECT CONCAT_WS('|', `Account`, `Page`, `Referrer`, `PageViews`) FROM `tbl_sitelog` WHERE `ID` = ?p0", id);
         }
     }
 }

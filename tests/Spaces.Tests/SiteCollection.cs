@@ -22,4 +22,16 @@ namespace Spaces.Tests
             WebTests.Accounts.Register(Browser, Account, WebTests.Accounts.Password);
         }
     }
+
+    /// <summary>A fresh account for a test class (WebTests.Accounts.New), registered and signed in.</summary>
+    public class Member
+    {
+        public readonly string Account;
+        public readonly WebTests.Browser Browser;
+
+        public Member()
+        {
+            Browser = WebTests.Accounts.New("m", out Account);
+        }
+    }
 }

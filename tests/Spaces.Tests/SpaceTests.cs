@@ -5,10 +5,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
-using MySql.Data.MySqlClient;
 using Xunit;
-using Browser = Spaces.Tests.WebTests.Browser;
-using Reply = Spaces.Tests.WebTests.Reply;
+using static Spaces.Tests.WebTests;
 
 namespace Spaces.Tests
 {
@@ -20,56 +18,6 @@ namespace Spaces.Tests
     [Collection("site")]
     public class SpaceTests
     {
-        private static readonly string Run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
-        private static int count;
-
-        /// <summary>A new account, registered and signed in.</summary>
-        private static Browser NewUser(string prefix, out string account)
-        {
-            account = prefix + Run + Interlocked.Increment(ref count);
-            Browser b = new Browser();
-            Assert.Equal(302, WebTests.Accounts.Register(b, account, WebTests.Accounts.Password).Status);
-            return b;
-        }
-
-        private static Reply Post(Browser b, string path, Dictionary<string, string> fields)
-        {
-            // a plain form post (no page state), as the layout editor's and TweakUI's scripts send it
-            return b.Post(path, Form(fields));
-        }
-
-        private static string Form(Dictionary<string, string> fields)
-        {
-            StringBuilder sb = new StringBuilder();
-            foreach (KeyValuePair<string, string> f in fields)
-                sb.Append(sb.Length > 0 ? "&" : "").Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value));
-            return sb.ToString();
-        }
-
-        private static void Sql(string sql, params object[] args)
-        {
-            string cs = (Environment.GetEnvironmentVariable("SPACES_TEST_CS") ?? "").Replace("_test;", "_web;");
-            using (MySqlConnection conn = new MySqlConnection(cs))
-            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
-            {
-                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("?p" + i, args[i]);
-                conn.Open();
-                cmd.ExecuteNonQuery();
-            }
-        }
-
-        private static object Scalar(string sql, params object[] args)
-        {
-            string cs = (Environment.GetEnvironmentVariable("SPACES_TEST_CS") ?? "").Replace("_test;", "_web;");
-            using (MySqlConnection conn = new MySqlConnection(cs))
-            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
-            {
-                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("?p" + i, args[i]);
-                conn.Open();
-                return cmd.ExecuteScalar();
-            }
-        }
-
         private static string SaveLayout(Browser b, string layout, params string[][] rows)
         {
             StringBuilder xml = new StringBuilder("<L><Rs>");
@@ -80,7 +28,7 @@ namespace Spaces.Tests
                 xml.Append("</Ps></R>");
             }
             xml.Append("</Rs></L>");
-            Reply r = Post(b, "dllayoutsettings.aspx", new Dictionary<string, string> {
+            Reply r = b.Post("dllayoutsettings.aspx", new Dictionary<string, string> {
                 { "homePageLayout", xml.ToString() }, { "rLayout", layout }, { "rColor", "default" } });
             return r.Status + " " + r.Location;
         }
@@ -104,7 +52,7 @@ namespace Spaces.Tests
         public void SpaceHomeShowsTheDefaultLayoutModules()
         {
             string a;
-            NewUser("sa", out a);
+            Accounts.New("sa", out a);
             Reply home = new Browser().Get(a + "/default.aspx");
             Assert.Equal(200, home.Status);
             // the rows of Themes.config's default theme, in order
@@ -126,8 +74,8 @@ namespace Spaces.Tests
         public void OwnerEditsTheLayoutOthersCannot()
         {
             string a, b;
-            Browser owner = NewUser("sb", out a);
-            Browser other = NewUser("sc", out b);
+            Browser owner = Accounts.New("sb", out a);
+            Browser other = Accounts.New("sc", out b);
             Reply home = owner.Get(a + "/default.aspx");
             Assert.Contains("href=\"/" + a + "/default.aspx?owner=1\"", home.Body);
             Reply edit = owner.Get(a + "/default.aspx?owner=1");
@@ -148,7 +96,7 @@ namespace Spaces.Tests
             Assert.Contains("<option selected=\"selected\" value=\"classicthreecol\">", owner.Get(a + "/default.aspx?owner=1").Body);
 
             // only a signed-in user saves, and only the own layout
-            Reply anon = Post(new Browser(), "dllayoutsettings.aspx", new Dictionary<string, string> { { "rLayout", "onecol" } });
+            Reply anon = new Browser().Post("dllayoutsettings.aspx", new Dictionary<string, string> { { "rLayout", "onecol" } });
             Assert.Equal(200, anon.Status);
             Assert.Contains("登录", anon.Body);
             SaveLayout(other, "onecol", new[] { "blog" });
@@ -159,11 +107,11 @@ namespace Spaces.Tests
         public void TweakUIStyleIsSavedAndKeptWithTheLayout()
         {
             string a;
-            Browser owner = NewUser("sd", out a);
+            Browser owner = Accounts.New("sd", out a);
             Assert.DoesNotContain("tweakStyle", owner.Get(a + "/default.aspx?owner=1").Body);
             Assert.Contains("tweakStyle", owner.Get(a + "/default.aspx?owner=2").Body);
 
-            Reply saved = Post(owner, "style.aspx", new Dictionary<string, string> { { "style", ".box h3 { color: red; } </style><b>" } });
+            Reply saved = owner.Post("style.aspx", new Dictionary<string, string> { { "style", ".box h3 { color: red; } </style><b>" } });
             Assert.Equal(302, saved.Status);
             Assert.Equal("/" + a + "/default.aspx?owner=2", saved.Location);
             string home = new Browser().Get(a + "/default.aspx").Body;
@@ -174,7 +122,7 @@ namespace Spaces.Tests
             SaveLayout(owner, "onecol", new[] { "blog" });
             Assert.Contains(".box h3 { color: red; }", new Browser().Get(a + "/default.aspx").Body);
 
-            Reply anon = Post(new Browser(), "style.aspx", new Dictionary<string, string> { { "style", "x" } });
+            Reply anon = new Browser().Post("style.aspx", new Dictionary<string, string> { { "style", "x" } });
             Assert.Equal(302, anon.Status);
             Assert.Contains("login.aspx", anon.Location);
         }
@@ -183,7 +131,7 @@ namespace Spaces.Tests
         public void SavedLayoutsAreAddedAppliedAndDeleted()
         {
             string a;
-            Browser owner = NewUser("se", out a);
+            Browser owner = Accounts.New("se", out a);
             string edit = a + "/default.aspx?owner=1";
             SaveLayout(owner, "onecol", new[] { "blog", "friends" });
             Reply added = owner.PostForm(edit, new Dictionary<string, string> { { "tbFavName", "Mine" }, { "btnAddFav", "x" } });
@@ -201,15 +149,15 @@ namespace Spaces.Tests
             string del = Regex.Match(page, "__doPostBack\\(&#39;([^&]*lbtnDelete)&#39;").Groups[1].Value;
             Reply deleted = owner.PostForm(edit, new Dictionary<string, string> { { "__EVENTTARGET", del } });
             Assert.DoesNotContain("Mine (default,", deleted.Body);
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM fav_layout WHERE Account = ?p0", a)));
+            Assert.Equal(0L, Convert.ToInt64(TestSite.Scalar("SELECT COUNT(*) FROM fav_layout WHERE Account = ?p0", a)));
         }
 
         [Fact]
         public void VisitorsAreListedAndVisitsCounted()
         {
             string a, b;
-            Browser owner = NewUser("sf", out a);
-            Browser visitor = NewUser("sg", out b);
+            Browser owner = Accounts.New("sf", out a);
+            Browser visitor = Accounts.New("sg", out b);
             owner.Get(b + "/default.aspx");       // b's list is read here, before a's visit is stored
             visitor.Get(a + "/default.aspx");
             owner.Get(a + "/default.aspx");       // the owner's own visits are not listed
@@ -217,41 +165,26 @@ namespace Spaces.Tests
             Assert.Contains("href=\"/" + b + "/default.aspx\">N" + b + "</a>", list);
             Assert.DoesNotContain("N" + a + "<", list);
 
-            // the counter: one row a day per visitor, kept in a cookie, its page views counted
-            string cookie = Count(a, "/p1", null);
-            Assert.StartsWith("I_favourite_sta_Cookies" + a + "=SiteLogID=", cookie);
-            Assert.Null(Count(a, "/p2", cookie.Split(';')[0]));
-            Count(a, "/p3", null);
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM tbl_sitelog WHERE Account = ?p0", a)));
-            Assert.Equal("/p2", Scalar("SELECT Page FROM tbl_sitelog WHERE Account = ?p0 AND PageViews = 2", a));
-        }
-
-        /// <summary>
-        /// One hit of webcount.aspx with the given Cookie header; returns the counter's Set-Cookie. (Mono writes the
-        /// empty cookie domain as "domain=", which browsers ignore but .NET's CookieContainer refuses.)
-        /// </summary>
-        private static string Count(string account, string page, string cookie)
-        {
-            Uri site = new Uri(Environment.GetEnvironmentVariable("SPACES_TEST_URL") ?? "http://127.0.0.1:8081/");
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(site, "webcount.aspx?Account=" + account + "&Page=" + HttpUtility.UrlEncode(page) + "&ref="));
-            if (cookie != null) req.Headers[HttpRequestHeader.Cookie] = cookie;
-            using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
-            {
-                Assert.Equal(HttpStatusCode.OK, resp.StatusCode);
-                return resp.Headers[HttpResponseHeader.SetCookie];
-            }
+            // the counter: one row a day per visitor, kept in a cookie, its page views counted (RunningTests has the
+            // cookie and another day's visit)
+            Reply first = Browser.Raw("webcount.aspx?Account=" + a + "&Page=%2Fp1", null, null);
+            Assert.Equal(200, first.Status);
+            Reply again = Browser.Raw("webcount.aspx?Account=" + a + "&Page=%2Fp2", null, first.SetCookie.Split(';')[0]);
+            Assert.Equal(200, again.Status);
+            Assert.Null(again.SetCookie);
+            Assert.Equal("/p2:2", TestSite.Scalar("SELECT GROUP_CONCAT(Page, ':', PageViews) FROM tbl_sitelog WHERE Account = ?p0", a));
         }
 
         [Fact]
         public void FriendsAreShownOnTheHomeAndTheFriendList()
         {
             string a, f, x;
-            Browser owner = NewUser("sh", out a);
-            NewUser("si", out f);
-            NewUser("sj", out x);
+            Browser owner = Accounts.New("sh", out a);
+            Accounts.New("si", out f);
+            Accounts.New("sj", out x);
             owner.PostForm("admin/friends.aspx", new Dictionary<string, string> { { "tbAccount", f }, { "btnAdd", "x" } });
             // the control panel adds friends only; a blacklisted one (FriendType 3) is put in the table
-            Sql("INSERT INTO tbl_friends (Account, FAccount, FriendType) VALUES (?p0, ?p1, 3)", a, x);
+            TestSite.Scalar("INSERT INTO tbl_friends (Account, FAccount, FriendType) VALUES (?p0, ?p1, 3)", a, x);
 
             string list = new Browser().Get(a + "/friends.aspx").Body;
             Assert.Contains(">N" + f + "</a>", list);
@@ -269,8 +202,8 @@ namespace Spaces.Tests
         public void PrivateMessageIsSentToAnExistingAccountBySignedInUsers()
         {
             string a, b;
-            NewUser("sk", out a);
-            Browser sender = NewUser("sl", out b);
+            Accounts.New("sk", out a);
+            Browser sender = Accounts.New("sl", out b);
             Reply anon = new Browser().Get("system/SendMessage.aspx?ToUser=" + a);
             Assert.Equal(302, anon.Status);
             Assert.Contains("login.aspx", anon.Location);
@@ -282,22 +215,22 @@ namespace Spaces.Tests
             Assert.Contains("请填写标题和内容", empty.Body);
             Reply sent = sender.PostForm(page, new Dictionary<string, string> { { "tbSubject", "Hi" }, { "tbBody", "Hello there" }, { "btnSend", "x" } });
             Assert.Contains("消息已发送", sent.Body);
-            Assert.Equal("Hi|Hello there|2", Scalar("SELECT CONCAT(Subject, '|', Body, '|', MessageType) FROM tbl_messages WHERE Account = ?p0 AND FromAccount = ?p1", a, b));
+            Assert.Equal("Hi|Hello there|2", TestSite.Scalar("SELECT CONCAT(Subject, '|', Body, '|', MessageType) FROM tbl_messages WHERE Account = ?p0 AND FromAccount = ?p1", a, b));
         }
 
         [Fact]
         public void RssAndHtmlModulesShowTheirListsThroughTheProxy()
         {
             string a;
-            Browser owner = NewUser("sm", out a);
+            Browser owner = Accounts.New("sm", out a);
             int port;
             HttpListener feed = FeedServer(out port);
             try
             {
                 string url = "http://127.0.0.1:" + port + "/feed.xml";
-                Sql("INSERT INTO user_list (Account, ListType, Title, Parameter, SourceUrl, Description) VALUES (?p0, 1, 'News', '2', ?p1, ''), (?p0, 3, 'Note', '', '', '<b>hello html</b>')", a, url);
-                string rss = Convert.ToString(Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'News'", a));
-                string html = Convert.ToString(Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'Note'", a));
+                TestSite.Scalar("INSERT INTO user_list (Account, ListType, Title, Parameter, SourceUrl, Description) VALUES (?p0, 1, 'News', '2', ?p1, ''), (?p0, 3, 'Note', '', '', '<b>hello html</b>')", a, url);
+                string rss = Convert.ToString(TestSite.Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'News'", a));
+                string html = Convert.ToString(TestSite.Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'Note'", a));
 
                 // the lists are offered in the layout editor, then shown once placed
                 string edit = owner.Get(a + "/default.aspx?owner=1").Body;

@@ -1,9 +1,10 @@
 using System;
 using System.IO;
+using MySql.Data.MySqlClient;
 
 namespace Spaces.Tests
 {
-    /// <summary>Where the tests find the web root (site/) that the program ships.</summary>
+    /// <summary>Where the tests find the web root (site/) that the program ships, and their databases.</summary>
     public static class TestSite
     {
         public static string Root
@@ -26,6 +27,27 @@ namespace Spaces.Tests
             {
                 return Environment.GetEnvironmentVariable("SPACES_TEST_SITE") ?? Path.Combine(Path.GetDirectoryName(Root), ".run",
                     "testsite-" + (Environment.GetEnvironmentVariable("SPACES_TEST_NAME") ?? "spaces"));
+            }
+        }
+
+        /// <summary>The data tests' database (SPACES_TEST_CS, NAME_test), or with web the test site's (NAME_web).</summary>
+        public static string Database(bool web)
+        {
+            string cs = Environment.GetEnvironmentVariable("SPACES_TEST_CS");
+            if (string.IsNullOrEmpty(cs))
+                cs = "server=127.0.0.1;port=3307;user id=root;password=;database=spaces_test;charset=utf8mb4;";
+            return web ? cs.Replace("_test;", "_web;") : cs;
+        }
+
+        /// <summary>Runs the SQL (parameters ?p0, ?p1, ... from args) on the test site's database; returns the first value.</summary>
+        public static object Scalar(string sql, params object[] args)
+        {
+            using (MySqlConnection conn = new MySqlConnection(Database(true)))
+            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
+            {
+                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("?p" + i, args[i]);
+                conn.Open();
+                return cmd.ExecuteScalar();
             }
         }
     }

@@ -104,11 +104,12 @@ namespace Spaces.Tests
         [Fact]
         public void PortalListsTheNewSpacesAndTheirFirstPost()
         {
-            // the portal's lists are cached for about a minute, so wait for them to catch up
+            // the portal's lists stay cached for a minute of IFCache units (12 s at the test site's cacheFactor=1),
+            // so wait for them to catch up
             string space = "/" + accounts.First + "/default.aspx";
             string post = "href=\"/" + accounts.First + "/blog/";
             Reply r = null;
-            for (DateTime end = DateTime.Now.AddSeconds(150); DateTime.Now < end; Thread.Sleep(3000))
+            for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(1000))
             {
                 r = new Browser().Get("default.aspx");
                 if (r.Body.Contains(post) && r.Body.Contains(space)) break;
@@ -154,17 +155,26 @@ namespace Spaces.Tests
         public class Accounts
         {
             public const string Password = "secret1";
-            public readonly string First, Second;
+            /// <summary>This run's number (the seconds of its start time), to make names no earlier run used.</summary>
+            public static readonly string Run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
+            private static int count;
+            public readonly string First = "wa" + Run, Second = "wb" + Run;
             public readonly Browser FirstBrowser = new Browser();
             public readonly Reply FirstReply, SecondReply;
 
             public Accounts()
             {
-                string run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
-                First = "wa" + run;
-                Second = "wb" + run;
                 FirstReply = Register(FirstBrowser, First, Password);
                 SecondReply = Register(new Browser(), Second, Password);
+            }
+
+            /// <summary>A fresh account (prefix + Run + a number), registered and so signed in; returns its browser.</summary>
+            public static Browser New(string prefix, out string account)
+            {
+                account = prefix + Run + Interlocked.Increment(ref count);
+                Browser b = new Browser();
+                Assert.Equal(302, Register(b, account, Password).Status);
+                return b;
             }
 
             public static Reply Register(Browser b, string account, string password)
@@ -181,12 +191,13 @@ namespace Spaces.Tests
             public int Status;
             public string Location;
             public string Body;
+            public string SetCookie;
         }
 
         /// <summary>A client with its own cookies; redirects are not followed.</summary>
         public class Browser
         {
-            private static readonly Uri Site = new Uri(Environment.GetEnvironmentVariable("SPACES_TEST_URL") ?? "http://127.0.0.1:8081/");
+            public static readonly Uri Site = new Uri(Environment.GetEnvironmentVariable("SPACES_TEST_URL") ?? "http://127.0.0.1:8081/");
             private readonly CookieContainer cookies = new CookieContainer();
 
             public bool SignedIn
@@ -228,12 +239,7 @@ namespace Spaces.Tests
                     fields[name.Success ? name.Groups[1].Value : v.Key] = v.Value;
                 }
                 if (fileName == null)
-                {
-                    StringBuilder form = new StringBuilder();
-                    foreach (KeyValuePair<string, string> f in fields)
-                        Add(form, f.Key, f.Value);
-                    return Send(path, Encoding.UTF8.GetBytes(form.ToString()), "application/x-www-form-urlencoded");
-                }
+                    return Post(path, fields);
                 string boundary = Guid.NewGuid().ToString("N");
                 MemoryStream body = new MemoryStream();
                 foreach (KeyValuePair<string, string> f in fields)
@@ -257,18 +263,37 @@ namespace Spaces.Tests
                 return Send(path, Encoding.UTF8.GetBytes(form), "application/x-www-form-urlencoded");
             }
 
-            private static void Add(StringBuilder form, string name, string value)
+            /// <summary>Posts the fields as a plain form (no page state), as the site's scripts send them.</summary>
+            public Reply Post(string path, Dictionary<string, string> fields)
             {
-                if (form.Length > 0) form.Append('&');
-                form.Append(HttpUtility.UrlEncode(name)).Append('=').Append(HttpUtility.UrlEncode(value));
+                StringBuilder form = new StringBuilder();
+                foreach (KeyValuePair<string, string> f in fields)
+                    form.Append(form.Length > 0 ? "&" : "").Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value));
+                return Post(path, form.ToString());
+            }
+
+            /// <summary>
+            /// One request without a browser's cookies: with the given Cookie header, and Host header if not null.
+            /// (Mono writes an empty cookie domain as "domain=", which browsers ignore but .NET's CookieContainer refuses.)
+            /// </summary>
+            public static Reply Raw(string path, string host, string cookie)
+            {
+                return Send(path, null, null, null, host, cookie);
             }
 
             private Reply Send(string path, byte[] form, string contentType)
             {
+                return Send(path, form, contentType, cookies, null, null);
+            }
+
+            private static Reply Send(string path, byte[] form, string contentType, CookieContainer jar, string host, string cookie)
+            {
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(Site, path));
-                req.CookieContainer = cookies;
+                req.CookieContainer = jar;
                 req.AllowAutoRedirect = false;
                 req.Timeout = 120000;
+                if (host != null) req.Host = host;
+                if (cookie != null) req.Headers[HttpRequestHeader.Cookie] = cookie;
                 if (form != null)
                 {
                     req.Method = "POST";
@@ -287,7 +312,8 @@ namespace Spaces.Tests
                 using (resp)
                 using (StreamReader r = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
                 {
-                    return new Reply { Status = (int)resp.StatusCode, Location = resp.Headers["Location"], Body = r.ReadToEnd() };
+                    return new Reply { Status = (int)resp.StatusCode, Location = resp.Headers["Location"], Body = r.ReadToEnd(),
+                        SetCookie = resp.Headers["Set-Cookie"] };
                 }
             }
         }

@@ -14,9 +14,9 @@ namespace Wellalix.Upload.UI
     /// </summary>
     public static class UploadProgressBar
     {
-        private const string ScriptKey = "WellalixUpload";
+        private const string ScriptKey = "uploadWithProgress";
         private const string Script =
-            "function WellalixUpload(btn, validate) {\n" +
+            "function uploadWithProgress(btn, validate) {\n" +
             "  var f = btn.form;\n" +
             "  if (!f || !window.FormData || !window.XMLHttpRequest) return true;\n" +
             "  if (validate && typeof(Page_ClientValidate) == 'function' && !Page_ClientValidate()) return false;\n" +
@@ -48,7 +48,7 @@ namespace Wellalix.Upload.UI
 
         public static void Register(Button btn, bool validate)
         {
-            string onClick = "return WellalixUpload(this, " + (validate ? "true" : "false") + ");";
+            string onClick = "return uploadWithProgress(this, " + (validate ? "true" : "false") + ");";
             btn.PreRender += delegate(object sender, EventArgs e)
             {
                 Page page = btn.Page;

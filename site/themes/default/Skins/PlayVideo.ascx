@@ -1,5 +1,5 @@
 <%@ Control Language="C#" %>
-<%@ Register TagPrefix="Wellalix" Namespace="Wellalix.WebUI" Assembly="Stubs" %>
+<%@ Register TagPrefix="w" Namespace="Wellalix.WebUI" Assembly="Stubs" %>
 <%-- PlayVideo: the video ?VideoID= (ltlVideoUrl gets its address in base64), the space's other videos, the comments
      and the comment form. --%>
 <div class="box"><h3><asp:Literal ID="ltlTitle" runat="server" /></h3><div class="body">
@@ -22,7 +22,7 @@
             <div><asp:Literal ID="PostText" runat="server" /></div>
         </div></ItemTemplate>
     </asp:Repeater>
-    <Wellalix:AspNetPager ID="CommentPager" runat="server" />
+    <w:AspNetPager ID="CommentPager" runat="server" />
 </div></div>
 <div class="box" id="divCommentform" runat="server"><h3>发表评论</h3><div class="body">
     <div id="errMsg" runat="server" style="display:none;"></div>

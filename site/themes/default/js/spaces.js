@@ -13,7 +13,10 @@ function setHome() {
 }
 function dialog() { }
 dialog.prototype.init = function () { };
-dialog.prototype.event = function (msg) { alert(msg); };
+// set('title', t) heads the message; event shows it; button('dialogOk', code) runs code once it is closed with OK
+dialog.prototype.set = function (name, value) { this[name] = value; };
+dialog.prototype.event = function (msg) { alert(this.title ? this.title + '\n\n' + msg : msg); };
+dialog.prototype.button = function (id, code) { if (id == 'dialogOk') new Function(code)(); };
 // SendMessage links: the message form in a pop-up window
 function openWindow(url, width, height, title) {
     window.open(url, '_blank', 'width=' + width + ',height=' + height + ',resizable=yes,scrollbars=yes');
