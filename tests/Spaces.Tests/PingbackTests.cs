@@ -20,14 +20,10 @@ namespace Spaces.Tests
     public class PingbackTests
     {
         private static readonly Uri Site = new Uri(Environment.GetEnvironmentVariable("SPACES_TEST_URL") ?? "http://127.0.0.1:8081/");
-        private static readonly string Run = (DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 100000000).ToString();
-        private static int count;
 
         private static int NewPost(out string account)
         {
-            account = "pb" + Run + Interlocked.Increment(ref count);
-            Browser b = new Browser();
-            Assert.Equal(302, WebTests.Accounts.Register(b, account, WebTests.Accounts.Password).Status);
+            Browser b = WebTests.Accounts.New("pb", out account);
             Reply r = b.PostForm("admin/editPost.aspx", new Dictionary<string, string> {
                 { "tbTitle", "Pinged" }, { "tbText", "<p>pinged</p>" }, { "tbTags", "" }, { "ddlCategory", "0" },
                 { "tbNewCategory", "" }, { "chkComment", "on" }, { "btnSave", "x" } });
@@ -58,32 +54,9 @@ namespace Spaces.Tests
         /// <summary>/to?t=URL: a page titled "Source Post" linking to URL; /none: a page without links; else 404.</summary>
         private static HttpListener SourceServer(out string root)
         {
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
-            HttpListener l = new HttpListener();
-            l.Prefixes.Add(root);
-            l.Start();
-            new Thread(delegate()
-            {
-                while (l.IsListening)
-                {
-                    HttpListenerContext c;
-                    try { c = l.GetContext(); } catch (Exception) { return; }
-                    string path = c.Request.Url.AbsolutePath;
-                    string body = path == "/to" ? "<html><head><title>Source Post</title></head><body><a href=\""
-                        + HttpUtility.HtmlAttributeEncode(c.Request.QueryString["t"]) + "\">read this</a></body></html>"
-                        : "<html><head><title>Quiet</title></head><body>no links</body></html>";
-                    if (path != "/to" && path != "/none")
-                        c.Response.StatusCode = 404;
-                    byte[] data = Encoding.UTF8.GetBytes(body);
-                    c.Response.ContentType = "text/html; charset=utf-8";
-                    c.Response.OutputStream.Write(data, 0, data.Length);
-                    c.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
-            return l;
+            return TestSite.Serve(r => r.Url.AbsolutePath == "/to"
+                ? "<html><head><title>Source Post</title></head><body><a href=\"" + HttpUtility.HtmlAttributeEncode(r.QueryString["t"]) + "\">read this</a></body></html>"
+                : r.Url.AbsolutePath == "/none" ? "<html><head><title>Quiet</title></head><body>no links</body></html>" : null, "text/html", out root);
         }
 
         [Fact]

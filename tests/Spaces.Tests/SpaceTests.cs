@@ -223,11 +223,11 @@ namespace Spaces.Tests
         {
             string a;
             Browser owner = Accounts.New("sm", out a);
-            int port;
-            HttpListener feed = FeedServer(out port);
+            string root;
+            HttpListener feed = FeedServer(out root);
             try
             {
-                string url = "http://127.0.0.1:" + port + "/feed.xml";
+                string url = root + "feed.xml";
                 TestSite.Scalar("INSERT INTO user_list (Account, ListType, Title, Parameter, SourceUrl, Description) VALUES (?p0, 1, 'News', '2', ?p1, ''), (?p0, 3, 'Note', '', '', '<b>hello html</b>')", a, url);
                 string rss = Convert.ToString(TestSite.Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'News'", a));
                 string html = Convert.ToString(TestSite.Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'Note'", a));
@@ -247,7 +247,7 @@ namespace Spaces.Tests
                 Assert.Equal(2, Regex.Matches(proxied.Body, "<item>").Count);
                 Assert.Contains("<title>one</title>", proxied.Body);
                 Assert.Equal(3, Regex.Matches(new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(url)).Body, "<item>").Count);
-                Assert.Equal(502, new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode("http://127.0.0.1:" + port + "/bad")).Status);
+                Assert.Equal(502, new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(root + "bad")).Status);
                 Assert.Equal(404, new Browser().Get("rssproxy.aspx").Status);
             }
             finally
@@ -257,31 +257,11 @@ namespace Spaces.Tests
         }
 
         /// <summary>A local feed: /feed.xml is RSS with three items, anything else is not XML.</summary>
-        private static HttpListener FeedServer(out int port)
+        private static HttpListener FeedServer(out string root)
         {
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            HttpListener l = new HttpListener();
-            l.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            l.Start();
-            new Thread(delegate()
-            {
-                while (l.IsListening)
-                {
-                    HttpListenerContext c;
-                    try { c = l.GetContext(); } catch (Exception) { return; }
-                    string body = c.Request.Url.AbsolutePath == "/feed.xml"
-                        ? "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>t</title><item><title>one</title><link>http://x/1</link></item><item><title>two</title><link>http://x/2</link></item><item><title>three</title><link>http://x/3</link></item></channel></rss>"
-                        : "<html>not a feed";
-                    byte[] data = Encoding.UTF8.GetBytes(body);
-                    c.Response.ContentType = "text/xml; charset=utf-8";
-                    c.Response.OutputStream.Write(data, 0, data.Length);
-                    c.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
-            return l;
+            return TestSite.Serve(r => r.Url.AbsolutePath == "/feed.xml"
+                ? "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>t</title><item><title>one</title><link>http://x/1</link></item><item><title>two</title><link>http://x/2</link></item><item><title>three</title><link>http://x/3</link></item></channel></rss>"
+                : "<html>not a feed", "text/xml", out root);
         }
     }
 }

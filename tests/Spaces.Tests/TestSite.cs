@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
 using MySql.Data.MySqlClient;
 
 namespace Spaces.Tests
@@ -49,6 +52,37 @@ namespace Spaces.Tests
                 conn.Open();
                 return cmd.ExecuteScalar();
             }
+        }
+
+        /// <summary>
+        /// A small web server on 127.0.0.1 (root: its address, ending in /) that answers each GET with page(request),
+        /// or 404 where that gives null; for the pages that the site fetches (feeds, pingback sources).
+        /// </summary>
+        public static HttpListener Serve(Func<HttpListenerRequest, string> page, string contentType, out string root)
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            HttpListener l = new HttpListener();
+            l.Prefixes.Add(root);
+            l.Start();
+            new Thread(delegate()
+            {
+                while (l.IsListening)
+                {
+                    HttpListenerContext c;
+                    try { c = l.GetContext(); } catch (Exception) { return; }
+                    string body = page(c.Request);
+                    if (body == null)
+                        c.Response.StatusCode = 404;
+                    byte[] data = Encoding.UTF8.GetBytes(body ?? "");
+                    c.Response.ContentType = contentType + "; charset=utf-8";
+                    c.Response.OutputStream.Write(data, 0, data.Length);
+                    c.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return l;
         }
     }
 }
