@@ -74,7 +74,11 @@ web_start() {
 
 web_stop() {
     if [ -f "$RUN/nginx.pid" ]; then kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true; fi
-    if [ -f "$RUN/fastcgi.pid" ]; then kill -- -"$(cat "$RUN/fastcgi.pid")" 2>/dev/null || kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null || true; fi
+    if [ -f "$RUN/fastcgi.pid" ]; then
+        local pid; pid=$(cat "$RUN/fastcgi.pid")
+        kill -- -"$pid" 2>/dev/null || kill "$pid" 2>/dev/null || true
+        for i in $(seq 1 40); do kill -0 "$pid" 2>/dev/null || break; sleep 0.25; done   # let go of its port
+    fi
     rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
     return 0
 }
