@@ -40,4 +40,9 @@ web_start "$TESTSITE"
 export SPACES_TEST_CS="server=127.0.0.1;port=$DB_PORT;user id=root;password=;database=${NAME}_test;charset=utf8mb4;"
 export SPACES_TEST_URL="http://127.0.0.1:$WEB_PORT/"
 export SPACES_SITE="$ROOT/site" SPACES_TEST_SITE="$TESTSITE"
-dotnet test "$ROOT/tests/Spaces.Tests/Spaces.Tests.csproj" --no-build -nologo -v q "$@"
+set +e
+dotnet test "$ROOT/tests/Spaces.Tests/Spaces.Tests.csproj" --no-build -nologo -v q "$@" | tee "$RUN/dotnet-test.log"
+rc=${PIPESTATUS[0]}
+# the summary as a plain closing line
+sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\), Skipped: *\([0-9]*\).*/\2 passed, \1 failed, \3 skipped/p' "$RUN/dotnet-test.log"
+exit $rc
