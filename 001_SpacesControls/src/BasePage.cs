@@ -19,6 +19,9 @@ namespace Spaces.Controls
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
+            // MasterPageBase sends an unknown account to this message from its constructor, where Mono can't end the response
+            if (SpacesContext.Current.Account != string.Empty && SpacesContext.Current.UserConfig == null)
+                SpacesContext.RedirectToMessage(MessageType.ConfigFileError);
             MasterPageFile = Globals.GetSkinPath() + "/MasterPage.master";
         }
     }

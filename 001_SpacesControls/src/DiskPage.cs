@@ -10,6 +10,9 @@ namespace Spaces.Controls
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
+            // MasterPageBase sends an unknown account to this message from its constructor, where Mono can't end the response
+            if (SpacesContext.Current.Account != string.Empty && SpacesContext.Current.UserConfig == null)
+                SpacesContext.RedirectToMessage(MessageType.ConfigFileError);
             this.MasterPageFile = Globals.GetSkinPath() + "/DiskMaster.master";            
         }
     }

@@ -2,15 +2,6 @@
 <%@ Import Namespace="Spaces" %>
 <%-- The space's friends (MyFriends URL /{account}/friends.aspx, the "more" link of FriendsPart): all of them, as FriendsPart shows its first few. --%>
 <script runat="server">
-    protected override void OnPreInit(EventArgs e)
-    {
-        // an unknown account: the master's constructor would send this redirect, but from there (created by
-        // reflection) Mono turns the ending response into an error page
-        if (SpacesContext.Current.UserConfig == null)
-            SpacesContext.RedirectToMessage(MessageType.ConfigFileError);
-        base.OnPreInit(e);
-    }
-
     protected override void OnLoad(EventArgs e)
     {
         base.OnLoad(e);

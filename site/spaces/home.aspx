@@ -12,15 +12,6 @@
     protected UserConfig Owner;
     protected bool IsOwner;
 
-    protected override void OnPreInit(EventArgs e)
-    {
-        // an unknown account: the master's constructor would send this redirect, but from there (created by
-        // reflection) Mono turns the ending response into an error page
-        if (SpacesContext.Current.UserConfig == null)
-            SpacesContext.RedirectToMessage(MessageType.ConfigFileError);
-        base.OnPreInit(e);
-    }
-
     protected override void OnLoad(EventArgs e)
     {
         base.OnLoad(e);
