@@ -13,36 +13,24 @@ namespace Spaces.Data
 
         public List<Photo> GetPhotoPageByTag(PageQuery pq)
         {
-            List<Photo> list = new List<Photo>();
-            using (MySqlConnection conn = GetMySqlConnection())
-            {
-                MySqlCommand cmd = new MySqlCommand("Photo_GetPageByTag", conn);
-                cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32).Value = pq.PageIndex;
-                cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = pq.PageSize;
-                cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = pq.Account;
-                cmd.Parameters.Add("?Tag", MySqlDbType.VarChar, 100).Value = pq.Tag;
-                cmd.Parameters.Add("?Count", MySqlDbType.Int32).Direction = ParameterDirection.Output;
-                conn.Open();
-                using (MySqlDataReader reader = cmd.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        list.Add(DataHelp.LoadPhoto(reader));
-                    }
-                    reader.NextResult();
-                }
-                pq.TotalRecords = Convert.ToInt32(cmd.Parameters["?Count"].Value);
-            }
-            return list;
+            return GetPageByTag("Photo_GetPageByTag", pq, DataHelp.LoadPhoto);
         }
 
         public List<UserFile> GetFilePageByTag(PageQuery pq)
         {
-            List<UserFile> list = new List<UserFile>();
+            return GetPageByTag("NetDisk_GetPageByTag", pq, DataHelp.LoadUserFile);
+        }
+
+        /// <summary>
+        /// One page of the items carrying pq.Tag (of pq.Account when given), through the procedure named;
+        /// sets pq.TotalRecords.
+        /// </summary>
+        private List<T> GetPageByTag<T>(string procedure, PageQuery pq, Func<IDataReader, T> load)
+        {
+            List<T> list = new List<T>();
             using (MySqlConnection conn = GetMySqlConnection())
             {
-                MySqlCommand cmd = new MySqlCommand("NetDisk_GetPageByTag", conn);
+                MySqlCommand cmd = new MySqlCommand(procedure, conn);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.Add("?PageIndex", MySqlDbType.Int32).Value = pq.PageIndex;
                 cmd.Parameters.Add("?PageSize", MySqlDbType.Int32).Value = pq.PageSize;
@@ -54,7 +42,7 @@ namespace Spaces.Data
                 {
                     while (reader.Read())
                     {
-                        list.Add(DataHelp.LoadUserFile(reader));
+                        list.Add(load(reader));
                     }
                     reader.NextResult();
                 }

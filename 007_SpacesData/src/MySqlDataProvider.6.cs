@@ -101,9 +101,17 @@ namespace Spaces.Data
         /// <returns></returns>
         public int UpdateUserConfig(UserConfig uc)
         {
+            return SaveUserConfig("User_UpdateUserConfig", uc);
+        }
+
+        /// <summary>
+        /// Runs User_UpdateUserConfig or User_CreateUserConfig, which take the same parameters.
+        /// </summary>
+        private int SaveUserConfig(string procedure, UserConfig uc)
+        {
             using (MySqlConnection conn = GetMySqlConnection())
             {
-                MySqlCommand cmd = new MySqlCommand("User_UpdateUserConfig", conn);
+                MySqlCommand cmd = new MySqlCommand(procedure, conn);
                 cmd.CommandType = CommandType.StoredProcedure;
 
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = uc.Account;

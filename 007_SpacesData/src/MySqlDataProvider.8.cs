@@ -345,29 +345,7 @@ SELECT u.`Account`,u.`NickName`,IFNULL(uc.`AvatarImage`,'') as AvatarImage,b.`Ap
 
         public int CreateUserConfig(UserConfig uc)
         {
-            using (MySqlConnection cnn = this.GetMySqlConnection())
-            {
-                MySqlCommand cmd = new MySqlCommand("User_CreateUserConfig", cnn);
-                cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("?Account", MySqlDbType.VarChar, 50).Value = uc.Account;
-                cmd.Parameters.Add("?GroupID", MySqlDbType.Int32).Value = uc.GroupID;
-                cmd.Parameters.Add("?GuestLimits", MySqlDbType.VarChar, 20).Value = uc.GuestLimits;
-                cmd.Parameters.Add("?Encoding", MySqlDbType.Int32).Value = uc.Encoding;
-                cmd.Parameters.Add("?Server", MySqlDbType.VarChar, 1000).Value = uc.Server;
-                cmd.Parameters.Add("?Description", MySqlDbType.String, 1000).Value = uc.Description;
-                cmd.Parameters.Add("?Title", MySqlDbType.VarChar, 255).Value = uc.Title;
-                cmd.Parameters.Add("?AvatarImage", MySqlDbType.VarChar, 255).Value = uc.AvatarImage;
-                cmd.Parameters.Add("?Theme", MySqlDbType.VarChar, 50).Value = uc.Theme;
-                cmd.Parameters.Add("?Language", MySqlDbType.VarChar, 50).Value = uc.Language;
-                cmd.Parameters.Add("?Layout", MySqlDbType.Blob).Value = (byte[])((ConfigBase)uc).Layout;
-                cmd.Parameters.Add("?FriendSet", MySqlDbType.Int32).Value = uc.FriendSet;
-                cmd.Parameters.Add("?Permission", MySqlDbType.Int32).Value = uc.SpaceVisitPermission;
-                cmd.Parameters.Add("?Timezone", MySqlDbType.Int32).Value = uc.Timezone;
-                cmd.Parameters.Add("?DateFormat", MySqlDbType.VarChar).Value = uc.DateFormat;
-                cmd.Parameters.Add("?TimeFormat", MySqlDbType.VarChar).Value = uc.TimeFormat;
-                cnn.Open();
-                return cmd.ExecuteNonQuery();
-            }
+            return SaveUserConfig("User_CreateUserConfig", uc);
         }
 
         public void DelUser(string account)
