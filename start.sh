@@ -11,6 +11,6 @@ db_start
 db_load spaces
 web_stop
 web_start
-echo "http://127.0.0.1:$WEB_PORT/"
+[ "$WEB_PORT" = 80 ] && echo "http://127.0.0.1/" || echo "http://127.0.0.1:$WEB_PORT/"
 trap 'web_stop; db_stop; echo stopped; exit 0' INT TERM
 while kill -0 "$(cat "$RUN/fastcgi.pid" 2>/dev/null)" 2>/dev/null; do sleep 1; done

@@ -4,7 +4,7 @@ RUN="$ROOT/.run"                 # pids, logs, generated nginx config (git-ignor
 DB_DIR="$ROOT/.db"               # the private MariaDB's data (git-ignored)
 DB_SOCK="$DB_DIR/mysqld.sock"
 DB_PORT=${SPACES_DB_PORT:-3307}
-WEB_PORT=${SPACES_WEB_PORT:-8080}
+WEB_PORT=${SPACES_WEB_PORT:-80}      # the code builds absolute addresses from the bare request host (no port)
 FCGI_PORT=${SPACES_FCGI_PORT:-9008}
 export MONO_IOMAP=all            # the code joins paths with backslashes (Mono 6.8 maps them when a file is opened only)
 mkdir -p "$RUN"

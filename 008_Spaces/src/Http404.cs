@@ -20,11 +20,11 @@ namespace Spaces
 
             if (last.IndexOf('.') != -1)
             {
-                newurl = rawUrl.Substring(n + 1, m - n) + "/default.aspx";
+                newurl = rawUrl.Substring(n + 1, m - n - 1) + "/default.aspx";
             }
             else
             {
-                newurl = rawUrl.Substring(n + 1, m - n) + last + "/default.aspx";
+                newurl = rawUrl.Substring(n + 1, m - n - 1) + last + "/default.aspx";
             }
 
             newurl = ToLocalUrl(newurl, context);

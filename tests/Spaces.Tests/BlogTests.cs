@@ -245,6 +245,8 @@ namespace Spaces.Tests
             Assert.Contains(link, rss.Body);
             Assert.Contains("欢迎来到我的空间", rss.Body);
             Assert.Contains("/" + a + "/Trackback.aspx?postID=" + id + "</trackback:ping>", rss.Body);
+            string item = Regex.Match(rss.Body, "<link>(http://[^<]+/blog/" + id + "\\.aspx)</link>").Groups[1].Value;
+            Assert.Contains(">Fed</a></h2>", new Browser().Get(Browser.AtTestPort(item)).Body);
 
             string category = Regex.Match(b.Get("admin/editPost.aspx").Body, "value=\"(\\d+)\">Feed" + Accounts.Run).Groups[1].Value;
             Reply inCategory = new Browser().Get(a + "/rss.aspx?CategoryID=" + category);
@@ -272,7 +274,9 @@ namespace Spaces.Tests
             int id = Write(b, a, "Linked", "");
             string ping = "url=" + HttpUtility.UrlEncode("http://elsewhere.example/p/1") + "&title=Reply+post&excerpt=I+wrote+back&blog_name=Elsewhere";
 
-            Reply ok = new Browser().Post(a + "/Trackback.aspx?postID=" + id, ping);
+            // the address that the post page shows
+            string shown = Regex.Match(new Browser().Get(a + "/blog/" + id + ".aspx").Body, "Trackback: (http://[^<]+)<").Groups[1].Value;
+            Reply ok = new Browser().Post(Browser.AtTestPort(shown), ping);
             Assert.Contains("<error>0</error>", ok.Body);
             Reply post = new Browser().Get(a + "/blog/" + id + ".aspx");
             Assert.Contains("【TrackBack】", post.Body);

@@ -150,13 +150,14 @@ namespace Spaces.Tests
             string file = FileLink("key1.txt");
             Reply made = owner.Browser.PostForm(file + "/key.aspx", new Dictionary<string, string> {
                 { "DownCount", "2" }, { "SaveDay", "3" }, { "btnFileKey", "x" } });
-            string key = Regex.Match(made.Body, "Download\\.aspx\\?key=([0-9A-F]{16})").Groups[1].Value;
+            Match shown = Regex.Match(made.Body, "http://[^/\"]+/Download\\.aspx\\?key=([0-9A-F]{16})");
+            string key = shown.Groups[1].Value;
             Assert.NotEqual("", key);
             // the key page shows the key while it lasts
             Assert.Contains(key, owner.Browser.Get(file + "/key.aspx").Body);
 
             Browser anyone = new Browser();
-            Assert.Equal("shared", anyone.Get("Download.aspx?key=" + key).Body);
+            Assert.Equal("shared", anyone.Get(Browser.AtTestPort(shown.Value)).Body);
             Assert.Equal("shared", anyone.Get("download.aspx?key=" + key).Body);
             Assert.Contains("提取码无效或已过期", anyone.Get("Download.aspx?key=" + key).Body);
             Assert.Contains("提取码无效！", anyone.Get("Download.aspx?key=1234").Body);

@@ -209,6 +209,18 @@ namespace Spaces.Tests
                 }
             }
 
+            /// <summary>
+            /// An absolute address that a page shows: the site builds it from the request's host, without a port
+            /// (start.sh serves on port 80); here it gets the test site's port.
+            /// </summary>
+            public static string AtTestPort(string shown)
+            {
+                UriBuilder u = new UriBuilder(shown);
+                Assert.Equal(Site.Host, u.Host);
+                u.Port = Site.Port;
+                return u.Uri.ToString();
+            }
+
             public Reply Get(string path)
             {
                 return Send(path, null, null);
