@@ -25,6 +25,7 @@
         <li><a href="comments.aspx">评论管理</a></li>
         <li><asp:HyperLink ID="lnkModules" runat="server" Text="模块与版式" /></li>
         <li><a href="links.aspx">链接</a></li>
+        <li><a href="userlists.aspx">RSS与HTML模块</a></li>
         <li><a href="friends.aspx">好友</a></li>
         <li><a href="messages.aspx">短消息</a></li>
         <li><a href="albums.aspx">相册管理</a></li>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -12,8 +11,7 @@ namespace Spaces.Tests
 {
     /// <summary>
     /// The personal space over HTTP: the space home and its modules, the owner's layout, style and saved layouts,
-    /// visitors and the counter, friends, RSS and HTML modules, private messages. Friends and RSS/HTML lists have
-    /// no page of their own yet, so those rows are put into the site's database directly.
+    /// visitors and the counter, friends, RSS and HTML modules, private messages.
     /// </summary>
     [Collection("site")]
     public class SpaceTests
@@ -223,45 +221,37 @@ namespace Spaces.Tests
         {
             string a;
             Browser owner = Accounts.New("sm", out a);
-            string root;
-            HttpListener feed = FeedServer(out root);
-            try
-            {
-                string url = root + "feed.xml";
-                TestSite.Scalar("INSERT INTO user_list (Account, ListType, Title, Parameter, SourceUrl, Description) VALUES (?p0, 1, 'News', '2', ?p1, ''), (?p0, 3, 'Note', '', '', '<b>hello html</b>')", a, url);
-                string rss = Convert.ToString(TestSite.Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'News'", a));
-                string html = Convert.ToString(TestSite.Scalar("SELECT ID FROM user_list WHERE Account = ?p0 AND Title = 'Note'", a));
+            string url = Browser.Site + a + "/rss.aspx", page = "admin/userlists.aspx";
+            // the feed: the own blog's, with the first post and this one
+            owner.PostForm("admin/editPost.aspx", new Dictionary<string, string> { { "tbTitle", "Second" }, { "tbText", "<p>x</p>" }, { "btnSave", "x" } });
+            Assert.Contains("请输入标题和RSS地址", owner.PostForm(page, new Dictionary<string, string> { { "tbTitle", " " }, { "tbUrl", url }, { "btnAdd", "x" } }).Body);
+            owner.PostForm(page, new Dictionary<string, string> { { "dropListType", "1" }, { "tbTitle", "News" }, { "tbUrl", url }, { "tbCount", "1" }, { "btnAdd", "x" } });
+            owner.PostForm(page, new Dictionary<string, string> { { "dropListType", "3" }, { "tbTitle", "Note" }, { "tbHtml", "<b>hello html</b>" }, { "btnAdd", "x" } });
 
-                // the lists are offered in the layout editor, then shown once placed
-                string edit = owner.Get(a + "/default.aspx?owner=1").Body;
-                Assert.Contains("data-part=\"rsspart:" + rss + "\"", edit);
-                Assert.Contains("data-part=\"htmlpart:" + html + "\"", edit);
-                SaveLayout(owner, "classictwocol", new[] { "rsspart:" + rss }, new[] { "htmlpart:" + html });
-                string home = new Browser().Get(a + "/default.aspx").Body;
-                Assert.Equal("News", Column(home, 1));
-                Assert.Contains("'/RssProxy.aspx?url=" + HttpUtility.UrlEncode(url) + "&n=2'", home);
-                Assert.Contains("<b>hello html</b>", home);
+            // the lists are offered in the layout editor, then shown once placed
+            string edit = owner.Get(a + "/default.aspx?owner=1").Body;
+            string rss = Regex.Match(edit, "data-part=\"(rsspart:\\d+)\"").Groups[1].Value;
+            string html = Regex.Match(edit, "data-part=\"(htmlpart:\\d+)\"").Groups[1].Value;
+            SaveLayout(owner, "classictwocol", new[] { rss }, new[] { html });
+            string home = new Browser().Get(a + "/default.aspx").Body;
+            Assert.Equal("News", Column(home, 1));
+            Assert.Contains("'/RssProxy.aspx?url=" + HttpUtility.UrlEncode(url) + "&n=1'", home);
+            Assert.Contains("<b>hello html</b>", home);
 
-                Reply proxied = new Browser().Get("RssProxy.aspx?url=" + HttpUtility.UrlEncode(url) + "&n=2");
-                Assert.Equal(200, proxied.Status);
-                Assert.Equal(2, Regex.Matches(proxied.Body, "<item>").Count);
-                Assert.Contains("<title>one</title>", proxied.Body);
-                Assert.Equal(3, Regex.Matches(new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(url)).Body, "<item>").Count);
-                Assert.Equal(502, new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(root + "bad")).Status);
-                Assert.Equal(404, new Browser().Get("rssproxy.aspx").Status);
-            }
-            finally
-            {
-                feed.Close();
-            }
-        }
+            // the proxy: the feed's first n items, or all; not XML or no url fail
+            Reply proxied = new Browser().Get("RssProxy.aspx?url=" + HttpUtility.UrlEncode(url) + "&n=1");
+            Assert.Equal(200, proxied.Status);
+            Assert.Equal(1, Regex.Matches(proxied.Body, "<item>").Count);
+            Assert.Contains("/" + a + "/blog/", proxied.Body);
+            Assert.Equal(2, Regex.Matches(new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(url)).Body, "<item>").Count);
+            Assert.Equal(502, new Browser().Get("rssproxy.aspx?url=" + HttpUtility.UrlEncode(Browser.Site + "themes/default/style.css")).Status);
+            Assert.Equal(404, new Browser().Get("rssproxy.aspx").Status);
 
-        /// <summary>A local feed: /feed.xml is RSS with three items, anything else is not XML.</summary>
-        private static HttpListener FeedServer(out string root)
-        {
-            return TestSite.Serve(r => r.Url.AbsolutePath == "/feed.xml"
-                ? "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>t</title><item><title>one</title><link>http://x/1</link></item><item><title>two</title><link>http://x/2</link></item><item><title>three</title><link>http://x/3</link></item></channel></rss>"
-                : "<html>not a feed", "text/xml", out root);
+            // a deleted list leaves the home
+            owner.PostForm(page, new Dictionary<string, string> { { "__EVENTTARGET", "ctl00$Main$rptLists$ctl01$lbtnDelete" } });
+            home = new Browser().Get(a + "/default.aspx").Body;
+            Assert.DoesNotContain("<b>hello html</b>", home);
+            Assert.Equal("News", Column(home, 1));
         }
     }
 }
