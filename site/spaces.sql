@@ -1122,6 +1122,11 @@ DROP PROCEDURE IF EXISTS NetDisk_UpdateDirectory $$
 CREATE PROCEDURE NetDisk_UpdateDirectory(IN Account VARCHAR(50), IN Directory VARCHAR(255), IN DirectoryID INT,
   IN ParentID INT, IN Attribute INT, IN `Password` VARCHAR(255), IN Description VARCHAR(1000), IN limits VARCHAR(10))
 BEGIN
+  DECLARE v_old VARCHAR(255);
+  SELECT d.Directory INTO v_old FROM netdisk_directory d WHERE d.DirectoryID = DirectoryID;
+  -- the folders below move with it (files store no path, only their DirectoryID)
+  UPDATE netdisk_directory d SET d.Directory = CONCAT(Directory, SUBSTRING(d.Directory, CHAR_LENGTH(v_old) + 1))
+   WHERE d.Account = Account AND LEFT(d.Directory, CHAR_LENGTH(v_old) + 1) = CONCAT(v_old, '/');
   UPDATE netdisk_directory d
      SET d.Account = Account, d.Directory = Directory, d.ParentID = ParentID, d.Attribute = Attribute,
          d.`Password` = IFNULL(`Password`,''), d.Description = IFNULL(Description,''), d.Limits = IFNULL(limits,''),

@@ -108,7 +108,7 @@ namespace Spaces
             if (list == null)
             {
                 list = SpacesDataProvider.Instance().GetTagTop(blogID, count);
-                CacherCache(key, list, CacheTime.High);
+                CacherCache(key, list, CacheTime.Short);
             }
             return list;
         }

@@ -28,7 +28,10 @@
     protected void btnCreate_Click(object sender, EventArgs e)
     {
         if (tbName.Text.Trim().Length == 0)
+        {
+            Message = "请输入相册名称";
             return;
+        }
         PhotoCategory album = new PhotoCategory();
         album.Account = Account;
         album.Name = tbName.Text.Trim();

@@ -62,7 +62,9 @@ namespace Spaces.Tests
             Assert.Contains("window.location.href='login.aspx'", denied.Body);
             Assert.DoesNotContain("chkEnableVerifyCode", denied.Body);
             WebTests.Browser b = new WebTests.Browser();
-            Assert.Contains("/login.aspx?ReturnUrl=", b.Get("admin/system/login.aspx").Location);
+            // the system sign-in opens to a visitor; the other system pages still refuse him
+            Assert.Equal(200, b.Get("admin/system/login.aspx").Status);
+            Assert.Contains("window.location.href='login.aspx'", b.Get("admin/system/settings.aspx").Body);
             b.PostForm("login.aspx", new Dictionary<string, string> {
                 { "tbName", member.Account }, { "tbPassword", WebTests.Accounts.Password }, { "btnLogin", "x" } });
             Assert.Contains("您没有权限访问该资源", SystemLogin(b, member.Account).Body);
@@ -71,7 +73,7 @@ namespace Spaces.Tests
             Assert.EndsWith("default.aspx", ok.Location);
             Assert.Equal(200, b.Get("admin/system/roles.aspx").Status);
 
-            Assert.Contains("no &lt;right&gt;", b.Get("admin/system/MsgPage.aspx?msg=no+%3Cright%3E").Body);
+            Assert.Contains("no &lt;right&gt;", new WebTests.Browser().Get("admin/system/MsgPage.aspx?msg=no+%3Cright%3E").Body);
         }
 
         [Fact]
@@ -219,8 +221,11 @@ namespace Spaces.Tests
                 { "tbTitle", "Commented" }, { "tbText", "<p>text</p>" }, { "chkComment", "on" }, { "btnSave", "x" } });
             string comment = "comment for " + member.Account;
             other.PostForm(post.Location, new Dictionary<string, string> {
-                { "tbTitle", "Re" }, { "tbName", "other" }, { "tbComment", comment }, { "btnSubmit", "x" } });
-            Assert.Contains(comment, b.Get("admin/comments.aspx").Body);
+                { "tbTitle", "Re" }, { "tbName", "other" }, { "tbComment", "<b>" + comment }, { "btnSubmit", "x" } });
+            // the text as the post page shows it, the date in the site's format
+            string list = b.Get("admin/comments.aspx").Body;
+            Assert.Contains("<br />&lt;b&gt;" + comment, list);
+            Assert.Matches("<td>\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d</td>", list);
             Assert.DoesNotContain(comment, other.PostForm("admin/comments.aspx", new Dictionary<string, string> {
                 { "__EVENTTARGET", "ctl00$Main$rptComments$ctl00$lbtnDelete" } }).Body);
             Assert.Contains(comment, b.Get("admin/comments.aspx").Body);

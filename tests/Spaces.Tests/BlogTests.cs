@@ -305,5 +305,20 @@ namespace Spaces.Tests
             Assert.DoesNotContain("Theirs", page.Body);
             Assert.DoesNotContain("/blog/" + theirs + ".aspx", page.Body);
         }
+
+        [Fact]
+        public void HomeTagModuleShowsTheFirstTagWithinAMinuteOfCache()
+        {
+            string a;
+            Browser b = Accounts.New("ct", out a);
+            string tag = ">home" + Accounts.Run + "</a>(1)";
+            Assert.DoesNotContain(tag, b.Get(a + "/default.aspx").Body);
+            Write(b, a, "Tagged", "home" + Accounts.Run);
+            // a minute of IFCache units is 12 s at the test site's cacheFactor=1
+            string home = "";
+            for (DateTime end = DateTime.Now.AddSeconds(40); DateTime.Now < end && !home.Contains(tag); Thread.Sleep(1000))
+                home = new Browser().Get(a + "/default.aspx").Body;
+            Assert.Contains(tag, home);
+        }
     }
 }

@@ -74,6 +74,8 @@ namespace Spaces.Tests
         {
             Assert.Equal(302, NewFolder("ren1", "1", "").Status);
             string dir = FolderLink("ren1");
+            Assert.Equal(302, owner.Browser.PostForm(dir + ".aspx", Form(new Dictionary<string, string> { { "txtFolderName", "sub1" }, { "btnNewFolder", "x" } })).Status);
+            string sub = Link(owner.Browser.Get(dir + ".aspx").Body, "/" + A + "/disk/[0-9A-F]+", "sub1");
             Assert.Equal(302, owner.Browser.PostForm(dir + "/settings.aspx", new Dictionary<string, string> {
                 { "txtFolderName", "ren2" }, { "DropFolderType", "2" }, { "dropSelectShare", "1" }, { "dropLimits", "LR" },
                 { "txtFolderPassword", "" }, { "txtFolderDesc", "d" }, { "btnUpdateFolder", "x" } }).Status);
@@ -83,6 +85,8 @@ namespace Spaces.Tests
             Assert.Equal(dir + ".aspx", up.Location);
             string file = Link(owner.Browser.Get(dir + ".aspx").Body, "/" + A + "/file/[0-9A-F]+", "in1.txt");
             Assert.Equal("inside", owner.Browser.Get(file + ".aspx").Body);
+            // and so is one put in its sub-folder
+            Assert.Equal(sub + ".aspx", owner.Browser.PostForm(sub + ".aspx", Form(new Dictionary<string, string> { { "btnUpload", "x" } }), "in2.txt", Encoding.UTF8.GetBytes("below")).Location);
 
             Assert.Equal(302, new Browser().Get(dir + "/delete.aspx").Status);
             Reply full = owner.Browser.Get(dir + "/delete.aspx");
@@ -138,7 +142,7 @@ namespace Spaces.Tests
             Assert.Equal("read me", member.Get(txt + ".aspx").Body);
 
             string mp3 = FileLink("pl1.mp3");
-            Assert.Contains("src=\"" + mp3 + ".aspx\"", owner.Browser.Get(mp3 + "/mp3.aspx").Body);
+            Assert.Matches("<audio [^>]*src=\"" + mp3 + "\\.aspx\"", owner.Browser.Get(mp3 + "/mp3.aspx").Body);
             string swf = FileLink("pl2.swf");
             Assert.Contains("src=\"" + swf + ".aspx\"", owner.Browser.Get(swf + "/flash.aspx").Body);
         }

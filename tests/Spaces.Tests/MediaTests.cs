@@ -141,6 +141,7 @@ namespace Spaces.Tests
             Browser b = owner.Browser;
             string id = Regex.Match(b.PostForm("admin/albums.aspx", new Dictionary<string, string> {
                 { "tbName", "Checks" }, { "btnCreate", "x" } }).Location, "(\\d+)\\.aspx$").Groups[1].Value;
+            Assert.Contains("请输入相册名称", b.PostForm("admin/albums.aspx", new Dictionary<string, string> { { "tbName", " " }, { "btnCreate", "x" } }).Body);
 
             // a file that is no picture is refused and leaves no photo behind
             Reply notPicture = b.PostForm("admin/albums.aspx", new Dictionary<string, string> {

@@ -1,5 +1,4 @@
 <%@ Control Language="C#" %>
 <%-- Media player (MP3Play): FileName and Embed get the file's address. --%>
 <div class="player"><h3><asp:Literal ID="MusicName" runat="server" /></h3>
-<object type="application/x-mplayer2" width="320" height="64"><param id="FileName" runat="server" name="FileName" />
-<embed id="Embed" runat="server" type="application/x-mplayer2" autostart="true" width="320" height="64" /></object></div>
+<audio id="Embed" runat="server" controls="controls" autoplay="autoplay"><param id="FileName" runat="server" name="FileName" /></audio></div>

@@ -24,5 +24,5 @@
     <td><asp:HyperLink ID="aboutus" runat="server" /></td>
 </tr></table>
 <div class="nav"><asp:Literal ID="UserNav" runat="server" /></div>
-<div class="manage" id="divManageSet" runat="server">布局编辑：拖动模块调整位置，完成后保存。</div>
+<div class="manage" id="divManageSet" runat="server">布局编辑：圈子的布局不能保存。</div>
 <div class="manage" id="layoutSetTab" runat="server"></div>
