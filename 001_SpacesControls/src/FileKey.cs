@@ -87,7 +87,9 @@ namespace Spaces.Controls {
                 DownCount = downCount,
                 EndTime = System.DateTime.Now.AddDays(saveDay)
             };
-            fkey.Key = Des.Encrypt(kstr, "fileKeys").Substring(0, 16);
+            // the last block: it depends on the whole string (the first one only on the name's first 8 bytes)
+            string encrypted = Des.Encrypt(kstr, "fileKeys");
+            fkey.Key = encrypted.Substring(encrypted.Length - 16);
             // 加入供载队列
             FileKeys.AddFileKey(fkey);
             // 显示

@@ -165,6 +165,12 @@ namespace Spaces.Tests
             Assert.Equal("shared", anyone.Get("download.aspx?key=" + key).Body);
             Assert.Contains("提取码无效或已过期", anyone.Get("Download.aspx?key=" + key).Body);
             Assert.Contains("提取码无效！", anyone.Get("Download.aspx?key=1234").Body);
+
+            // a name that begins as the other one gets a key of its own
+            Upload("key1.txt2.txt", "other");
+            string other = Regex.Match(owner.Browser.PostForm(FileLink("key1.txt2.txt") + "/key.aspx", new Dictionary<string, string> {
+                { "DownCount", "1" }, { "SaveDay", "1" }, { "btnFileKey", "x" } }).Body, "key=([0-9A-F]{16})").Groups[1].Value;
+            Assert.Equal("other", anyone.Get("Download.aspx?key=" + other).Body);
         }
 
         private Reply Upload(string name, string text)
