@@ -51,7 +51,7 @@
     <table class="admintable">
         <tr><th>评论</th><th>作者</th><th>时间</th><th></th></tr>
         <asp:Repeater ID="rptComments" runat="server" OnItemCommand="rptComments_ItemCommand">
-            <ItemTemplate><tr><td><a href="<%# Eval("Link") %>"><%# HttpUtility.HtmlEncode((string)Eval("Title")) %></a><br /><%# Formatter.StripHTML((string)Eval("Content"), 100) %></td>
+            <ItemTemplate><tr><td><a href="<%# Eval("Link") %>"><%# Formatter.FilterScript((string)Eval("Title")) %></a><br /><%# Formatter.StripHTML((string)Eval("Content"), 100) %></td>
                 <td><%# HttpUtility.HtmlEncode((string)Eval("Author")) %></td><td><%# Formatter.FormatDateTime((DateTime)Eval("DateAdded")) %></td>
                 <td><asp:LinkButton ID="lbtnDelete" runat="server" CommandName="delete" CommandArgument='<%# Eval("ID") %>' Text="删除" OnClientClick="return confirm('删除该评论？');" /></td></tr></ItemTemplate>
         </asp:Repeater>

@@ -14,7 +14,7 @@
                 phRead.Visible = true;
                 ltlSubject.Text = HttpUtility.HtmlEncode(msg.Subject);
                 ltlFrom.Text = HttpUtility.HtmlEncode(string.IsNullOrEmpty(msg.FromNickName) ? msg.FromAccount : msg.FromNickName);
-                ltlDate.Text = msg.ReceiveDated.ToString();
+                ltlDate.Text = Formatter.FormatDateTime(msg.ReceiveDated);
                 ltlBody.Text = HttpUtility.HtmlEncode(msg.Body).Replace("\n", "<br />");
             }
         }
@@ -51,7 +51,7 @@
         <tr><th>标题</th><th>发件人</th><th>时间</th><th></th></tr>
         <asp:Repeater ID="rptMessages" runat="server" OnItemCommand="rptMessages_ItemCommand">
             <ItemTemplate><tr><td><a href="messages.aspx?id=<%# Eval("ID") %>"><%# (bool)Eval("Readed") ? "" : "[新] " %><%# HttpUtility.HtmlEncode((string)Eval("Subject")) %></a></td>
-                <td><%# HttpUtility.HtmlEncode((string)Eval("FromNickName")) %></td><td><%# Eval("ReceiveDated") %></td>
+                <td><%# HttpUtility.HtmlEncode((string)Eval("FromNickName")) %></td><td><%# Formatter.FormatDateTime((DateTime)Eval("ReceiveDated")) %></td>
                 <td><asp:LinkButton ID="lbtnDelete" runat="server" CommandName="delete" CommandArgument='<%# Eval("ID") %>' Text="删除" /></td></tr></ItemTemplate>
         </asp:Repeater>
     </table>

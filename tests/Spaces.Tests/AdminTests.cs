@@ -221,9 +221,11 @@ namespace Spaces.Tests
                 { "tbTitle", "Commented" }, { "tbText", "<p>text</p>" }, { "chkComment", "on" }, { "btnSave", "x" } });
             string comment = "comment for " + member.Account;
             other.PostForm(post.Location, new Dictionary<string, string> {
-                { "tbTitle", "Re" }, { "tbName", "other" }, { "tbComment", "<b>" + comment }, { "btnSubmit", "x" } });
-            // the text as the post page shows it, the date in the site's format
+                { "tbTitle", "Re & more" }, { "tbName", "other" }, { "tbComment", "<b>" + comment }, { "btnSubmit", "x" } });
+            // the title and text as the post page shows them, the date in the site's format
             string list = b.Get("admin/comments.aspx").Body;
+            Assert.Contains(">Re &amp; more</a>", list);
+            Assert.DoesNotContain("&amp;amp;", list);
             Assert.Contains("<br />&lt;b&gt;" + comment, list);
             Assert.Matches("<td>\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d</td>", list);
             Assert.DoesNotContain(comment, other.PostForm("admin/comments.aspx", new Dictionary<string, string> {

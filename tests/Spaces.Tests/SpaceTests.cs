@@ -90,6 +90,7 @@ namespace Spaces.Tests
             Assert.Equal("个人资料", Column(saved.Body, 1));
             Assert.Equal("博客,最近访客", Column(saved.Body, 2));
             Assert.Equal("好友", Column(saved.Body, 3));
+            Assert.Contains("<div class=\"cols classicthreecol\">", saved.Body);
             Assert.DoesNotContain("自定义样式", saved.Body);
             Assert.Contains("<option selected=\"selected\" value=\"classicthreecol\">", owner.Get(a + "/default.aspx?owner=1").Body);
 
