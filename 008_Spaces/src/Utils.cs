@@ -1131,7 +1131,7 @@ namespace Spaces
         /// <returns></returns>
         public static string FormatFileName(string fileName, int length)
         {
-            fileName = Replace(fileName, "\\s+|\\W+", "");
+            fileName = Replace(fileName, "\\s+|[^\\w.]+", "");
 
             string ex = Path.GetExtension(fileName);
             string name = Path.GetFileNameWithoutExtension(fileName);

@@ -135,6 +135,8 @@ namespace Spaces.Tests
             Upload("pl1.mp3", "ID3");
             Upload("pl2.swf", "FWS");
             string txt = FileLink("rd1.txt");
+            // the folder list shows the name with its extension
+            Assert.Matches("_Name_\\d+\" href=\"" + txt + ".aspx\">rd1.txt</a>", owner.Browser.Get(A + "/disk.aspx").Body);
             Assert.Equal("read me", owner.Browser.Get(txt + "/read.aspx").Body);
             // downloads need a signed-in member (the default DownloadLimitType), not the owner
             Assert.Contains("请先登录后再下载", new Browser().Get(txt + ".aspx").Body);
