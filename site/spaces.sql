@@ -101,6 +101,7 @@ CREATE TABLE IF NOT EXISTS blog_content (
   EnableComment   TINYINT(1)   NOT NULL DEFAULT 1,
   Hidden          TINYINT(1)   NOT NULL DEFAULT 0,
   Price           INT          NOT NULL DEFAULT 0,
+  MaxRankNum      INT          NOT NULL DEFAULT 0,   -- the blog list's stars: kept by tbl_rank's triggers
   WebCount        INT          NOT NULL DEFAULT 0,
   AggCount        INT          NOT NULL DEFAULT 0,
   FeedBackCount   INT          NOT NULL DEFAULT 0,
@@ -1507,6 +1508,17 @@ BEGIN
     LEFT JOIN user_group g ON g.GroupID = c.GroupID
    WHERE b.BlogID = BlogID;
 END $$
+
+-- A rated post's MaxRankNum is the rank that most raters gave it (the lowest on a tie), as RankDetail.BestMaxOfRank
+DROP PROCEDURE IF EXISTS blog_SetMaxRankNum $$
+CREATE PROCEDURE blog_SetMaxRankNum(IN EntityID INT, IN EntityType INT)
+  UPDATE blog_content c SET c.MaxRankNum = (SELECT r.`Rank` FROM tbl_rank r WHERE r.EntityID = EntityID AND r.`Type` = 1
+    GROUP BY r.`Rank` ORDER BY COUNT(*) DESC, r.`Rank` LIMIT 1)
+   WHERE c.ID = EntityID AND EntityType = 1 $$
+DROP TRIGGER IF EXISTS tbl_rank_ai $$
+CREATE TRIGGER tbl_rank_ai AFTER INSERT ON tbl_rank FOR EACH ROW CALL blog_SetMaxRankNum(NEW.EntityID, NEW.`Type`) $$
+DROP TRIGGER IF EXISTS tbl_rank_au $$
+CREATE TRIGGER tbl_rank_au AFTER UPDATE ON tbl_rank FOR EACH ROW CALL blog_SetMaxRankNum(NEW.EntityID, NEW.`Type`) $$
 
 DELIMITER ;
 

@@ -629,7 +629,11 @@ group by t1.Tagname ,t1.TagType order by RefCount desc limit 0,{1}";
                 cmd.Parameters.Add("?Account", MySqlDbType.VarChar).Value = account;
                 cmd.Parameters.Add("?Rank", MySqlDbType.Int32).Value = rank;
                 conn.Open();
-                return cmd.ExecuteNonQuery();
+                int n = cmd.ExecuteNonQuery();
+                // the blog list shows the cached post's MaxRankNum, which tbl_rank's triggers have changed
+                if (type == TagType.BlogTopic)
+                    CacheEntity<int, WeblogPost>.GetBlogEntityCache().Remove(entityID);
+                return n;
             }
         }
 

@@ -176,6 +176,8 @@ namespace Spaces.Tests
             Assert.Equal(302, owner.PostForm(ratings, new Dictionary<string, string> { { "ddlRank", "5" }, { "btnRate", "x" } }).Status);
             // rating again replaces the member's rank
             Assert.Equal(302, member.PostForm(ratings, new Dictionary<string, string> { { "ddlRank", "2" }, { "btnRate", "x" } }).Status);
+            // the blog list's stars: the rank most raters gave, the lower on a tie
+            Assert.Matches("width:30px\"[^>]*title=\"2 star\"", new Browser().Get(a + "/blog.aspx").Body);
 
             Reply detail = new Browser().Get(ratings);
             Assert.Contains("总分:7", detail.Body);
