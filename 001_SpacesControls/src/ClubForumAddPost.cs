@@ -121,6 +121,7 @@ namespace Spaces.Controls
 
 			WeblogPost post = new WeblogPost();
 			post.Author = t.Account;
+			post.Account = t.Account;
 			post.BlogID = user.BlogID;
 			post.DateAdded = t.PublishDate;
 			post.Tags = t.Tags;

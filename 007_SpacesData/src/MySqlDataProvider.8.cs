@@ -179,7 +179,10 @@ INSERT INTO `bbs_userconfig` (`Account`,`NumTopics`) VALUES (?Account,1) ON DUPL
         {
             using (MySqlConnection cnn = this.GetMySqlConnection())
             {
-                MySqlCommand cmd = new MySqlCommand(@"UPDATE `bbs_topics` t inner join `bbs_replies` r on (r.TopicID=t.ID) SET t.`ReplyCount`=GREATEST(t.`ReplyCount`-1,0) WHERE r.`ID`=?ID;
+                // the topic's last reply becomes the latest other reply, or the topic itself
+                MySqlCommand cmd = new MySqlCommand(@"UPDATE `bbs_topics` t inner join `bbs_replies` r on (r.TopicID=t.ID) SET t.`ReplyCount`=GREATEST(t.`ReplyCount`-1,0),
+ t.`LastReplyAccount`=IFNULL((SELECT x.`Account` FROM `bbs_replies` x WHERE x.`TopicID`=t.`ID` AND x.`ID`<>?ID ORDER BY x.`ID` DESC LIMIT 1), t.`Account`),
+ t.`LastReplyDate`=IFNULL((SELECT x.`ReplyDate` FROM `bbs_replies` x WHERE x.`TopicID`=t.`ID` AND x.`ID`<>?ID ORDER BY x.`ID` DESC LIMIT 1), t.`PublishDate`) WHERE r.`ID`=?ID;
 DELETE FROM `bbs_replies` WHERE `ID`=?ID;", cnn);
                 cmd.Parameters.Add("?ID", MySqlDbType.Int32).Value = id;
                 cnn.Open();

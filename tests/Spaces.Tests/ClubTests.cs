@@ -68,10 +68,12 @@ namespace Spaces.Tests
             return Regex.Match(html, "__doPostBack\\(&#39;([^&]*\\$" + id + ")&#39;").Groups[1].Value;
         }
 
-        private int NewTopic(Browser b, string title, string tags)
+        private int NewTopic(Browser b, string title, string tags, bool toMyBlog = false)
         {
-            Reply r = b.PostForm(Url("forum/" + Root() + "/post.aspx"), new Dictionary<string, string> {
-                { "txtTitle", title }, { "PostEditor", "Text of " + title }, { "txtTags", tags }, { "btn_Post", "x" } });
+            Dictionary<string, string> form = new Dictionary<string, string> {
+                { "txtTitle", title }, { "PostEditor", "Text of " + title }, { "txtTags", tags }, { "btn_Post", "x" } };
+            if (toMyBlog) form["chkToMyBlog"] = "on";
+            Reply r = b.PostForm(Url("forum/" + Root() + "/post.aspx"), form);
             Assert.Equal(302, r.Status);
             Match m = Regex.Match(b.Get(Url("forum.aspx")).Body, "/club/" + club.ID + "/forum/\\d+/t(\\d+)\\.aspx\">" + title + "<");
             return int.Parse(m.Groups[1].Value);
@@ -135,8 +137,11 @@ namespace Spaces.Tests
         [Fact]
         public void TopicsShowInTheForumTheHomeTheTagListsAndTheFeed()
         {
-            int topic = NewTopic(club.OwnerBrowser, "Ridge walk", "ridge,summer");
             Browser guest = new Browser();
+            guest.Get(club.Owner + "/blog.aspx");
+            int topic = NewTopic(club.OwnerBrowser, "Ridge walk", "ridge,summer", true);
+            // copied to the owner's blog, it is in the blog's list at once
+            Assert.Contains(">Ridge walk</a>", guest.Get(club.Owner + "/blog.aspx").Body);
             Assert.Contains("Ridge walk", guest.Get(Url("default.aspx")).Body);
             string byTag = guest.Get(Url("forum.aspx?tag=ridge")).Body;
             Assert.Contains("Ridge walk", byTag);
@@ -170,6 +175,18 @@ namespace Spaces.Tests
             MatchCollection quotes = Regex.Matches(html, "/quote(\\d+)\\.aspx");
             Assert.Equal(3, quotes.Count);
             Assert.Contains("Bring a boat", club.MemberBrowser.Get(Url("forum/" + root + "/t" + topic + "/quote" + quotes[2].Groups[1].Value + ".aspx")).Body);
+
+            // deleting the last reply makes the one before it the forum list's last reply
+            Assert.Equal(302, club.OwnerBrowser.PostForm(thread, new Dictionary<string, string> {
+                { "txtTitle", "quick" }, { "txtContent", "See you" }, { "btnSumbit", "x" } }).Status);
+            Assert.Equal(302, club.MemberBrowser.PostForm(thread, new Dictionary<string, string> {
+                { "txtTitle", "quick" }, { "txtContent", "Late one" }, { "btnSumbit", "x" } }).Status);
+            MatchCollection delete = Regex.Matches(club.OwnerBrowser.Get(thread).Body, "__doPostBack\\(&#39;([^&]*\\$lbtnDeleteReply)&#39;");
+            club.OwnerBrowser.PostForm(thread, new Dictionary<string, string> { { "__EVENTTARGET", delete[delete.Count - 1].Groups[1].Value } });
+            Assert.DoesNotContain("Late one", new Browser().Get(thread).Body);
+            string list = new Browser().Get(Url("forum.aspx")).Body;
+            list = list.Substring(list.IndexOf(">Lake trip<"));
+            Assert.Contains("default.aspx\">N" + club.Owner + "</a> @ ", list.Substring(0, list.IndexOf("lnkViewThreads")));
         }
 
         [Fact]
