@@ -48,7 +48,10 @@
         int.TryParse(ddlAlbum.SelectedValue, out albumID);
         PhotoCategory album = SpacesDataProvider.Instance().Photo_GetCategory(albumID);
         if (album.Account != Account)
+        {
+            Message = "请先创建相册";
             return;
+        }
         UploadFile file = UploadHelper.GetUploadFile("file1");
         if (file == null)
         {

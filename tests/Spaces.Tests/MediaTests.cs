@@ -155,11 +155,13 @@ namespace Spaces.Tests
             Assert.Contains("Checks</a> (0)", b.Get("admin/albums.aspx").Body);
             Assert.False(File.Exists(Path.Combine(DataFolder, "photos", owner.Account, id, "fake.png")));
 
-            // another user cannot add a photo to this album
+            // another user cannot add a photo to this album, and is told to create one of his own first
             Browser other = Accounts.New("mo", out _);
             Reply foreign = other.PostForm("admin/albums.aspx", new Dictionary<string, string> {
                 { "ddlAlbum", id }, { "tbTitle", "Foreign" }, { "btnUpload", "x" } }, "f.bmp", Bitmap(10, 10));
             Assert.NotEqual(302, foreign.Status);
+            Assert.Contains("请先创建相册", other.PostForm("admin/albums.aspx", new Dictionary<string, string> {
+                { "tbTitle", "None" }, { "btnUpload", "x" } }, "n.bmp", Bitmap(10, 10)).Body);
             Assert.Contains("Checks</a> (0)", b.Get("admin/albums.aspx").Body);
         }
 
