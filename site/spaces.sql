@@ -1528,6 +1528,10 @@ DELIMITER ;
 INSERT IGNORE INTO user_group (GroupID, GroupName, TotalSize, MonthPrice, DomainBind, DefaultGroup, Active)
 VALUES (1, '普通会员', 100, 0, 0, 1, 1);
 
+-- "admin" is the control panel's folder (/admin/default.aspx), so it can't be a space's address (CheckType.Register)
+INSERT INTO spaces_disallowedwords (`Type`, DisallowedWord)
+  SELECT 3, '^admin$' FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM spaces_disallowedwords WHERE DisallowedWord = '^admin$');
+
 -- The administrators' role with every right of the system management (ManagePage asks
 -- ApplicationType.System for CanManageSpace; the SystemAdmin bit passes every check).
 -- User_Create puts the first account of the site into it.

@@ -50,6 +50,9 @@ namespace Spaces.Tests
             Reply bad = Accounts.Register(b, "a b", "other1");
             Assert.Contains(text["Register_InvalidUserName"], bad.Body);
             Assert.False(b.SignedIn);
+            // "admin" names the control panel's folder
+            Assert.Contains("message.aspx", Accounts.Register(b, "Admin", "other1").Location);
+            Assert.False(b.SignedIn);
         }
 
         [Fact]
