@@ -88,6 +88,11 @@ namespace Spaces.Controls
             {
                 SpacesContext.GoToLogin();
             }
+            else if (e.CommandName == "addfriend")
+            {
+                SpacesDataProvider.Instance().AddFriend(curUser.Account, (string)e.CommandArgument, FriendType.Friend);
+                BindMembers();
+            }
         }
 
         private List<ClubMember> GetMembersByKey(string key)

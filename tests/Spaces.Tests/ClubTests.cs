@@ -117,6 +117,18 @@ namespace Spaces.Tests
         }
 
         [Fact]
+        public void AddFriendOnTheMemberListMakesTheMemberAFriend()
+        {
+            Func<string, string> ownerRow = html => html.Substring(html.IndexOf(">N" + club.Owner + "<")).Split(new[] { "</tr>" }, 2, StringSplitOptions.None)[0];
+            string target = PostBackTarget(ownerRow(club.MemberBrowser.Get(Url("members.aspx")).Body), "lbtnAddFriend");
+            Assert.NotEqual("", target);
+            string after = club.MemberBrowser.PostForm(Url("members.aspx"), new Dictionary<string, string> { { "__EVENTTARGET", target } }).Body;
+            Assert.DoesNotContain("lbtnAddFriend", ownerRow(after));
+            Assert.Contains("(" + club.Owner + ")", club.MemberBrowser.Get("admin/friends.aspx").Body);
+            Assert.DoesNotContain("lbtnAddFriend", ownerRow(club.MemberBrowser.Get(Url("members.aspx")).Body));
+        }
+
+        [Fact]
         public void AClubThatVerifiesTakesApplicationsTheOwnerAccepts()
         {
             int id = Club.IdOf(Club.Create(club.OwnerBrowser, "Closed" + club.Owner, true));

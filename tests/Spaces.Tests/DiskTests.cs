@@ -41,7 +41,9 @@ namespace Spaces.Tests
             foreach (string name in new[] { "up1.txt", "new1.txt", "fold1", "fold2" })
                 Assert.Contains(">" + name + "</a>", guest.Body);
             Assert.DoesNotContain("btnNewFolder", guest.Body);
-            Assert.Contains("btnNewFolder", owner.Browser.Get(A + "/disk.aspx").Body);
+            string ownerPage = owner.Browser.Get(A + "/disk.aspx").Body;
+            Assert.Contains("btnNewFolder", ownerPage);
+            Assert.Equal(1, Regex.Matches(ownerPage, "value=\"上传\"").Count);
 
             Assert.Equal("uploaded text", owner.Browser.Get(FileLink("up1.txt") + ".aspx").Body);
             Assert.Equal("", owner.Browser.Get(FileLink("new1.txt") + ".aspx").Body);

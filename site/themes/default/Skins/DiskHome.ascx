@@ -1,7 +1,6 @@
 <%@ Control Language="C#" %>
-<%-- Net disk home (DiskHome): the folder list, the file list and the upload button of the current folder. --%>
+<%-- Net disk home (DiskHome): the folder list and the file list of the current folder (UserSpace holds the upload form). --%>
 <div class="diskhome">
     <Spaces:DirectoryList ID="DirectoryList" runat="server" />
     <Spaces:FileList ID="FileList" runat="server" />
-    <Spaces:UpFile ID="UpFile" runat="server" />
 </div>
