@@ -44,7 +44,7 @@ namespace Spaces.Controls
             Literal TweakUIStyle = skin.FindControl("TweakUIStyle") as Literal;
             if (TweakUIStyle != null && club.Layout != null && !string.IsNullOrEmpty(club.Layout.Style))
             {
-                TweakUIStyle.Text = string.Format("<style>{0}</style>", club.Layout.Style);
+                TweakUIStyle.Text = string.Format("<style>{0}</style>", club.Layout.Style.Replace("</", "<\\/"));
             }
 
 
