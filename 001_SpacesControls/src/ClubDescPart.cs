@@ -39,11 +39,11 @@ namespace Spaces.Controls
             lnkApply = skin.FindControl("lnkApply") as HyperLink;
             if (lnkApply != null)
             {
-                if (this.IsAuthenticated)
+                if (this.IsAuthenticated && this.ClubInfo != null)
                 {
                     string url = string.Format("{0}/System/JoinClub.aspx?ClubID={1}", Globals.ApplicationPath, ClubInfo.ClubID);
                     string js = "openWindow('{0}','{1}','{2}','{3}','{3}')";
-                    string href = string.Format(js, url, 400, 250, ClubInfo.Name);
+                    string href = string.Format(js, url, 400, 250, HttpUtility.JavaScriptStringEncode(ClubInfo.Name));
 
                     lnkApply.NavigateUrl = "javascript://";
                     lnkApply.Attributes.Add("onclick", href);
