@@ -90,7 +90,7 @@ namespace Spaces.Controls
                     {
                         postLink.CssClass = "bvTitle";
                     }
-                    postLink.Text = string.Format("{0}({1})", tagItem.TagName, tagItem.RefCount);
+                    postLink.Text = string.Format("{0}({1})", System.Web.HttpUtility.HtmlEncode(tagItem.TagName), tagItem.RefCount);
                     postLink.NavigateUrl = Globals.GetSiteUrls().ClubShowForumByTag(this.clubInfo.ClubID, System.Web.HttpUtility.UrlEncode(tagItem.TagName));
                 }
             }
