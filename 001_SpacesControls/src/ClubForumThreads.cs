@@ -217,7 +217,7 @@ namespace Spaces.Controls
                 {
                     Literal literal = e.Item.FindControl("Subject") as Literal;
                     Literal literal2 = e.Item.FindControl("Content") as Literal;
-                    literal.Text = dataItem.Title;
+                    literal.Text = System.Web.HttpUtility.HtmlEncode(dataItem.Title);
                     literal2.Text = dataItem.Content;
                     SiteUrls urls = Globals.GetSiteUrls();
                     Literal literal3 = e.Item.FindControl("lblNickName") as Literal;
