@@ -127,7 +127,7 @@ namespace Spaces.Controls
                 imgAvator.ToolTip = member.NickName;
 
                 HyperLink lnkNickName = e.Item.FindControl("lnkNickName") as HyperLink;
-                lnkNickName.Text = member.NickName;
+                lnkNickName.Text = HttpUtility.HtmlEncode(member.NickName);
                 lnkNickName.NavigateUrl = Globals.GetSiteUrls().Default(member.Account);
 
                 Literal ltlUpdated=e.Item.FindControl("ltlJoined") as Literal;
