@@ -200,11 +200,11 @@ namespace Spaces.Controls
 
             if (UserTitle != null)
             {
-                UserTitle.Text = ClubInfo.Name;
+                UserTitle.Text = HttpUtility.HtmlEncode(ClubInfo.Name);
             }
             if (SubTitle != null)
             {
-                SubTitle.Text = ClubInfo.Catchword;
+                SubTitle.Text = HttpUtility.HtmlEncode(ClubInfo.Catchword);
             }
             if (HomeLink != null)
             {
