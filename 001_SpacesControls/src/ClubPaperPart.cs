@@ -137,7 +137,7 @@ namespace Spaces.Controls
                 foreach (string t in topic.Tags)
                 {
                     HyperLink hl = new HyperLink();
-                    hl.Text = t;
+                    hl.Text = System.Web.HttpUtility.HtmlEncode(t);
                     hl.NavigateUrl = Globals.GetSiteUrls().ClubHomeT(clubInfo.ClubID, System.Web.HttpUtility.UrlEncode(t).Trim());
 
                     palTags.Controls.Add(hl);
