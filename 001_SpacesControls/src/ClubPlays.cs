@@ -62,7 +62,7 @@ namespace Spaces.Controls
                 hlkTitle.NavigateUrl = Globals.GetSiteUrls().ClubAcivityDetail(activity.ClubID, activity.ID);
                 hlkOrganiger.Text = activity.Organiger;
                 hlkOrganiger.NavigateUrl = Globals.GetSiteUrls().Default(activity.Account);
-                ltlTime.Text = activity.ActionTime.ToString("yy-MM-dd hh:mm");
+                ltlTime.Text = activity.ActionTime.ToString("yy-MM-dd HH:mm");
             }
         }
 
