@@ -257,6 +257,13 @@ using Wellalix.Upload.UI;
 
         private void TopicsCommand(object source, RepeaterCommandEventArgs e)
         {
+            if (e.CommandName == "delete" ? !(this.ClubPermission.Administer && this.ClubPermission.Delete)
+                : (e.CommandName == "alltop" || e.CommandName == "unalltop") ? !this.ClubPermission.SystemAdminister
+                : !(this.ClubPermission.Administer && this.ClubPermission.Moderate))
+            {
+                return;
+            }
+
             int num = Convert.ToInt32(e.CommandArgument);
 
             if (e.Item.ItemType != ListItemType.Item && e.Item.ItemType != ListItemType.AlternatingItem)
