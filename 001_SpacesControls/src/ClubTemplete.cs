@@ -38,13 +38,13 @@ namespace Spaces.Controls
             Literal tweakUIStyle = skin.FindControl("TweakUIStyle") as Literal;
             if (tweakUIStyle != null && null != club.Layout && !string.IsNullOrEmpty(club.Layout.Style))
             {
-                tweakUIStyle.Text = string.Format("<style>{0}</style>", club.Layout.Style);
+                tweakUIStyle.Text = string.Format("<style>{0}</style>", club.Layout.Style.Replace("</", "<\\/"));
             }
 
             PageTitle = skin.FindControl("PageTitle") as Literal;
             if (null != PageTitle)
             {
-                PageTitle.Text = club.Name;
+                PageTitle.Text = HttpUtility.HtmlEncode(club.Name);
             }
 
 
