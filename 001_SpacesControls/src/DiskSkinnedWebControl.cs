@@ -31,7 +31,7 @@ namespace Spaces.Controls
 
             limitsCookie = blogContext.Context.Request.Cookies["dorsania_" + this.UserConfig.Account];
 
-            IsAdministrator = blogContext.Context.User.Identity.Name == blogContext.Account;
+            IsAdministrator = blogContext.Context.User.Identity.IsAuthenticated && blogContext.Context.User.Identity.Name == blogContext.Account;
 
             #region 进入目录的安全检查
 
@@ -149,7 +149,7 @@ namespace Spaces.Controls
                     //Load the default by placing the path and filenames together. 
                     skin = this.Page.LoadControl(defaultSkin);
                 }
-                catch (FileNotFoundException notFound2)
+                catch (HttpException notFound2) when (notFound2.GetHttpCode() == 404)
                 {
                     throw new Exception("Critical error: The skinfile " + filename +
                     " could not be found. The skin must exist for this control to render.");
