@@ -101,6 +101,7 @@ namespace Spaces.Controls {
                     iStream.Close();
                 }
             }
+            blogContext.Context.Response.End();
         }
 
     }
