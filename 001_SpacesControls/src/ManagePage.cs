@@ -6,6 +6,7 @@ using System.Web.Security;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Reflection;
+using System.Diagnostics;
 
 using WebControls = System.Web.UI.WebControls;
 namespace Spaces.Controls
@@ -72,9 +73,9 @@ namespace Spaces.Controls
         public void CheckMethod(string methodName)
         {
             Type thisType = this.GetType();
-            string name = "*";
-            if (!string.IsNullOrEmpty(methodName))
-                name = methodName;
+            string name = methodName;
+            if (string.IsNullOrEmpty(name))
+                name = GetCallerName();
 
 
 
@@ -92,6 +93,18 @@ namespace Spaces.Controls
             }
 
 
+        }
+
+        private static string GetCallerName()
+        {
+            StackTrace st = new StackTrace();
+            for (int i = 1; i < st.FrameCount; i++)
+            {
+                MethodBase m = st.GetFrame(i).GetMethod();
+                if (m != null && m.DeclaringType != typeof(ManagePage))
+                    return m.Name;
+            }
+            return string.Empty;
         }
 
         /// <summary>
