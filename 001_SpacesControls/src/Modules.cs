@@ -93,13 +93,13 @@ namespace Spaces.Controls
 
             if (cfg.Layout != null && cfg.Layout.Layout != null)
             {
-                sb.AppendFormat("\r\n var defLayout='{0}' ;\r\n", cfg.Layout.Layout);
+                sb.AppendFormat("\r\n var defLayout='{0}' ;\r\n", HttpUtility.JavaScriptStringEncode(cfg.Layout.Layout));
             }
 
             int i = 0;
             foreach (Module m in GetAllModules(cfg))
             {
-                sb.AppendFormat("PartItems[{0}] =new PartItem('{1}','{1}','{2}',{3});\n", i, m.Name, m.Title, cfg.ModuleExists(m.Name) ? "true" : "false");
+                sb.AppendFormat("PartItems[{0}] =new PartItem('{1}','{1}','{2}',{3});\n", i, HttpUtility.JavaScriptStringEncode(m.Name), HttpUtility.JavaScriptStringEncode(m.Title), cfg.ModuleExists(m.Name) ? "true" : "false");
                 i++;
 
             }
