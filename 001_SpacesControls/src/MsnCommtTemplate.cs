@@ -52,13 +52,13 @@ namespace Spaces.Controls
             Literal TweakUIStyle = skin.FindControl("TweakUIStyle") as Literal;
             if (TweakUIStyle != null && UserConfig.Layout != null && UserConfig.Layout.Style != null && UserConfig.Layout.Style != string.Empty)
             {
-                TweakUIStyle.Text = string.Format("<style><!--\n{0}\n--></style>", UserConfig.Layout.Style);
+                TweakUIStyle.Text = string.Format("<style><!--\n{0}\n--></style>", UserConfig.Layout.Style.Replace("</", "<\\/"));
             }
 
             PageTitle = skin.FindControl("PageTitle") as Literal;
             if (PageTitle != null)
             {
-                PageTitle.Text = UserConfig.Title;
+                PageTitle.Text = HttpUtility.HtmlEncode(UserConfig.Title);
             }
 
             if (skin.FindControl("PageFoot") as PageFoot == null)
