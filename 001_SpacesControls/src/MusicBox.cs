@@ -34,7 +34,7 @@ namespace Spaces.Controls
         /// <returns></returns>
         private string musicFormat(string str)
         {
-            str = str.Replace('\'', ' ').Replace('\n', ' ').Replace('\r', ' ');
+            str = str.Replace('\'', ' ').Replace('\\', ' ').Replace('<', ' ').Replace('>', ' ').Replace('\n', ' ').Replace('\r', ' ');
             return str;
         }
 
