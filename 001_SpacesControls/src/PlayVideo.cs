@@ -407,6 +407,7 @@ namespace Spaces.Controls
                     SetMsg(Globals.Text["Verifiedcode"]);
                     return;
                 }
+                blogContext.Context.Session.Remove("Verify");
             }
 
             Comment comment = new Comment(Spaces.CommentType.PlayVideo, blogContext.Account);
