@@ -29,13 +29,13 @@ namespace Spaces.Controls
                         image.ImageUrl = string.Format("{0}/{1}/{2}/{3}", new object[] { Config.GetConfig().PhotosUrl, base.blogContext.Account, photo.CategoryID, photo.Image });
                     }
                     Literal literal = skin.FindControl("Title") as Literal;
-                    literal.Text = photo.Title;
+                    literal.Text = System.Web.HttpUtility.HtmlEncode(photo.Title);
                     Literal literal2 = skin.FindControl("Author") as Literal;
                     literal2.Text = base.blogContext.UserConfig.NickName;
                     Literal literal3 = skin.FindControl("DateAdded") as Literal;
                     literal3.Text = photo.Created.ToString();
                     Literal literal4 = skin.FindControl("Description") as Literal;
-                    literal4.Text = photo.Detail;
+                    literal4.Text = System.Web.HttpUtility.HtmlEncode(photo.Detail);
                 }
             }
         }
