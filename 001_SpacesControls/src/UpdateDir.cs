@@ -187,6 +187,7 @@ namespace Spaces.Controls
                 }
                 catch
                 {
+                    CurrentDir.Directory = oldDir;
                 }
             }
 
