@@ -16,7 +16,7 @@ namespace Spaces.Controls
 
         public bool SelectedValue
         {
-            get { return Boolean.Parse(base.SelectedValue); }
+            get { return String.Equals(base.SelectedValue, Boolean.TrueString, StringComparison.OrdinalIgnoreCase); }
             set { base.SelectedValue = value.ToString(); }
         }
     }
