@@ -407,6 +407,7 @@ namespace Spaces.Data
                 myCommand.Parameters.Add("@EnableComment", SqlDbType.Bit).Value = blog.EnableComment;
                 myCommand.Parameters.Add("@Hiding", SqlDbType.Bit).Value = blog.Hiding;
                 myCommand.Parameters.Add("@Price", SqlDbType.Int).Value = blog.Price;
+                myCommand.Parameters.Add("@Tags", SqlDbType.NVarChar, 255).Value = Spaces.Utils.TagsToString(blog.Tags);
                 myCommand.Parameters.Add("@Author", SqlDbType.NVarChar, 255).Value = blog.Author;
                 myCommand.Parameters.Add("@DateAdded", SqlDbType.DateTime).Value = blog.DateAdded;
                 myCommand.Parameters.Add("@ParentID", SqlDbType.Int).Value = blog.ParentID;
