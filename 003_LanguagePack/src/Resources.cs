@@ -166,6 +166,7 @@ namespace LanguagePack
 		}
 		//支持的语言
 		private static Dictionary<string, string>  supportLanguage = new Dictionary<string, string>();
+		private static readonly object supportLanguageLock = new object();
 
 		/// <summary>
 		/// 加载所支持的语言
@@ -183,14 +184,19 @@ namespace LanguagePack
 					AppDomain.CurrentDomain.BaseDirectory,defaultLanguage);
 			}
 			document.Load(filePath);
-			foreach(XmlNode node in document.SelectSingleNode("root").ChildNodes)
+			lock (supportLanguageLock)
 			{
-				if (node.NodeType != System.Xml.XmlNodeType.Comment)
+				Dictionary<string, string> languages = new Dictionary<string, string>(supportLanguage);
+				foreach(XmlNode node in document.SelectSingleNode("root").ChildNodes)
 				{
-					// The first occurrence of a key is kept and later ones are ignored.
-					if(!supportLanguage.ContainsKey(node.Attributes["key"].Value))
-						supportLanguage.Add(node.Attributes["key"].Value,node.Attributes["name"].Value);
+					if (node.NodeType != System.Xml.XmlNodeType.Comment)
+					{
+						// The first occurrence of a key is kept and later ones are ignored.
+						if(!languages.ContainsKey(node.Attributes["key"].Value))
+							languages.Add(node.Attributes["key"].Value,node.Attributes["name"].Value);
+					}
 				}
+				supportLanguage = languages;
 			}
 		}
 	}
