@@ -52,12 +52,14 @@ namespace BlogCalendar
                 string urls = HttpContext.Current.Request.RawUrl.ToString();
 
                 DateTime tDate = dDate;
-                if (urls.IndexOf("d=") != -1)
+                int dPos = urls.IndexOf("?d=");
+                if (dPos == -1)
+                    dPos = urls.IndexOf("&d=");
+                if (dPos != -1)
                 {
-                    // Takes the text after the first "d=" up to the next '&'. Any key ending in
-                    // "d=" also matches, and a value Convert.ToDateTime rejects throws out of
-                    // Render.
-                    urls = urls.Substring(urls.IndexOf("d=") + 2); //获取参数
+                    // Takes the text after the first "?d=" or "&d=" up to the next '&'. A value
+                    // Convert.ToDateTime rejects throws out of Render.
+                    urls = urls.Substring(dPos + 3); //获取参数
                     if (urls.IndexOf('&') != -1)
                         urls = urls.Substring(0, urls.IndexOf('&'));
                     tDate = Convert.ToDateTime(urls);
