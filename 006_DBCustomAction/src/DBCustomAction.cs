@@ -166,12 +166,17 @@ namespace DBCustomAction
                 // name, password, database name or script path stay inside a single argument.
                 // targetdir is joined to "db.sql" with no separator, so it must already end in a
                 // path separator.
-                cmd.StartInfo.Arguments =string.Format(" -U {0} -P {1} -d {2} -i {3}",QuoteArgument(Context.Parameters["user"]), QuoteArgument(Context.Parameters["pwd"]),QuoteArgument(Context.Parameters["dbname"]),QuoteArgument(Context.Parameters["targetdir"] + "db.sql"));
-                // The exit code of osql is never read. If the script fails, the install still goes
-                // on to delete the script and edit the config.
+                cmd.StartInfo.Arguments =string.Format(" -S {4} -b -U {0} -P {1} -d {2} -i {3}",QuoteArgument(Context.Parameters["user"]), QuoteArgument(Context.Parameters["pwd"]),QuoteArgument(Context.Parameters["dbname"]),QuoteArgument(Context.Parameters["targetdir"] + "db.sql"),QuoteArgument(Context.Parameters["server"]));
+                // The exit code of osql is checked. If the script fails, the install stops before
+                // deleting the script or editing the config.
                 cmd.Start();
                 cmd.WaitForExit();
+                var exitCode = cmd.ExitCode;
                 cmd.Close();
+                if (exitCode != 0)
+                {
+                    throw new InstallException("执行数据库脚本失败");
+                }
                 // The schema script is deleted once osql has exited, so it does not remain in the
                 // install folder.
                 var file = new FileInfo(string.Format("{0}db.sql", Context.Parameters["targetdir"]));
