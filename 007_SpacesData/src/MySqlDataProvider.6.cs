@@ -202,9 +202,9 @@ namespace Spaces.Data
         /// <returns></returns>
         public bool AccountExists(String account)
         {
-            // An account counts as existing only when GetUser, looking it up by its username
-            // parameter, returns a row.
-            User u = this.GetUser(account);
+            // An account counts as existing only when GetUserByAccount, looking it up by its
+            // account value, returns a row.
+            User u = this.GetUserByAccount(account);
             if (u != null)
                 return true;
             else
