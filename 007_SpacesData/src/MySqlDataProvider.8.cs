@@ -578,14 +578,17 @@ order by t.`DateAdded` desc limit 0,"+count;
                 MySqlCommand cmd = new MySqlCommand("", cnn);
                 string sql = "";
 
-                cmd.CommandText = string.Format(@"SELECT 	count(*)	FROM  `users` ");
+                cmd.CommandText = string.Format(@"SELECT count(*) FROM `users` u Inner Join `user_userconfig` uc 
+on uc.Account=u.Account where  u.`Account` Like ?Letter");
+                // A Letter of "A" matches accounts starting with "A". An empty Letter gives "%",
+                // which matches every account.
+                cmd.Parameters.Add("?Letter", MySqlDbType.VarChar).Value = p.Letter + "%";
 
                 sql = @"SELECT u.Account,uc.Title,u.Created,u.Active,uc.Theme,u.DateLastLogin FROM `users` u Inner Join `user_userconfig` uc 
 on uc.Account=u.Account where  u.`Account` Like ?Letter order by  u.Created desc";
 
-                // The count runs before the paged query reuses this command, and counts every row
-                // in users without the Letter filter or the join, so totalRecords can exceed the
-                // rows the filtered query can ever return.
+                // The count runs before the paged query reuses this command, with the same join
+                // and Letter filter as the paged query.
                 totalRecords = Convert.ToInt32(cmd.ExecuteScalar());
 
                 // PageIndex is 1-based: PageSize 20 and PageIndex 3 give "limit 40,20". PageIndex
@@ -593,10 +596,6 @@ on uc.Account=u.Account where  u.`Account` Like ?Letter order by  u.Created desc
                 sql += string.Format(" limit {0},{1}", p.PageSize * (p.PageIndex - 1), p.PageSize);
 
                 cmd.CommandText = sql;
-                // The parameter is added only after the count has run, since that statement has no
-                // ?Letter. A Letter of "A" matches accounts starting with "A". An empty Letter
-                // gives "%", which matches every account.
-                cmd.Parameters.Add("?Letter", MySqlDbType.VarChar).Value = p.Letter + "%";
 
                 using (MySqlDataReader dr = cmd.ExecuteReader())
                 {
