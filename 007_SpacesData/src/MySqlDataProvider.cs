@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Web;
 using MySql.Data.MySqlClient;
@@ -179,7 +180,9 @@ namespace Spaces.Data
                         dr = cmd.ExecuteReader();
                         while (dr.Read())
                         {
-                            topids.Add((int)dr["ID"]);
+                            int id = (int)dr["ID"];
+                            if (!topids.Contains(id))
+                                topids.Add(id);
                         }
                         conn.Close();
                     }
@@ -1585,7 +1588,7 @@ DELETE FROM `club_activities` WHERE `ClubID`=?ClubID and `ID`=?ID;", conn);
                 cmd.Parameters.Add(_ParamPrefix + "Owner", MySqlDbType.VarChar, 50).Value = cmt.Owner;
                 cmd.Parameters.Add(_ParamPrefix + "AuthorAccount", MySqlDbType.VarChar, 50).Value = cmt.AuthorAccount;
                 cmd.Parameters.Add(_ParamPrefix + "Title", MySqlDbType.VarChar, 255).Value = cmt.Title;
-                cmd.Parameters.Add(_ParamPrefix + "Content", MySqlDbType.Text, 4).Value = cmt.Content;
+                cmd.Parameters.Add(_ParamPrefix + "Content", MySqlDbType.Text).Value = cmt.Content;
                 cmd.Parameters.Add(_ParamPrefix + "Author", MySqlDbType.VarChar, 50).Value = cmt.Author;
                 cmd.Parameters.Add(_ParamPrefix + "AuthorLink", MySqlDbType.VarChar, 255).Value = cmt.AuthorLink;
                 cmd.Parameters.Add(_ParamPrefix + "CommentStatus", MySqlDbType.Int32).Value = cmt.CommentStatus;
@@ -1647,7 +1650,7 @@ DELETE FROM `club_activities` WHERE `ClubID`=?ClubID and `ID`=?ID;", conn);
             {
                 // Both date bounds are exclusive, so rows dated exactly at the start or end are
                 // left out.
-                cond.AppendFormat(" and  c.`DateAdded`>'{0}' and c.`DateAdded`<'{1}' ", query.StartDateCreated, query.EndDateCreated);
+                cond.AppendFormat(CultureInfo.InvariantCulture, " and  c.`DateAdded`>'{0:yyyy-MM-dd HH:mm:ss}' and c.`DateAdded`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartDateCreated, query.EndDateCreated);
             }
             if (!string.IsNullOrEmpty(query.Owner))
             {
