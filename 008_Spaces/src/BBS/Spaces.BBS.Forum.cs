@@ -178,13 +178,14 @@ namespace Spaces.BBS
             lastTopicID = f.lastTopicID;
             lastPosted = f.lastPosted;
             lastNickName = f.lastNickName;
+            lastAccount = f.lastAccount;
             isPublic = f.isPublic;
             id = f.id;
             hidden = f.hidden;
             forumType = f.forumType;
             // Any field added to Forum must be copied here and in Clone, or the copies will
             // silently keep the default.
-            forums = f.forums;
+            forums = new List<Forum>(f.forums);
             description = f.description;
             createDate = f.createDate;
         }
@@ -209,11 +210,12 @@ namespace Spaces.BBS
             cf.lastTopicID = lastTopicID;
             cf.lastPosted = lastPosted;
             cf.lastNickName = lastNickName;
+            cf.lastAccount = lastAccount;
             cf.isPublic = isPublic;
             cf.id = id;
             cf.hidden = hidden;
             cf.forumType = forumType;
-            cf.forums = forums;
+            cf.forums = new List<Forum>(forums);
             cf.description = description;
             cf.createDate = createDate;
             return cf;
