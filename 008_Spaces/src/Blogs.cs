@@ -156,7 +156,7 @@ namespace Spaces
                 blog.Title = Formatter.StripHTML(Formatter.FilterBadWords(blog.Title), 255);
             }
             else if (Formatter.CheckBadWords(blog.Title) || Formatter.CheckBadWords(blog.Text))
-                blog.PostType = PostType.WaitVerifyWeblog;
+                blog.PostType = blog.PostType == PostType.Comment ? PostType.WaitVerifyWeblogComment : PostType.WaitVerifyWeblog;
             
             SpacesDataProvider.Instance().UpdatePost(blog, list);
 
