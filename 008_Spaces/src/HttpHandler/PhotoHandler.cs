@@ -141,9 +141,9 @@ namespace Spaces.HttpHandler
 
         public bool IsReusable
         {
-            // The instance is reused across requests while pathFormat is stored in a field, so
-            // concurrent requests share that field.
-            get { return true; }
+            // pathFormat is stored in a field, so the instance is not reused across requests and
+            // concurrent requests never share that field.
+            get { return false; }
         }
     }
 }
