@@ -28,6 +28,11 @@ namespace Spaces
         public UserLayout(byte[] serialized)
         {
             UserLayout ul = (UserLayout)serialized;
+            if (ul == null)
+            {
+                this.rows = new List<ThemeRow>();
+                return;
+            }
 
             this.layout = ul.Layout;
             this.rows = new List<ThemeRow>();
