@@ -79,9 +79,8 @@ namespace Spaces
         /// <param name="name"></param>
         public void DelelteModule(string name, ApplicationType type)
         {
-            // Existence is checked against the Spaces list whatever the type, so a module missing
-            // from Spaces is never deleted from another section.
-            if (GetModule(name) == null) return;
+            // Existence is checked against the list for the given type.
+            if (GetModule(name, type) == null) return;
 
             // The cache is cleared before the file is written, so the next read reloads from disk
             // even if the save below fails.
@@ -98,7 +97,7 @@ namespace Spaces
             {
                 // This comparison is case sensitive and untrimmed, unlike GetModule, so a name
                 // differing in case passes the check above but removes nothing.
-                if (child["Name"].InnerText == name)
+                if (child.NodeType != XmlNodeType.Comment && child["Name"].InnerText == name)
                 {
                     node.RemoveChild(child);
                     break;
@@ -117,8 +116,8 @@ namespace Spaces
         {
 
 
-            // As with delete, existence is checked only in the Spaces list.
-            if (GetModule(m.Name) == null) return;
+            // As with delete, existence is checked in the list for the given type.
+            if (GetModule(m.Name, type) == null) return;
 
             string file = "/" + moduleXmlFile;
             string path = HttpContext.Current.Server.MapPath(Globals.SystemFilePath + file);
@@ -158,7 +157,7 @@ namespace Spaces
         public void RemoveModule(Module m, ApplicationType type)
         {
             //若模块不存在,退出
-            if (GetModule(m.Name) == null) return;
+            if (GetModule(m.Name, type) == null) return;
 
             //移除Cache
             IFCache.RemoveByPrefix(IFCache.KeyWords.ModulesKey);
@@ -172,9 +171,8 @@ namespace Spaces
 
             foreach (XmlNode child in node.ChildNodes)
             {
-                // Comment nodes are not skipped here, so a comment placed before the match would
-                // make child["Name"] null.
-                if (child["Name"].InnerText == m.Name)
+                // Comment nodes have no Name child, so they are skipped here.
+                if (child.NodeType != XmlNodeType.Comment && child["Name"].InnerText == m.Name)
                 {
                     node.RemoveChild(child);
                     break;
@@ -254,8 +252,8 @@ namespace Spaces
         public void AddModule(Module m, ApplicationType type)
         {
 
-            // The duplicate test uses moduleList, not the file, so a name already in the config
-            // can still be appended again.
+            // The duplicate test uses moduleList here; names already in the file's section are
+            // checked once the file is loaded.
             if (ModuleExists(m.Name))
                 return;
 
@@ -266,6 +264,12 @@ namespace Spaces
             xmlDoc.Load(path);
 
             XmlNode node = xmlDoc.SelectSingleNode(string.Format("Modules/Application[@Type=\"{0}\"]", getTyleName(type)));
+
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                if (child.NodeType != XmlNodeType.Comment && child["Name"].InnerText.Trim().ToLower() == m.Name.ToLower())
+                    return;
+            }
 
             // The child order Name, Title, Description, DisplayRemove matches what the constructor
             // reads back by element name.
