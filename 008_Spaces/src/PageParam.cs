@@ -125,9 +125,10 @@ namespace Spaces
         /// <returns>当前请求中添加了!param=value的Url</returns>
         public static string AddPageParams(string param, string Value)
         {
-            // Appends "&param=Value" to the rebuilt query, e.g. "?id=3" with ("p","2") gives
-            // "?id=3&p=2".
-            return string.Format("{0}&{1}={2}", GetPageParams(), param, Value);
+            // Appends "&param=Value" to the rebuilt query ("?param=Value" when it is empty),
+            // e.g. "?id=3" with ("p","2") gives "?id=3&p=2".
+            string pageParams = GetPageParams();
+            return string.Format("{0}{1}{2}={3}", pageParams, pageParams.Length == 0 ? "?" : "&", param, Value);
         }
         /// <summary>
         /// Null outside an ASP.NET request, and every public method here reads through it, so
