@@ -34,6 +34,10 @@ namespace Spaces
             {
                 IFCache.Remove(key);
             }
+            if (roleID != -1 || appType != ApplicationType.All)
+            {
+                return Provider.GetPermssions(roleID, appType);
+            }
             perms = IFCache.Get(key) as List<PermissionBase>;
             if (perms == null)
             {
