@@ -118,13 +118,13 @@ namespace Spaces {
             List<string> data = IFCache.Get(key) as List<string>;
             if (data != null)
                 return data;
-            // A provider failure yields an empty list that is still cached, so nothing is blocked
-            // until the entry is cleared.
+            // A provider failure yields an empty list that is not cached, so the next call reads
+            // the provider again.
             try {
                 data = SpacesDataProvider.Instance().GetDisallowedWords(chk);
             }
             catch {
-                data = new List<string>();
+                return new List<string>();
             }
             IFCache.Max(key, data);
             return data;
