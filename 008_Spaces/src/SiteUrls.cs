@@ -118,7 +118,7 @@ namespace Spaces
         /// For a bound domain or a domain-mapped user, "/account" is removed from the URL, e.g.
         /// "/tom/blog.aspx" becomes "/blog.aspx". The account removed is the current context's, not
         /// the one formatted in. Only a lower-case occurrence matches, and every occurrence is
-        /// removed. A set language adds "?l=language".
+        /// removed. A set language adds "?l=language", or "&l=language" after a query.
         /// </summary>
         private string FormatUrl(string source)
         {
@@ -130,7 +130,7 @@ namespace Spaces
                 if (language == null)
                     return source.Replace(string.Format("/{0}", account.ToLower()), "");
                 else
-                    return source.Replace(string.Format("/{0}", account.ToLower()), "") + "?l=" + language;
+                    return source.Replace(string.Format("/{0}", account.ToLower()), "") + (source.IndexOf('?') >= 0 ? "&l=" : "?l=") + language;
             }
             else
             {
@@ -138,7 +138,7 @@ namespace Spaces
                     return source;
                 else
                 {
-                    return source + "?l=" + language;
+                    return source + (source.IndexOf('?') >= 0 ? "&l=" : "?l=") + language;
                 }
                   
             }
@@ -151,7 +151,11 @@ namespace Spaces
         {
             if (SpacesContext.Current.ClubIDByDomain > 0)
             {
-                return source.ToLower().Replace(string.Format("/club/{0}", SpacesContext.Current.ClubIDByDomain), "/");
+                string s = source.ToLower();
+                string key = string.Format("/club/{0}", SpacesContext.Current.ClubIDByDomain);
+                if (s.EndsWith(key))
+                    s += "/";
+                return s.Replace(key + "/", "/").Replace(key + "?", "/?");
             }
             return source;
         }
