@@ -89,9 +89,7 @@ namespace Spaces
 
             activityID = GetIntFromQueryString(context, "ActivityID");
 
-            userIpAddress = context.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
-            if ((userIpAddress == null) || (userIpAddress == string.Empty))
-                userIpAddress = context.Request.ServerVariables["REMOTE_ADDR"];
+            userIpAddress = context.Request.ServerVariables["REMOTE_ADDR"];
 
             // 是否进入编辑状态？
             if (context.Request.QueryString["owner"] == null)
