@@ -130,7 +130,7 @@ namespace Spaces
 				sc.Language = language;
 			if (!chkFix(UserByDomain))
 				sc.UserByDomain = UserByDomain;
-			if (ClubIDByDomain > 1)
+			if (ClubIDByDomain >= 1)
 				sc.ClubIDByDomain = ClubIDByDomain;
 			
 			context.Items.Add("SpacesContext", sc);
