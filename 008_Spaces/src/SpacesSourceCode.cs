@@ -675,13 +675,13 @@ namespace Spaces
         {
             get
             {
-                // PostID, SearchType and ParentID are not part of the key, so queries differing
+                // PostID and ParentID are not part of the key, so queries differing
                 // only in those map to the same cache entry.
-                return string.Format("{0}_pi:{1}_ps:{2}_cate:{3}_py:{4}_tag:{5}_bby:{6}_or:{7}_h:{8}:ID{9}:kw{10}",
+                return string.Format("{0}_pi:{1}_ps:{2}_cate:{3}_py:{4}_tag:{5}_bby:{6}_or:{7}_h:{8}:ID{9}:kw{10}:st{11}",
                         IFCache.KeyWords.WeblogPaged(account),
                         pageIndex, pageSize,
                         categoryID, postType, tag,
-                        this.BlogThreadSortBy, Order, Hidden, blogID, keyWord);
+                        this.BlogThreadSortBy, Order, Hidden, blogID, keyWord, SearchType);
             }
         }
     }
