@@ -127,8 +127,7 @@ namespace Spaces
                     listThemes.Add(the);
 
                     the.Name = node2.Attributes["name"].Value;
-                    // The loader reads the "Title" attribute, but UpdateTheme writes lowercase
-                    // "title", which the loader never reads back.
+                    // The loader reads the "Title" attribute, which UpdateTheme also writes.
                     the.Title = node2.Attributes["Title"] == null ? the.Name : node2.Attributes["Title"].Value;
                     // dynamic, style and defaultLayout are required; Convert.ToBoolean throws
                     // unless the value is "true" or "false".
@@ -231,7 +230,7 @@ namespace Spaces
                     {
                         if (themeName == the.Name)
                         {
-                            setAttribute(doc, node2, "title", the.Title);
+                            setAttribute(doc, node2, "Title", the.Title);
                             setAttribute(doc, node2, "dynamic", the.Dynamic ? "true" : "false");
                             setAttribute(doc, node2, "outlineMap", the.OutlineMap);
                             setAttribute(doc, node2, "style", the.Style);
