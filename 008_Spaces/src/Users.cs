@@ -290,7 +290,7 @@ namespace Spaces
             uc.Description = Formatter.FilterScript(Formatter.FilterBadWords(uc.Description));
 
             UserConfig _uc = IFCache.Get(key) as UserConfig ;
-            if (_uc != null) _uc = uc;
+            if (_uc != null) IFCache.Max(key, uc);
             //如果主题已修改则记录历史
             if (favTheme) 
             {                
@@ -376,8 +376,10 @@ namespace Spaces
 			if(!SpacesContext.Current.Context.User.Identity.IsAuthenticated)
 				return roles;
 
-            HttpCookie cookie=FormsAuthentication.GetAuthCookie (account,false);
-            string cookieString=cookie[FormsAuthentication.FormsCookieName]; 
+            HttpCookie cookie=SpacesContext.Current.Context.Request.Cookies[FormsAuthentication.FormsCookieName];
+            if (cookie == null || String.IsNullOrEmpty(cookie.Value)) return roles;
+            FormsAuthenticationTicket ticket = FormsAuthentication.Decrypt(cookie.Value);
+            string cookieString = ticket == null ? null : HttpUtility.UrlDecode(ticket.UserData);
 			if (String.IsNullOrEmpty(cookieString)) return roles;
 			return cookieString.Split('|');
 		}
