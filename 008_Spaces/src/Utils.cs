@@ -350,6 +350,10 @@ namespace Spaces
                     m_CurrentDir = "/";
                 }
             }
+            else
+            {
+                m_CurrentDir = "/";
+            }
             return m_CurrentDir;
         }
 
@@ -643,7 +647,7 @@ namespace Spaces
                     diff = Convert.ToInt32(TS.TotalDays / 365);
                     break;
                 case "q":
-                    diff = Convert.ToInt32(TS.TotalDays / 365 / 4);
+                    diff = Convert.ToInt32(TS.TotalDays / 365 * 4);
                     break;
                 default:
                     diff = Convert.ToInt32(TS.TotalDays);
@@ -1277,7 +1281,7 @@ namespace Spaces
             MatchCollection mc = Regex.Matches(str, @"\[(##\d{2}|##\d{1})\]");
             foreach (Match m in mc)
             {
-                sb.Replace(m.Value, string.Format(temp, EmoticonPath, m.Value.Substring(1)));
+                sb.Replace(m.Value, string.Format(temp, EmoticonPath, m.Groups[1].Value.Substring(2)));
             }
 
             return sb.ToString();
@@ -1342,7 +1346,7 @@ namespace Spaces
                     counter++;
                     fileName = Path.GetFileNameWithoutExtension(bigImg) + counter + ext;
                 }
-                System.Drawing.Image newImg = bitmap.GetThumbnailImage(150, Convert.ToInt32(newWidth), myCallback, IntPtr.Zero);
+                System.Drawing.Image newImg = bitmap.GetThumbnailImage(Convert.ToInt32(newWidth), 450, myCallback, IntPtr.Zero);
                 newImg.Save(newAppPath + fileName, ImageFormat.Jpeg);
                 newImg.Dispose();
                 bitmap.Dispose();
@@ -1351,7 +1355,8 @@ namespace Spaces
             }
             catch (Exception ee)
             {
-                File.Delete(newAppPath + fileName);//如果新文件已经生成则删除之
+                if (fileName != Path.GetFileName(bigImg))
+                    File.Delete(newAppPath + fileName);//如果新文件已经生成则删除之
                 throw ee;//抛出异常
             }
             return Path.GetFileName(newAppPath + fileName);
