@@ -202,7 +202,10 @@ namespace Spaces.Video
             {
 
                 ProcessStartInfo info = new ProcessStartInfo(ffmpegPath, MakeFileCommand()); ;
-                Process.Start(info);
+                using (Process convert = Process.Start(info))
+                {
+                    if (convert != null) convert.WaitForExit();
+                }
 
                 //修复文件头
                 RepairFile();
