@@ -306,11 +306,8 @@ namespace Spaces
             // A -1 directory ID is stored as 0, so callers never see -1 here.
             if (directoryID == -1) directoryID = 0;
 
-            // X-Forwarded-For takes precedence. REMOTE_ADDR is used only when that header is
-            // absent or empty.
-            userIpAddress = context.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
-            if (userIpAddress == null || userIpAddress == string.Empty)
-                userIpAddress = context.Request.ServerVariables["REMOTE_ADDR"];
+            // The address comes from REMOTE_ADDR, the connection's own remote address.
+            userIpAddress = context.Request.ServerVariables["REMOTE_ADDR"];
 
             // The mere presence of "owner" turns edit mode on, whatever its value, even an empty
             // one.
@@ -353,7 +350,7 @@ namespace Spaces
 
         public static void GoToLogin(string backUrl)
         {
-            Current.Context.Response.Redirect(string.Format("{0}?backUrl={1}", Globals.GetSiteUrls().Login(), backUrl));
+            Current.Context.Response.Redirect(string.Format("{0}?backUrl={1}", Globals.GetSiteUrls().Login(), HttpUtility.UrlEncode(backUrl)));
         }
 
         /// <summary>
