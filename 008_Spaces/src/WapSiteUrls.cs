@@ -104,6 +104,7 @@ namespace Spaces
             {
                 // For hosts resolving to "www" or "user", the stored path is returned unchanged,
                 // and an unknown key gives null.
+                HttpContext Context = HttpContext.Current;
                 string name = Utils.DomainToUser(Context.Request.Url.Host);
                 if (name == "www" || name == "user")
                 {
@@ -114,7 +115,6 @@ namespace Spaces
                     // Otherwise every "/name" segment is removed. With name "tom",
                     // "/tom/blog.aspx" becomes "/blog.aspx". An unknown key throws here.
                     string path = paths[s];
-                    Context.Response.Write(Context.Request.Url.Host + "<br>");
                     return path.Replace(string.Format("/{0}", name), "");
                 }
             }
