@@ -38,12 +38,12 @@ namespace Spaces.Controls
             Literal tweakUIStyle = skin.FindControl("TweakUIStyle") as Literal;
             if (tweakUIStyle != null && null != this.UserConfig.Layout && null != this.UserConfig.Layout.Style && this.UserConfig.Layout.Style != string.Empty)
             {
-                tweakUIStyle.Text = string.Format("<style><!--\n{0}\n--></style>", this.UserConfig.Layout.Style);
+                tweakUIStyle.Text = string.Format("<style><!--\n{0}\n--></style>", this.UserConfig.Layout.Style.Replace("</", "<\\/"));
             }
             PageTitle = skin.FindControl("PageTitle") as Literal;
             if (null != PageTitle)
             {
-                PageTitle.Text = this.UserConfig.Title;
+                PageTitle.Text = HttpUtility.HtmlEncode(this.UserConfig.Title);
             }
 
             if (!(skin.FindControl("PageFoot") is PageFoot))

@@ -53,13 +53,13 @@ namespace Spaces.Controls
 
             if (TweakUIStyle != null && UserConfig.Layout != null && UserConfig.Layout.Style != null && UserConfig.Layout.Style != string.Empty)
             {
-                TweakUIStyle.Text = string.Format("<style><!--\n{0}\n--></style>", UserConfig.Layout.Style);
+                TweakUIStyle.Text = string.Format("<style><!--\n{0}\n--></style>", UserConfig.Layout.Style.Replace("</", "<\\/"));
             }
 
             Literal PageTitle = skin.FindControl("PageTitle") as Literal;
             if (PageTitle != null)
             {
-                PageTitle.Text = UserConfig.Title;
+                PageTitle.Text = HttpUtility.HtmlEncode(UserConfig.Title);
             }
 
             if (!(skin.FindControl("PageFoot") is PageFoot))

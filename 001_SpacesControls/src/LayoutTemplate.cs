@@ -83,11 +83,11 @@ namespace Spaces.Controls
             }
             if (this.UserTitle != null)
             {
-                this.UserTitle.Text = this.UserConfig.Title;
+                this.UserTitle.Text = HttpUtility.HtmlEncode(this.UserConfig.Title);
             }
             if (this.SubTitle != null)
             {
-                this.SubTitle.Text = this.UserConfig.Title;
+                this.SubTitle.Text = HttpUtility.HtmlEncode(this.UserConfig.Title);
             }
             if (this.PageTitle != null)
             {

@@ -212,12 +212,12 @@ namespace Spaces.Controls
 
             if (UserTitle != null)
             {
-                UserTitle.Text = UserConfig.Title;
+                UserTitle.Text = HttpUtility.HtmlEncode(UserConfig.Title);
             }
 
             if (SubTitle != null)
             {
-                SubTitle.Text = UserConfig.Title;
+                SubTitle.Text = HttpUtility.HtmlEncode(UserConfig.Title);
             }
 
             if (HomeLink != null)
