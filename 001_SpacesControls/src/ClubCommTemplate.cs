@@ -51,7 +51,7 @@ namespace Spaces.Controls
             PageTitle = skin.FindControl("PageTitle") as Literal;
             if (PageTitle != null)
             {
-                PageTitle.Text = club.Name;
+                PageTitle.Text = HttpUtility.HtmlEncode(club.Name);
             }
 
         }

@@ -55,7 +55,7 @@ namespace Spaces.Controls
                 return;
             }
 
-            ltlClubName.Text = ClubInfo.Name;
+            ltlClubName.Text = HttpUtility.HtmlEncode(ClubInfo.Name);
             ltlClubDesc.Text= ClubInfo.Description;
             ltlClubCreated.Text = ClubInfo.Created.ToShortDateString();
             ltlMemberCount.Text = ClubInfo.MemberCount.ToString();

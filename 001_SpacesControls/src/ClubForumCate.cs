@@ -88,7 +88,7 @@ namespace Spaces.Controls
                     if (ltlDesc != null) { ltlDesc.Text = forum.Description; }
 
                     HyperLink lnk = new HyperLink();
-                    lnk.Text = forum.Name;
+                    lnk.Text = HttpUtility.HtmlEncode(forum.Name);
                     lnk.NavigateUrl = Globals.GetSiteUrls().ClubShowForum(blogContext.ClubID, forum.ID);
                     divDateItem.Controls.Add(lnk);
 

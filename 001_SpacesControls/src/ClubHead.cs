@@ -256,7 +256,7 @@ namespace Spaces.Controls
 
             if (UserNav != null)
             {
-                UserNav.Text = ClubInfo.Catchword;
+                UserNav.Text = HttpUtility.HtmlEncode(ClubInfo.Catchword);
             }
 
             if (editMode)

@@ -355,7 +355,7 @@ using Wellalix.Upload.UI;
                 {
                     if (ltlTitle != null)
                     {
-                        ltlTitle.Text = forum.Name;
+                        ltlTitle.Text = HttpUtility.HtmlEncode(forum.Name);
                     }
 
                     if (ltlDesc != null)
@@ -366,7 +366,7 @@ using Wellalix.Upload.UI;
                     Literal literal = this.Page.Master.FindControl("PageTitle") as Literal;
                     if (literal != null)
                     {
-                        literal.Text = string.Format("{0} {1}", this.clubInfo.Catchword, forum.Name);
+                        literal.Text = string.Format("{0} {1}", HttpUtility.HtmlEncode(this.clubInfo.Catchword), HttpUtility.HtmlEncode(forum.Name));
 
                         if (query.Tag != "*")
                         {
