@@ -84,7 +84,7 @@ namespace Spaces.Controls
                 HyperLink lnkHomePage = e.Item.FindControl("LnkHomePage") as HyperLink;
                 if (lnkHomePage != null)
                 {
-                    lnkHomePage.Text = member.NickName;
+                    lnkHomePage.Text = HttpUtility.HtmlEncode(member.NickName);
                     lnkHomePage.NavigateUrl =member.HomePage;
                     lnkHomePage.Target = "_blank";
                 }

@@ -221,7 +221,7 @@ namespace Spaces.Controls
                     literal2.Text = dataItem.Content;
                     SiteUrls urls = Globals.GetSiteUrls();
                     Literal literal3 = e.Item.FindControl("lblNickName") as Literal;
-                    literal3.Text = dataItem.NickName;
+                    literal3.Text = System.Web.HttpUtility.HtmlEncode(dataItem.NickName);
                     Literal literal4 = e.Item.FindControl("LblPostDate") as Literal;
                     literal4.Text = dataItem.PublishDate.ToString("yy-MM-dd hh:mm");
                     Literal literal5 = e.Item.FindControl("PostCount") as Literal;

@@ -119,7 +119,7 @@ namespace Spaces.Controls
                 if (member == null)
                     return;
                 HyperLink lnkName = (HyperLink)e.Item.FindControl("lnkName");
-                lnkName.Text = member.NickName;
+                lnkName.Text = HttpUtility.HtmlEncode(member.NickName);
                 lnkName.NavigateUrl = Globals.GetSiteUrls().Default(member.Account);
                 lnkName.Target = "_blank";
                 Image imgAvatar = (Image)e.Item.FindControl("imgAvatar");

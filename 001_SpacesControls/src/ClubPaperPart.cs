@@ -107,7 +107,7 @@ namespace Spaces.Controls
                 lnkTitle.NavigateUrl = Globals.GetSiteUrls().ClubForumThreads(clubInfo.ClubID, topic.ForumID, topic.ID);
 
                 HyperLink lnkAuthor = e.Item.FindControl("lnkAuthor") as HyperLink;
-                lnkAuthor.Text = topic.NickName;
+                lnkAuthor.Text = System.Web.HttpUtility.HtmlEncode(topic.NickName);
                 lnkAuthor.NavigateUrl = Globals.GetSiteUrls().Default(topic.Account);
                 lnkAuthor.Target = "_blank";
 

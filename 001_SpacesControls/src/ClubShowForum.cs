@@ -437,7 +437,7 @@ using Wellalix.Upload.UI;
                 phPublish.Controls.Clear();
 
                 HyperLink link2 = new HyperLink();
-                link2.Text = post.NickName;
+                link2.Text = HttpUtility.HtmlEncode(post.NickName);
                 link2.NavigateUrl = Globals.GetSiteUrls().Default(post.Account);
                 link2.Target = "_blank";
 

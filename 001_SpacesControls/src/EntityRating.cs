@@ -96,7 +96,7 @@ namespace Spaces.Controls
                 if (item == null)
                     return;
                 HyperLink lnkName = e.Item.FindControl("lnkName") as HyperLink;
-                lnkName.Text = item.NickName;
+                lnkName.Text = HttpUtility.HtmlEncode(item.NickName);
                 lnkName.NavigateUrl = Globals.GetSiteUrls().Default(item.Account);
                 lnkName.Target = "_blank";
                 System.Web.UI.WebControls.Image imgAvatar = e.Item.FindControl("imgAvatar") as System.Web.UI.WebControls.Image;

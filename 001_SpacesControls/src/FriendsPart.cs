@@ -63,7 +63,7 @@ namespace Spaces.Controls
                     HyperLink lnkHomePage = e.Item.FindControl("LnkHomePage") as HyperLink;
                     if (lnkHomePage != null)
                     {
-                        lnkHomePage.Text = friend.NickName;
+                        lnkHomePage.Text = System.Web.HttpUtility.HtmlEncode(friend.NickName);
                         lnkHomePage.NavigateUrl = friend.HomePage;
                         lnkHomePage.Target = "_blank";
                     }

@@ -31,7 +31,7 @@ namespace Spaces.Controls
                     Literal literal = skin.FindControl("Title") as Literal;
                     literal.Text = System.Web.HttpUtility.HtmlEncode(photo.Title);
                     Literal literal2 = skin.FindControl("Author") as Literal;
-                    literal2.Text = base.blogContext.UserConfig.NickName;
+                    literal2.Text = System.Web.HttpUtility.HtmlEncode(base.blogContext.UserConfig.NickName);
                     Literal literal3 = skin.FindControl("DateAdded") as Literal;
                     literal3.Text = photo.Created.ToString();
                     Literal literal4 = skin.FindControl("Description") as Literal;

@@ -56,7 +56,7 @@ namespace Spaces.Controls
                     HyperLink lnkTag = e.Item.FindControl("lnkTag") as HyperLink;
                     if (lnkTag != null)
                     {
-                        lnkTag.Text = ti.TagName;
+                        lnkTag.Text = HttpUtility.HtmlEncode(ti.TagName);
                         lnkTag.NavigateUrl = Globals.GetSiteUrls().TagPage(this.UserConfig.Account,
                                                                            ti.TagName.TrimStart(' ').TrimEnd(' '));
                     }
