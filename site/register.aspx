@@ -23,6 +23,7 @@
                 errMsg.Text = Globals.Text["Verifiedcode"];
                 return;
             }
+            Session.Remove("Verify");
         }
         if (!chkAgree.Checked)
         {

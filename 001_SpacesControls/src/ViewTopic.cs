@@ -443,6 +443,7 @@ namespace Spaces.Controls
                     SetMsg(Globals.Text["Verifiedcode"]);
                     return;
                 }
+                blogContext.Context.Session.Remove("Verify");
             }
             string username = blogContext.Context.User.Identity.Name;
             bool ischecked = false;
