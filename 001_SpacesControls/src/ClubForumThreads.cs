@@ -223,7 +223,7 @@ namespace Spaces.Controls
                     Literal literal3 = e.Item.FindControl("lblNickName") as Literal;
                     literal3.Text = System.Web.HttpUtility.HtmlEncode(dataItem.NickName);
                     Literal literal4 = e.Item.FindControl("LblPostDate") as Literal;
-                    literal4.Text = dataItem.PublishDate.ToString("yy-MM-dd hh:mm");
+                    literal4.Text = dataItem.PublishDate.ToString("yy-MM-dd HH:mm");
                     Literal literal5 = e.Item.FindControl("PostCount") as Literal;
                     literal5.Text = dataItem.PostCount.ToString();
                     Literal literal6 = e.Item.FindControl("ReplyCount") as Literal;

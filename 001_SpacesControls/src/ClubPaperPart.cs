@@ -115,7 +115,7 @@ namespace Spaces.Controls
                 ltlReplyCount.Text = string.Format("{0}/{1}", topic.ReadCount, topic.ReplyCount);
 
                 Literal ltlDatePosted = e.Item.FindControl("ltlDatePosted") as Literal;
-                ltlDatePosted.Text = topic.LastReplyDate.ToString("MM-dd hh:mm");
+                ltlDatePosted.Text = topic.LastReplyDate.ToString("MM-dd HH:mm");
 
                 if (topic.ReplyCount > 0)
                 {
