@@ -216,6 +216,10 @@ namespace Spaces.Tests
             owner = club.OwnerBrowser.PostForm(forum, new Dictionary<string, string> { { "__EVENTTARGET", PostBackTarget(row, "lbtnTop") } }).Body;
             Assert.Contains("[置顶] <a", owner);
             Assert.Contains("主题已锁", owner);
+            // a member sees the pinned topic's 消 too, but clicking it leaves the topic pinned
+            string seen = club.MemberBrowser.Get(forum).Body;
+            club.MemberBrowser.PostForm(forum, new Dictionary<string, string> { { "__EVENTTARGET", PostBackTarget(seen, "lbtnCancelTop") } });
+            Assert.Contains("[置顶] <a", club.OwnerBrowser.Get(forum).Body);
 
             // a locked thread has no reply form and refuses the quick reply
             string thread = Url("forum/" + Root() + "/t" + topic + ".aspx");
@@ -233,12 +237,13 @@ namespace Spaces.Tests
         public void OwnerStartsAnActivityAndMembersSignUp()
         {
             Reply made = club.OwnerBrowser.PostForm("admin/club_main.aspx?clubID=" + club.ID, new Dictionary<string, string> {
-                { "tbActTitle", "Spring hike" }, { "tbActLocation", "West hill" }, { "tbActTime", "2026-05-01 09:00" },
+                { "tbActTitle", "Spring hike" }, { "tbActLocation", "West hill" }, { "tbActTime", "2026-05-01 15:30" },
                 { "tbActContact", "call me" }, { "tbActCharge", "free" }, { "tbActContent", "Bring water" }, { "btnActivity", "x" } });
             Assert.Equal("/club/" + club.ID + "/activities.aspx", made.Location);
             string list = new Browser().Get(made.Location.TrimStart('/')).Body;
             int id = int.Parse(Regex.Match(list, "/club/" + club.ID + "/activity/(\\d+)\\.aspx\">Spring hike<").Groups[1].Value);
             Assert.Contains("Spring hike", new Browser().Get(Url("default.aspx")).Body);
+            Assert.Contains("26-05-01 15:30", list);
 
             string detail = Url("activity/" + id + ".aspx");
             string html = club.MemberBrowser.Get(detail).Body;

@@ -89,6 +89,13 @@ namespace Spaces.Tests
             Assert.Equal("inside", owner.Browser.Get(file + ".aspx").Body);
             // and so is one put in its sub-folder
             Assert.Equal(sub + ".aspx", owner.Browser.PostForm(sub + ".aspx", Form(new Dictionary<string, string> { { "btnUpload", "x" } }), "in2.txt", Encoding.UTF8.GetBytes("below")).Location);
+            // a rename onto a name in use leaves the folder as it was
+            Assert.Equal(302, NewFolder("ren3", "1", "").Status);
+            string other = FolderLink("ren3");
+            Assert.Equal(302, owner.Browser.PostForm(other + "/settings.aspx", new Dictionary<string, string> {
+                { "txtFolderName", "ren2" }, { "DropFolderType", "2" }, { "dropSelectShare", "1" }, { "dropLimits", "LR" },
+                { "txtFolderPassword", "" }, { "txtFolderDesc", "d" }, { "btnUpdateFolder", "x" } }).Status);
+            Assert.Equal(other, FolderLink("ren3"));
 
             Assert.Equal(302, new Browser().Get(dir + "/delete.aspx").Status);
             Reply full = owner.Browser.Get(dir + "/delete.aspx");
