@@ -127,20 +127,20 @@ namespace Spaces.Controls
                 Topic topic = BbsPosts.Bbs_GetTopic(base.blogContext.PostID);
                 if ((this.Page.Master != null) && (topic != null))
                 {
-                    Literal literal = this.Page.Master.FindControl("PageTitle") as Literal;
-                    if (literal != null)
+                    Literal pageTitle = this.Page.Master.FindControl("PageTitle") as Literal;
+                    if (pageTitle != null)
                     {
-                        literal.Text = topic.Subject;
+                        pageTitle.Text = topic.Subject;
                     }
-                    HtmlGenericControl control = this.Page.Master.FindControl("metaKey") as HtmlGenericControl;
-                    if (control != null)
+                    HtmlGenericControl metaKey = this.Page.Master.FindControl("metaKey") as HtmlGenericControl;
+                    if (metaKey != null)
                     {
-                        control.Attributes.Add("content", Utils.TagsToString(topic.Tags) + " " + topic.Subject);
+                        metaKey.Attributes.Add("content", Utils.TagsToString(topic.Tags) + " " + topic.Subject);
                     }
-                    HtmlGenericControl control2 = this.Page.Master.FindControl("metaDesc") as HtmlGenericControl;
-                    if (control2 != null)
+                    HtmlGenericControl metaDesc = this.Page.Master.FindControl("metaDesc") as HtmlGenericControl;
+                    if (metaDesc != null)
                     {
-                        control2.Attributes.Add("content", Formatter.FilterHtml(Utils.FormatLength(topic.Content, 300)));
+                        metaDesc.Attributes.Add("content", Formatter.FilterHtml(Utils.FormatLength(topic.Content, 300)));
                     }
                 }
                 StringBuilder builder = new StringBuilder();
@@ -203,7 +203,7 @@ namespace Spaces.Controls
             if ((commandName == "delete") && this.ClubPermission.Administer && this.ClubPermission.Delete)
             {
                 int postId = Convert.ToInt32(e.CommandArgument);
-                BbsPosts.BBbs_DelReply(postId);
+                BbsPosts.Bbs_DelReply(postId);
             }
             this.BindPostView();
         }
@@ -215,89 +215,89 @@ namespace Spaces.Controls
                 PostItem dataItem = e.Item.DataItem as PostItem;
                 if (dataItem != null)
                 {
-                    Literal literal = e.Item.FindControl("Subject") as Literal;
-                    Literal literal2 = e.Item.FindControl("Content") as Literal;
-                    literal.Text = System.Web.HttpUtility.HtmlEncode(dataItem.Title);
-                    literal2.Text = dataItem.Content;
+                    Literal subject = e.Item.FindControl("Subject") as Literal;
+                    Literal content = e.Item.FindControl("Content") as Literal;
+                    subject.Text = System.Web.HttpUtility.HtmlEncode(dataItem.Title);
+                    content.Text = dataItem.Content;
                     SiteUrls urls = Globals.GetSiteUrls();
-                    Literal literal3 = e.Item.FindControl("lblNickName") as Literal;
-                    literal3.Text = System.Web.HttpUtility.HtmlEncode(dataItem.NickName);
-                    Literal literal4 = e.Item.FindControl("LblPostDate") as Literal;
-                    literal4.Text = dataItem.PublishDate.ToString("yy-MM-dd HH:mm");
-                    Literal literal5 = e.Item.FindControl("PostCount") as Literal;
-                    literal5.Text = dataItem.PostCount.ToString();
-                    Literal literal6 = e.Item.FindControl("ReplyCount") as Literal;
-                    literal6.Text = dataItem.ReplyCount.ToString();
-                    Literal literal7 = e.Item.FindControl("Exp") as Literal;
-                    literal7.Text = dataItem.Exp.ToString();
-                    Literal literal8 = e.Item.FindControl("FloorInfo") as Literal;
-                    Image image = e.Item.FindControl("imgGender") as Image;
-                    if (image != null)
+                    Literal nickName = e.Item.FindControl("lblNickName") as Literal;
+                    nickName.Text = System.Web.HttpUtility.HtmlEncode(dataItem.NickName);
+                    Literal postDate = e.Item.FindControl("LblPostDate") as Literal;
+                    postDate.Text = dataItem.PublishDate.ToString("yy-MM-dd HH:mm");
+                    Literal postCount = e.Item.FindControl("PostCount") as Literal;
+                    postCount.Text = dataItem.PostCount.ToString();
+                    Literal replyCount = e.Item.FindControl("ReplyCount") as Literal;
+                    replyCount.Text = dataItem.ReplyCount.ToString();
+                    Literal exp = e.Item.FindControl("Exp") as Literal;
+                    exp.Text = dataItem.Exp.ToString();
+                    Literal floorInfo = e.Item.FindControl("FloorInfo") as Literal;
+                    Image genderImage = e.Item.FindControl("imgGender") as Image;
+                    if (genderImage != null)
                     {
-                        image.ImageUrl = this.GetGenderPic(dataItem.Gender);
+                        genderImage.ImageUrl = this.GetGenderPic(dataItem.Gender);
                         if (dataItem.Gender == Gender.Female)
                         {
-                            image.ToolTip = "我是美眉";
+                            genderImage.ToolTip = "我是美眉";
                         }
                         if (dataItem.Gender == Gender.Male)
                         {
-                            image.ToolTip = "我是帅哥";
+                            genderImage.ToolTip = "我是帅哥";
                         }
                     }
-                    int num = (this.postPager.CurrentPageIndex - 1) * this.postPager.PageSize;
-                    int floor = num + e.Item.ItemIndex;
+                    int pageStart = (this.postPager.CurrentPageIndex - 1) * this.postPager.PageSize;
+                    int floor = pageStart + e.Item.ItemIndex;
                     if (this.postPager.CurrentPageIndex > 1)
                     {
                         floor++;
                     }
                     if (dataItem.IsReply)
                     {
-                        literal8.Text = string.Format("【{0}楼】", floor);
+                        floorInfo.Text = string.Format("【{0}楼】", floor);
                     }
                     else
                     {
-                        literal8.Text = "【楼主】";
+                        floorInfo.Text = "【楼主】";
                     }
-                    Image image2 = e.Item.FindControl("AvatarImage") as Image;
+                    Image avatar = e.Item.FindControl("AvatarImage") as Image;
                     if (dataItem.AvatarImage == string.Empty)
                     {
-                        image2.ImageUrl = string.Format("{0}/images/AvatarImage.gif", Globals.ApplicationPath);
+                        avatar.ImageUrl = string.Format("{0}/images/AvatarImage.gif", Globals.ApplicationPath);
                     }
                     else
                     {
-                        image2.ImageUrl = string.Format("{0}/{1}/Avatar/{2}", Config.GetConfig().BlogAlbumUrl, dataItem.Account, dataItem.AvatarImage);
+                        avatar.ImageUrl = string.Format("{0}/{1}/Avatar/{2}", Config.GetConfig().BlogAlbumUrl, dataItem.Account, dataItem.AvatarImage);
                     }
-                    Image image3 = e.Item.FindControl("RankImage") as Image;
+                    Image rankImage = e.Item.FindControl("RankImage") as Image;
                     if (string.IsNullOrEmpty(dataItem.RankImage))
                     {
-                        image3.ImageUrl = string.Format("{0}/images/rank/1.gif", Globals.GetClubSkinPath());
+                        rankImage.ImageUrl = string.Format("{0}/images/rank/1.gif", Globals.GetClubSkinPath());
                     }
                     else
                     {
-                        image3.ImageUrl = string.Format("{0}/images/rank/{1}", Globals.GetClubSkinPath(), dataItem.RankImage);
+                        rankImage.ImageUrl = string.Format("{0}/images/rank/{1}", Globals.GetClubSkinPath(), dataItem.RankImage);
                     }
-                    HyperLink link = e.Item.FindControl("LnkUserBlog") as HyperLink;
-                    link.NavigateUrl = string.Format(Config.GetConfig().DefaultDomain, dataItem.Account);
-                    link.Target = "_Blank";
-                    Literal literal9 = e.Item.FindControl("RankName") as Literal;
-                    literal9.Text = dataItem.RankName;
-                    Literal literal10 = e.Item.FindControl("RegDate") as Literal;
-                    literal10.Text = dataItem.Created.ToString("yyyy年MM月dd日");
+                    HyperLink userBlog = e.Item.FindControl("LnkUserBlog") as HyperLink;
+                    userBlog.NavigateUrl = string.Format(Config.GetConfig().DefaultDomain, dataItem.Account);
+                    userBlog.Target = "_Blank";
+                    Literal rankName = e.Item.FindControl("RankName") as Literal;
+                    rankName.Text = dataItem.RankName;
+                    Literal regDate = e.Item.FindControl("RegDate") as Literal;
+                    regDate.Text = dataItem.Created.ToString("yyyy年MM月dd日");
                     if (dataItem.Signature != string.Empty)
                     {
-                        Literal literal11 = e.Item.FindControl("Signature") as Literal;
-                        string str = string.Format("<img src=\"{0}/images/sigline.gif\" />", Globals.GetClubSkinPath());
-                        literal11.Text = string.Format("{0}<br>{1}", str, dataItem.Signature);
+                        Literal signature = e.Item.FindControl("Signature") as Literal;
+                        string sigLine = string.Format("<img src=\"{0}/images/sigline.gif\" />", Globals.GetClubSkinPath());
+                        signature.Text = string.Format("{0}<br>{1}", sigLine, dataItem.Signature);
                     }
-                    HyperLink link2 = e.Item.FindControl("LnkReplyPost") as HyperLink;
-                    link2.NavigateUrl = urls.ClubForumReply(this.clubInfo.ClubID, this.ForumID, this.PostID);
-                    HyperLink link3 = e.Item.FindControl("LnkQuoteReply") as HyperLink;
-                    link3.NavigateUrl = urls.ClubForumReply(this.clubInfo.ClubID, this.ForumID, this.PostID, dataItem.ID);
-                    HyperLink link4 = e.Item.FindControl("LnkDelReply") as HyperLink;
+                    HyperLink replyPost = e.Item.FindControl("LnkReplyPost") as HyperLink;
+                    replyPost.NavigateUrl = urls.ClubForumReply(this.clubInfo.ClubID, this.ForumID, this.PostID);
+                    HyperLink quoteReply = e.Item.FindControl("LnkQuoteReply") as HyperLink;
+                    quoteReply.NavigateUrl = urls.ClubForumReply(this.clubInfo.ClubID, this.ForumID, this.PostID, dataItem.ID);
+                    HyperLink delReply = e.Item.FindControl("LnkDelReply") as HyperLink;
                     if (this.IsLock)
                     {
-                        link2.Visible = false;
-                        link3.Visible = false;
+                        replyPost.Visible = false;
+                        quoteReply.Visible = false;
                     }
                     LinkButton button = e.Item.FindControl("lbtnDeleteReply") as LinkButton;
                     button.CommandName = "delete";

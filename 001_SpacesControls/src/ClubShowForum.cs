@@ -264,7 +264,7 @@ using Wellalix.Upload.UI;
                 return;
             }
 
-            int num = Convert.ToInt32(e.CommandArgument);
+            int topicID = Convert.ToInt32(e.CommandArgument);
 
             if (e.Item.ItemType != ListItemType.Item && e.Item.ItemType != ListItemType.AlternatingItem)
             {
@@ -274,8 +274,8 @@ using Wellalix.Upload.UI;
             Topic post = e.Item.DataItem as Topic;
             if (post == null)
             {
-                Repeater dataGrid = source as Repeater;
-                post = ((List<Topic>)dataGrid.DataSource)[e.Item.ItemIndex];
+                Repeater repeater = source as Repeater;
+                post = ((List<Topic>)repeater.DataSource)[e.Item.ItemIndex];
             }
 
             BbsPostStatus postStatus = post.PostStatus;
@@ -283,48 +283,48 @@ using Wellalix.Upload.UI;
             switch (e.CommandName)
             {
                 case "delete":
-                    BbsPosts.Bbs_DelTopic(num);
+                    BbsPosts.Bbs_DelTopic(topicID);
                     ClearTopPostCache();
                     break;
 
                 case "lock":
-                    BbsPosts.Bbs_SetTopicStatus(num, postStatus | BbsPostStatus.Lock);
+                    BbsPosts.Bbs_SetTopicStatus(topicID, postStatus | BbsPostStatus.Lock);
                     break;
 
                 case "top":
-                    BbsPosts.Bbs_SetTopicStatus(num, postStatus | BbsPostStatus.Top);
+                    BbsPosts.Bbs_SetTopicStatus(topicID, postStatus | BbsPostStatus.Top);
                     ClearTopPostCache();
                     break;
 
                 case "untop":
-                    BbsPosts.Bbs_SetTopicStatus(num, RemoveStatus(postStatus, BbsPostStatus.Top));
+                    BbsPosts.Bbs_SetTopicStatus(topicID, RemoveStatus(postStatus, BbsPostStatus.Top));
                     ClearTopPostCache();
                     break;
 
                 case "alltop":
-                    BbsPosts.Bbs_SetTopicStatus(num, postStatus | BbsPostStatus.GlobalTop);
+                    BbsPosts.Bbs_SetTopicStatus(topicID, postStatus | BbsPostStatus.GlobalTop);
                     ClearTopPostCache();
                     break;
 
                 case "unalltop":
-                    BbsPosts.Bbs_SetTopicStatus(num, RemoveStatus(postStatus, BbsPostStatus.GlobalTop));
+                    BbsPosts.Bbs_SetTopicStatus(topicID, RemoveStatus(postStatus, BbsPostStatus.GlobalTop));
                     ClearTopPostCache();
                     break;
 
                 case "cp":
-                    BbsPosts.Bbs_SetTopicStatus(num, BbsPostStatus.Normal);
+                    BbsPosts.Bbs_SetTopicStatus(topicID, BbsPostStatus.Normal);
                     break;
 
                 case "announce":
-                    BbsPosts.Bbs_SetTopicStatus(num, postStatus | BbsPostStatus.Announce);
+                    BbsPosts.Bbs_SetTopicStatus(topicID, postStatus | BbsPostStatus.Announce);
                     break;
 
                 case "unannounce":
-                    BbsPosts.Bbs_SetTopicStatus(num, RemoveStatus(postStatus, BbsPostStatus.Announce));
+                    BbsPosts.Bbs_SetTopicStatus(topicID, RemoveStatus(postStatus, BbsPostStatus.Announce));
                     break;
 
                 case "unlock":
-                    BbsPosts.Bbs_SetTopicStatus(num, RemoveStatus(postStatus, BbsPostStatus.Lock));
+                    BbsPosts.Bbs_SetTopicStatus(topicID, RemoveStatus(postStatus, BbsPostStatus.Lock));
                     break;
 			}
             
@@ -334,15 +334,15 @@ using Wellalix.Upload.UI;
 
         private BbsPostStatus RemoveStatus(BbsPostStatus status, BbsPostStatus item)
         {
-            BbsPostStatus status2 = BbsPostStatus.Normal;
-            foreach (BbsPostStatus status3 in Enum.GetValues(typeof(BbsPostStatus)))
+            BbsPostStatus remaining = BbsPostStatus.Normal;
+            foreach (BbsPostStatus flag in Enum.GetValues(typeof(BbsPostStatus)))
             {
-                if (((status & status3) > 0) && (status3 != item))
+                if (((status & flag) > 0) && (flag != item))
                 {
-                    status2 |= status3;
+                    remaining |= flag;
                 }
             }
-            return status2;
+            return remaining;
         }
 
         private void BindMate(ForumThreadQuery query)
@@ -363,27 +363,27 @@ using Wellalix.Upload.UI;
                         ltlDesc.Text = forum.Description;
                     }
 
-                    Literal literal = this.Page.Master.FindControl("PageTitle") as Literal;
-                    if (literal != null)
+                    Literal pageTitle = this.Page.Master.FindControl("PageTitle") as Literal;
+                    if (pageTitle != null)
                     {
-                        literal.Text = string.Format("{0} {1}", HttpUtility.HtmlEncode(this.clubInfo.Catchword), HttpUtility.HtmlEncode(forum.Name));
+                        pageTitle.Text = string.Format("{0} {1}", HttpUtility.HtmlEncode(this.clubInfo.Catchword), HttpUtility.HtmlEncode(forum.Name));
 
                         if (query.Tag != "*")
                         {
-                            literal.Text += string.Format(" 搜索标签:{0}", HttpUtility.HtmlEncode(query.Tag));
+                            pageTitle.Text += string.Format(" 搜索标签:{0}", HttpUtility.HtmlEncode(query.Tag));
                         }
                     }
 
-                    HtmlGenericControl control2 = this.Page.Master.FindControl("metaKey") as HtmlGenericControl;
-                    if (control2 != null)
+                    HtmlGenericControl metaKey = this.Page.Master.FindControl("metaKey") as HtmlGenericControl;
+                    if (metaKey != null)
                     {
-                        control2.Attributes.Add("content", forum.Name + " " + query.Tag); 
+                        metaKey.Attributes.Add("content", forum.Name + " " + query.Tag); 
                     }
 
-                    HtmlGenericControl control3 = this.Page.Master.FindControl("metaDesc") as HtmlGenericControl;
-                    if (control3 != null)
+                    HtmlGenericControl metaDesc = this.Page.Master.FindControl("metaDesc") as HtmlGenericControl;
+                    if (metaDesc != null)
                     {
-                        control3.Attributes.Add("content", Formatter.FilterHtml(forum.Description));
+                        metaDesc.Attributes.Add("content", Formatter.FilterHtml(forum.Description));
                     }
                 }
             } 
@@ -436,12 +436,12 @@ using Wellalix.Upload.UI;
             {
                 phPublish.Controls.Clear();
 
-                HyperLink link2 = new HyperLink();
-                link2.Text = HttpUtility.HtmlEncode(post.NickName);
-                link2.NavigateUrl = Globals.GetSiteUrls().Default(post.Account);
-                link2.Target = "_blank";
+                HyperLink author = new HyperLink();
+                author.Text = HttpUtility.HtmlEncode(post.NickName);
+                author.NavigateUrl = Globals.GetSiteUrls().Default(post.Account);
+                author.Target = "_blank";
 
-                phPublish.Controls.Add(link2);
+                phPublish.Controls.Add(author);
                 phPublish.Controls.Add(new LiteralControl(string.Format(" @ {0}", post.PublishDate)));
             }
 
@@ -465,11 +465,11 @@ using Wellalix.Upload.UI;
                 }
             }
 
-            Literal literal = e.Item.FindControl("ltlReplyCount") as Literal;
-            literal.Text = post.ReplyCount.ToString();
+            Literal replyCount = e.Item.FindControl("ltlReplyCount") as Literal;
+            replyCount.Text = post.ReplyCount.ToString();
 
-            Literal literal2 = e.Item.FindControl("ltlHitCount") as Literal;
-            literal2.Text = post.ReadCount.ToString();
+            Literal hitCount = e.Item.FindControl("ltlHitCount") as Literal;
+            hitCount.Text = post.ReadCount.ToString();
 
             PlaceHolder plReply = e.Item.FindControl("phLastReply") as PlaceHolder;
             if (plReply != null)
@@ -492,10 +492,10 @@ using Wellalix.Upload.UI;
             Image AvatarImage = e.Item.FindControl("AvatarImage") as Image;
             AvatarImage.ImageUrl = this.getAvatrImage(post.Account, post.AvatarImage);
 
-            Literal literal3 = e.Item.FindControl("ltlSummary") as Literal;
-            if (literal3 != null)
+            Literal summary = e.Item.FindControl("ltlSummary") as Literal;
+            if (summary != null)
             {
-                literal3.Text = Formatter.FilterHtml(post.Summary);
+                summary.Text = Formatter.FilterHtml(post.Summary);
             }
 
             PlaceHolder plh = e.Item.FindControl("palTags") as PlaceHolder;

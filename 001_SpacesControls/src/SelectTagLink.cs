@@ -68,14 +68,14 @@ namespace Spaces.Controls
             {
                 str = str + "&l=" + this.language;
             }
-            string str2 = string.Format("openWindow('{0}',{1},{2},'{3}',true);", new object[] { str, width, height, Globals.Text["TagLnk_SelectTag"] });
+            string onclick = string.Format("openWindow('{0}',{1},{2},'{3}',true);", new object[] { str, width, height, Globals.Text["TagLnk_SelectTag"] });
             if (!this.IsButton)
             {
-                builder.AppendFormat("<a href=\"javascript:void(0);\" onclick=\"{0}\">{1}</a>", str2, Globals.Text["TagLnk_Select"]);
+                builder.AppendFormat("<a href=\"javascript:void(0);\" onclick=\"{0}\">{1}</a>", onclick, Globals.Text["TagLnk_Select"]);
             }
             else
             {
-                builder.AppendFormat("<input type=\"button\" class=\"input\" onclick=\"{0}\" value=\"{1}\" />", str2, Globals.Text["TagLnk_SelectTagBtn"]);
+                builder.AppendFormat("<input type=\"button\" class=\"input\" onclick=\"{0}\" value=\"{1}\" />", onclick, Globals.Text["TagLnk_SelectTagBtn"]);
             }
             writer.Write(builder.ToString());
         }

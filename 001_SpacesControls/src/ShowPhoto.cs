@@ -17,25 +17,25 @@ namespace Spaces.Controls
 
         protected override void InitializeSkin(Control skin)
         {
-            int intFromQueryString = SpacesContext.GetIntFromQueryString(base.blogContext.Context, "PhotoID");
-            if (intFromQueryString != -1)
+            int photoID = SpacesContext.GetIntFromQueryString(base.blogContext.Context, "PhotoID");
+            if (photoID != -1)
             {
-                Photo photo = Photos.GetPhoto(intFromQueryString);
+                Photo photo = Photos.GetPhoto(photoID);
                 if (photo != null)
                 {
-                    Image image = skin.FindControl("imgShow") as Image;
-                    if (image != null)
+                    Image imgShow = skin.FindControl("imgShow") as Image;
+                    if (imgShow != null)
                     {
-                        image.ImageUrl = string.Format("{0}/{1}/{2}/{3}", new object[] { Config.GetConfig().PhotosUrl, base.blogContext.Account, photo.CategoryID, photo.Image });
+                        imgShow.ImageUrl = string.Format("{0}/{1}/{2}/{3}", new object[] { Config.GetConfig().PhotosUrl, base.blogContext.Account, photo.CategoryID, photo.Image });
                     }
-                    Literal literal = skin.FindControl("Title") as Literal;
-                    literal.Text = System.Web.HttpUtility.HtmlEncode(photo.Title);
-                    Literal literal2 = skin.FindControl("Author") as Literal;
-                    literal2.Text = System.Web.HttpUtility.HtmlEncode(base.blogContext.UserConfig.NickName);
-                    Literal literal3 = skin.FindControl("DateAdded") as Literal;
-                    literal3.Text = photo.Created.ToString();
-                    Literal literal4 = skin.FindControl("Description") as Literal;
-                    literal4.Text = System.Web.HttpUtility.HtmlEncode(photo.Detail);
+                    Literal title = skin.FindControl("Title") as Literal;
+                    title.Text = System.Web.HttpUtility.HtmlEncode(photo.Title);
+                    Literal author = skin.FindControl("Author") as Literal;
+                    author.Text = System.Web.HttpUtility.HtmlEncode(base.blogContext.UserConfig.NickName);
+                    Literal dateAdded = skin.FindControl("DateAdded") as Literal;
+                    dateAdded.Text = photo.Created.ToString();
+                    Literal description = skin.FindControl("Description") as Literal;
+                    description.Text = System.Web.HttpUtility.HtmlEncode(photo.Detail);
                 }
             }
         }

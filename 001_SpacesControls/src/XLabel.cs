@@ -15,10 +15,10 @@ namespace Spaces.Controls
         {
             get
             {
-                object obj1 = this.ViewState["ResourceName"];
-                if (obj1 != null)
+                object name = this.ViewState["ResourceName"];
+                if (name != null)
                 {
-                    return (string) obj1;
+                    return (string) name;
                 }
                 return "";
             }
