@@ -486,7 +486,7 @@ namespace Spaces.Controls
 			}
 			else
 			{
-				Page.RegisterClientScriptBlock("asdfsdfs", str);
+				Page.RegisterClientScriptBlock("alertMsg", str);
 			}
 		}
 

@@ -164,7 +164,7 @@ namespace Spaces.Controls
                 if (txtFolderPassword.Text.Trim() == string.Empty)
                 {
                     string msg = "<script>alert('" + Globals.Text["UpdateDir_shar_Pass"] + "');</script>";
-                    this.Page.RegisterClientScriptBlock("asdfsdfs", msg);
+                    this.Page.RegisterClientScriptBlock("alertMsg", msg);
                     return;
                 }
 

@@ -441,15 +441,15 @@ namespace Spaces.Controls
 			dir.Description = txtFolderDesc.Text;
 
 			dir.Password = string.Empty;
-			string scrIPT;
+			string script;
 			if (dropSelectShare.SelectedValue == "0")
 			{
 				dir.Attribute = DirAttribute.Encrypt;
 				dir.Limits = "LRC";
 				if (txtFolderPassword.Text.Trim() == string.Empty)
 				{
-					scrIPT = "<script>alert('" + Globals.Text["UserDisk_ShareCloseMsg"] + "');</script>";
-					Page.ClientScript.RegisterClientScriptBlock(GetType(), "asdfsdfs", scrIPT);
+					script = "<script>alert('" + Globals.Text["UserDisk_ShareCloseMsg"] + "');</script>";
+					Page.ClientScript.RegisterClientScriptBlock(GetType(), "alertMsg", script);
 					return;
 				}
 				dir.Password = Utils.EncryptDir(txtFolderPassword.Text.Trim());
@@ -877,15 +877,15 @@ namespace Spaces.Controls
 
 		private void Msg(string msg)
 		{
-			string scrIPT = string.Format("<script>alert('{0}');</script>", msg);
+			string script = string.Format("<script>alert('{0}');</script>", msg);
 			Literal MsgJsInfo = this.FindControl("MsgJs") as Literal;
 
 			if (MsgJsInfo != null)
 			{
-				MsgJsInfo.Text = scrIPT;
+				MsgJsInfo.Text = script;
 			}
 			else
-				this.Page.RegisterClientScriptBlock("asdfsdfs", scrIPT);
+				this.Page.RegisterClientScriptBlock("alertMsg", script);
 		}
 
 		private string GetImagePath(string ext)

@@ -109,7 +109,7 @@ namespace Spaces
             SpacesDataProvider.Instance().Bbs_DelTopic(id);
         }
 
-        public static void BBbs_DelReply(int id)
+        public static void Bbs_DelReply(int id)
         {
             SpacesDataProvider.Instance().Bbs_DelReply(id);
         }
