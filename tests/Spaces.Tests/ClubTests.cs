@@ -47,7 +47,7 @@ namespace Spaces.Tests
             public static Reply Create(Browser b, string name, bool verify)
             {
                 Dictionary<string, string> form = new Dictionary<string, string> {
-                    { "tbName", name }, { "tbCatchword", "Walk far" }, { "tbDesc", "We walk" }, { "btnCreate", "x" } };
+                    { "tbName", name }, { "tbCatchword", "Walk far & wide" }, { "tbDesc", "We walk" }, { "btnCreate", "x" } };
                 if (verify) form["chkVerify"] = "on";
                 return b.PostForm("admin/club_main.aspx", form);
             }
@@ -89,7 +89,9 @@ namespace Spaces.Tests
         {
             Assert.Equal(302, club.Created.Status);
             string home = new Browser().Get(Url("default.aspx")).Body;
-            Assert.Contains("Walk far", home);
+            // the slogan shows as typed
+            Assert.Contains("Walk far &amp; wide", home);
+            Assert.DoesNotContain("Walk far & wide", home);
             Assert.Contains("We walk", home);
             Assert.Contains("最新加入", home);
             Assert.Contains("N" + club.Owner, home);
