@@ -252,116 +252,116 @@ namespace Spaces.Controls
             {
                 // 一栏 : 100%宽度
                 case "onecol":
-                    HtmlGenericControl control = new HtmlGenericControl("div");
-                    control.Attributes.Add("class", "column");
-                    control.Attributes.Add("id", "column_1");
-                    control.Attributes.Add("style", "width:100%;");
-                    phColumns.Controls.Add(control);
-                    this.InitMsnLayoutRow(control, tr[0]);
+                    HtmlGenericControl column1 = new HtmlGenericControl("div");
+                    column1.Attributes.Add("class", "column");
+                    column1.Attributes.Add("id", "column_1");
+                    column1.Attributes.Add("style", "width:100%;");
+                    phColumns.Controls.Add(column1);
+                    this.InitMsnLayoutRow(column1, tr[0]);
 
                     break;
 
                 // 两栏：50%宽度 50%宽度
                 case "symmetrictwocol":
-                    control = new HtmlGenericControl("div");
-                    control.Attributes.Add("class", "column");
-                    control.Attributes.Add("id", "column_1");
-                    control.Attributes.Add("style", "width:49%;");
-                    phColumns.Controls.Add(control);
-                    this.InitMsnLayoutRow(control, tr[0]);
+                    column1 = new HtmlGenericControl("div");
+                    column1.Attributes.Add("class", "column");
+                    column1.Attributes.Add("id", "column_1");
+                    column1.Attributes.Add("style", "width:49%;");
+                    phColumns.Controls.Add(column1);
+                    this.InitMsnLayoutRow(column1, tr[0]);
 
-                    HtmlGenericControl control2 = new HtmlGenericControl("div");
-                    control2.Attributes.Add("class", "column");
-                    control2.Attributes.Add("id", "column_2");
-                    control2.Attributes.Add("style", "width:49%;");
-                    phColumns.Controls.Add(control2);
-                    this.InitMsnLayoutRow(control2, tr[1]);
+                    HtmlGenericControl column2 = new HtmlGenericControl("div");
+                    column2.Attributes.Add("class", "column");
+                    column2.Attributes.Add("id", "column_2");
+                    column2.Attributes.Add("style", "width:49%;");
+                    phColumns.Controls.Add(column2);
+                    this.InitMsnLayoutRow(column2, tr[1]);
                     break;
 
                 // 三栏:  25%宽度  50%宽度  25%宽度
                 case "classicthreecol":
-                    control = new HtmlGenericControl("div");
-                    control.Attributes.Add("class", "column");
-                    control.Attributes.Add("id", "column_1");
-                    control.Attributes.Add("style", "width:23%;");
-                    phColumns.Controls.Add(control);
-                    this.InitMsnLayoutRow(control, tr[0]);
+                    column1 = new HtmlGenericControl("div");
+                    column1.Attributes.Add("class", "column");
+                    column1.Attributes.Add("id", "column_1");
+                    column1.Attributes.Add("style", "width:23%;");
+                    phColumns.Controls.Add(column1);
+                    this.InitMsnLayoutRow(column1, tr[0]);
 
-                    control2 = new HtmlGenericControl("div");
-                    control2.Attributes.Add("id", "column_2");
-                    control2.Attributes.Add("class", "column");
-                    control2.Attributes.Add("style", "width:53%;");
-                    phColumns.Controls.Add(control2);
-                    this.InitMsnLayoutRow(control2, tr[1]);
+                    column2 = new HtmlGenericControl("div");
+                    column2.Attributes.Add("id", "column_2");
+                    column2.Attributes.Add("class", "column");
+                    column2.Attributes.Add("style", "width:53%;");
+                    phColumns.Controls.Add(column2);
+                    this.InitMsnLayoutRow(column2, tr[1]);
 
-                    HtmlGenericControl control3 = new HtmlGenericControl("div");
-                    control3.Attributes.Add("id", "column_3");
-                    control3.Attributes.Add("class", "column");
-                    control3.Attributes.Add("style", "width:23%;");
-                    phColumns.Controls.Add(control3);
-                    this.InitMsnLayoutRow(control3, tr[2]);
+                    HtmlGenericControl column3 = new HtmlGenericControl("div");
+                    column3.Attributes.Add("id", "column_3");
+                    column3.Attributes.Add("class", "column");
+                    column3.Attributes.Add("style", "width:23%;");
+                    phColumns.Controls.Add(column3);
+                    this.InitMsnLayoutRow(column3, tr[2]);
 
                     break;
 
                 // 两栏: 25%宽度  75%宽度
                 case "classictwocol":
 
-                    control = new HtmlGenericControl("div");
-                    control.Attributes.Add("class", "column");
-                    control.Attributes.Add("id", "column_1");
-                    control.Attributes.Add("style", "width:25%;");
-                    phColumns.Controls.Add(control);
-                    this.InitMsnLayoutRow(control, tr[0]);
+                    column1 = new HtmlGenericControl("div");
+                    column1.Attributes.Add("class", "column");
+                    column1.Attributes.Add("id", "column_1");
+                    column1.Attributes.Add("style", "width:25%;");
+                    phColumns.Controls.Add(column1);
+                    this.InitMsnLayoutRow(column1, tr[0]);
 
-                    control2 = new HtmlGenericControl("div");
-                    control2.Attributes.Add("class", "column");
-                    control2.Attributes.Add("id", "column_2");
-                    control2.Attributes.Add("style", "width:75%;");
-                    phColumns.Controls.Add(control2);
-                    this.InitMsnLayoutRow(control2, tr[1]);
+                    column2 = new HtmlGenericControl("div");
+                    column2.Attributes.Add("class", "column");
+                    column2.Attributes.Add("id", "column_2");
+                    column2.Attributes.Add("style", "width:75%;");
+                    phColumns.Controls.Add(column2);
+                    this.InitMsnLayoutRow(column2, tr[1]);
                     break;
 
                 // 两栏: 75%宽度  25%宽度
                 case "backwardstwocol":
-                    control = new HtmlGenericControl("div");
-                    control.Attributes.Add("class", "column");
-                    control.Attributes.Add("id", "column_1");
-                    control.Attributes.Add("style", "width:75%;");
-                    phColumns.Controls.Add(control);
-                    this.InitMsnLayoutRow(control, tr[0]);
+                    column1 = new HtmlGenericControl("div");
+                    column1.Attributes.Add("class", "column");
+                    column1.Attributes.Add("id", "column_1");
+                    column1.Attributes.Add("style", "width:75%;");
+                    phColumns.Controls.Add(column1);
+                    this.InitMsnLayoutRow(column1, tr[0]);
 
-                    control2 = new HtmlGenericControl("div");
-                    control2.Attributes.Add("class", "column");
-                    control2.Attributes.Add("id", "column_2");
-                    control2.Attributes.Add("style", "width:25%;");
-                    phColumns.Controls.Add(control2);
-                    this.InitMsnLayoutRow(control2, tr[1]);
+                    column2 = new HtmlGenericControl("div");
+                    column2.Attributes.Add("class", "column");
+                    column2.Attributes.Add("id", "column_2");
+                    column2.Attributes.Add("style", "width:25%;");
+                    phColumns.Controls.Add(column2);
+                    this.InitMsnLayoutRow(column2, tr[1]);
                     break;
 
                 // 三栏:  25%宽度  38%宽度  38%宽度
                 case "rightheavythreecol":
 
-                    control = new HtmlGenericControl("div");
-                    control.Attributes.Add("class", "column");
-                    control.Attributes.Add("id", "column_1");
-                    control.Attributes.Add("style", "width:23%;");
-                    control.EnableViewState = false;
-                    phColumns.Controls.Add(control);
-                    this.InitMsnLayoutRow(control, tr[0]);
+                    column1 = new HtmlGenericControl("div");
+                    column1.Attributes.Add("class", "column");
+                    column1.Attributes.Add("id", "column_1");
+                    column1.Attributes.Add("style", "width:23%;");
+                    column1.EnableViewState = false;
+                    phColumns.Controls.Add(column1);
+                    this.InitMsnLayoutRow(column1, tr[0]);
 
-                    control2 = new HtmlGenericControl("div");
-                    control2.Attributes.Add("class", "column");
-                    control2.Attributes.Add("id", "column_2");
-                    control2.Attributes.Add("style", "width:38%;");
-                    phColumns.Controls.Add(control2);
-                    this.InitMsnLayoutRow(control2, tr[1]);
+                    column2 = new HtmlGenericControl("div");
+                    column2.Attributes.Add("class", "column");
+                    column2.Attributes.Add("id", "column_2");
+                    column2.Attributes.Add("style", "width:38%;");
+                    phColumns.Controls.Add(column2);
+                    this.InitMsnLayoutRow(column2, tr[1]);
 
-                    control3 = new HtmlGenericControl("div");
-                    control3.Attributes.Add("class", "column");
-                    control3.Attributes.Add("id", "column_3");
-                    control3.Attributes.Add("style", "width:38%;");
-                    phColumns.Controls.Add(control3);
-                    this.InitMsnLayoutRow(control3, tr[2]);
+                    column3 = new HtmlGenericControl("div");
+                    column3.Attributes.Add("class", "column");
+                    column3.Attributes.Add("id", "column_3");
+                    column3.Attributes.Add("style", "width:38%;");
+                    phColumns.Controls.Add(column3);
+                    this.InitMsnLayoutRow(column3, tr[2]);
 
                     break;
             }
