@@ -152,7 +152,7 @@ namespace Spaces.Controls
 				{    
 					skin = Page.LoadControl(publicSkin);
 				}
-				catch( FileNotFoundException)
+				catch( HttpException notFound2 ) when (notFound2.GetHttpCode() == 404)
 				{
 					throw new Exception("Critical error: The skinfile " + siteSkin
 						+ " could not be found. The skin must exist for this control to render." );

@@ -165,14 +165,14 @@ namespace Spaces.Controls
             {
                 skin = this.Page.LoadControl(filename);
             }
-            catch (FileNotFoundException notFound)
+            catch (HttpException notFound) when (notFound.GetHttpCode() == 404)
             {
                 try
                 {
                     //Load the default by placing the path and filenames together. 
                     skin = this.Page.LoadControl(defaultSkin);
                 }
-                catch (FileNotFoundException notFound2)
+                catch (HttpException notFound2) when (notFound2.GetHttpCode() == 404)
                 {
                     throw new Exception("Critical error: The skinfile " + filename + " could not be found. The skin must exist for this control to render.");
                 }
