@@ -78,9 +78,10 @@ namespace Spaces.Tests
             string dir = FolderLink("ren1");
             Assert.Equal(302, owner.Browser.PostForm(dir + ".aspx", Form(new Dictionary<string, string> { { "txtFolderName", "sub1" }, { "btnNewFolder", "x" } })).Status);
             string sub = Link(owner.Browser.Get(dir + ".aspx").Body, "/" + A + "/disk/[0-9A-F]+", "sub1");
-            Assert.Equal(302, owner.Browser.PostForm(dir + "/settings.aspx", new Dictionary<string, string> {
-                { "txtFolderName", "ren2" }, { "DropFolderType", "2" }, { "dropSelectShare", "1" }, { "dropLimits", "LR" },
-                { "txtFolderPassword", "" }, { "txtFolderDesc", "d" }, { "btnUpdateFolder", "x" } }).Status);
+            Func<string, string, Reply> rename = (folder, name) => owner.Browser.PostForm(folder + "/settings.aspx", new Dictionary<string, string> {
+                { "txtFolderName", name }, { "DropFolderType", "2" }, { "dropSelectShare", "1" }, { "dropLimits", "LR" },
+                { "txtFolderPassword", "" }, { "txtFolderDesc", "d" }, { "btnUpdateFolder", "x" } });
+            Assert.Equal(302, rename(dir, "ren2").Status);
             Assert.Equal(dir, FolderLink("ren2"));
             // a file put in the renamed folder is found on the disk under the new name
             Reply up = owner.Browser.PostForm(dir + ".aspx", Form(new Dictionary<string, string> { { "btnUpload", "x" } }), "in1.txt", Encoding.UTF8.GetBytes("inside"));
@@ -92,9 +93,7 @@ namespace Spaces.Tests
             // a rename onto a name in use leaves the folder as it was
             Assert.Equal(302, NewFolder("ren3", "1", "").Status);
             string other = FolderLink("ren3");
-            Assert.Equal(302, owner.Browser.PostForm(other + "/settings.aspx", new Dictionary<string, string> {
-                { "txtFolderName", "ren2" }, { "DropFolderType", "2" }, { "dropSelectShare", "1" }, { "dropLimits", "LR" },
-                { "txtFolderPassword", "" }, { "txtFolderDesc", "d" }, { "btnUpdateFolder", "x" } }).Status);
+            Assert.Equal(302, rename(other, "ren2").Status);
             Assert.Equal(other, FolderLink("ren3"));
 
             Assert.Equal(302, new Browser().Get(dir + "/delete.aspx").Status);
