@@ -511,7 +511,7 @@ namespace Spaces.Controls
 					HyperLink singName = e.Item.FindControl("singName") as HyperLink;
 					if (singName != null)
 					{
-						singName.Text = file.Name;
+						singName.Text = HttpUtility.HtmlEncode(file.Name);
 						singName.ToolTip = string.Format(Globals.Text["MusicFolder_Music_ToolTip"], file.Name, file.Description, Formatter.FormatDateTime(file.Created));
 					}
 
@@ -526,7 +526,7 @@ namespace Spaces.Controls
 					Literal singer = e.Item.FindControl("singer") as Literal;
 					if (singer != null)
 					{
-						singer.Text = file.Description;
+						singer.Text = HttpUtility.HtmlEncode(file.Description);
 					}
 
 					//日期

@@ -63,19 +63,22 @@ namespace Spaces.Tests
         [Fact]
         public void OwnerUploadsMusicAndEachUploadKeepsItsOwnFile()
         {
-            foreach (string name in new[] { "First upload", "Second upload" })
+            foreach (string name in new[] { "First <b>upload</b>", "Second upload" })
             {
                 Reply up = owner.Browser.PostForm(Music, new Dictionary<string, string> {
-                    { "txtUpMusicName", name }, { "txtUpSinger", "Me" }, { "txtTags", "rock" }, { "upFileVisit", "0" },
+                    { "txtUpMusicName", name }, { "txtUpSinger", "Me & I" }, { "txtTags", "rock" }, { "upFileVisit", "0" },
                     { "txtUpFilePrice", "0" }, { "btnUpload", "x" } }, "song.mp3", Encoding.ASCII.GetBytes(name));
                 Assert.Equal(302, up.Status);
             }
             Reply page = owner.Browser.Get(Music);
-            Assert.Contains("add_MusicToList(new musicItem('First..','Me','/" + owner.Account + "/file/", page.Body);
+            Assert.Contains("add_MusicToList(new musicItem('First..','Me & I','/" + owner.Account + "/file/", page.Body);
+            // the list shows the name and the singer as typed
+            Assert.Contains(">First &lt;b&gt;upload&lt;/b&gt;</a>", page.Body);
+            Assert.Contains("<td>Me &amp; I</td>", page.Body);
 
             // both files were saved under the music folder; the second did not overwrite the first
             string[] files = Directory.GetFiles(Path.Combine(DataFolder, "upload", owner.Account, "music"));
-            Assert.Equal(new[] { "First upload", "Second upload" },
+            Assert.Equal(new[] { "First <b>upload</b>", "Second upload" },
                 Array.ConvertAll(files, f => File.ReadAllText(f)).OrderBy(s => s));
         }
 
