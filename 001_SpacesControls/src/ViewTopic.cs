@@ -300,6 +300,10 @@ namespace Spaces.Controls
                     {
                         Body.Text = Globals.Text["WaitForChecking"];
                     }
+                    else
+                    {
+                        Body.Text = Formatter.FilterScript(entry.Topic.Text);
+                    }
                 }
                 else
                 {

@@ -56,6 +56,12 @@ namespace Spaces.Tests
             Assert.Contains("<p>body of Categorized</p>", post.Body);
             Assert.Contains("/" + a + "/tag.aspx?tagName=ctag" + Accounts.Run, post.Body);
 
+            // a post waiting for checking shows its body only to the check's ?Verify
+            int pending = Write(b, a, "Pending", "");
+            TestSite.Scalar("UPDATE blog_content SET PostType = 32 WHERE ID = ?p0", pending);
+            Assert.Contains("<p>body of Pending</p>", new Browser().Get(a + "/blog/" + pending + ".aspx?Verify=1").Body);
+            Assert.DoesNotContain("<p>body of Pending</p>", new Browser().Get(a + "/blog/" + pending + ".aspx").Body);
+
             Reply list = new Browser().Get(a + "/blog.aspx");
             Assert.Contains(PostLink(a, id), list.Body);
             Assert.Contains("欢迎来到我的空间", list.Body);
