@@ -2494,7 +2494,7 @@ left  join blog_links l  on (l.postID=p.ID) ");
 
             using (SqlConnection conn = GetSqlConnection())
             {
-                SqlCommand comm = new SqlCommand("Roles_Create", conn);
+                SqlCommand comm = new SqlCommand("Roles_AddUserToRole", conn);
                 comm.CommandType = CommandType.StoredProcedure;
                 comm.Parameters.Add("@Username", SqlDbType.NVarChar, 255).Value = username;
                 comm.Parameters.Add("@RoleName", SqlDbType.NVarChar, 255).Value = roleName;
