@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using Spaces.Blog;
 using MySql.Data.MySqlClient;
@@ -73,7 +74,7 @@ namespace Spaces.Data {
             StringBuilder sbSearch = new StringBuilder();
             sbSearch.Append(@"  from `view_users` u  where 1=1  ");
             if (query.SearchJoinedDate) {
-                sbSearch.AppendFormat(" and u.`Created`>'{0}' and u.`Created`<'{1}' ", query.StartJoinedDate, query.EndJoinedDate);
+                sbSearch.AppendFormat(CultureInfo.InvariantCulture, " and u.`Created`>'{0:yyyy-MM-dd HH:mm:ss}' and u.`Created`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartJoinedDate, query.EndJoinedDate);
             }
             if (query.RoleNames != null && query.RoleNames.Length > 0) {
                 string strRoleJOin = " and u.`Account` in (SELECT ur.`Account` FROM  `spaces_userinrole` ur inner join `spaces_roles` r on r.RoleID=ur.RoleID and r.`RoleName`  in({0}) )";
@@ -86,7 +87,7 @@ namespace Spaces.Data {
             }
 
             if (query.SearchLastLoginDate) {
-                sbSearch.AppendFormat(" and u.`DateLastLogin`>'{0}' and u.`DateLastLogin`<'{1}' ", query.StartLoginDate, query.EndLoginDate);
+                sbSearch.AppendFormat(CultureInfo.InvariantCulture, " and u.`DateLastLogin`>'{0:yyyy-MM-dd HH:mm:ss}' and u.`DateLastLogin`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartLoginDate, query.EndLoginDate);
             }
             if (!string.IsNullOrEmpty(query.Username)) {
                 sbSearch.Append(" and u.`Username` like  CONCAT('%', ?Username, '%') ");

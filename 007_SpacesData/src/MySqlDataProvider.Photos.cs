@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Data.Common;
@@ -109,7 +110,7 @@ namespace Spaces.Data
             // The start and end bounds are both exclusive.
             if (query.SearchDateCreated)
             {
-                sb.AppendFormat(" and d.`Created`>'{0}' and d.`Created`<'{1}' "
+                sb.AppendFormat(CultureInfo.InvariantCulture, " and d.`Created`>'{0:yyyy-MM-dd HH:mm:ss}' and d.`Created`<'{1:yyyy-MM-dd HH:mm:ss}' "
                     , query.StartDateCreated, query.EndDateCreated);
             }
             if (!String.IsNullOrEmpty(query.Name))

@@ -2,6 +2,7 @@ using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Data.Common;
 using System.Text;
 
@@ -117,7 +118,7 @@ namespace Spaces.Data
             where.Append(" from view_tags ");
             if (pq.SearchDateCreated)
             {
-                where.AppendFormat(" where DateCreated>'{0}' and DateCreated<'{1}' ",pq.StartDateTime,pq.EndDateTime);
+                where.AppendFormat(CultureInfo.InvariantCulture, " where DateCreated>'{0:yyyy-MM-dd HH:mm:ss}' and DateCreated<'{1:yyyy-MM-dd HH:mm:ss}' ",pq.StartDateTime,pq.EndDateTime);
             }
             where.Append(" group by  tagID,tagName,TagType having 1=1 ");
             if (pq.TagType!=TagType.unknown)
@@ -286,12 +287,12 @@ namespace Spaces.Data
 
             if (query.SearchDateCreated)
             {
-                where.AppendFormat(" and f.`Created`>'{0}' and f.`Created`<'{1}' ", query.StartDateCreated, query.EndDateCreated);
+                where.AppendFormat(CultureInfo.InvariantCulture, " and f.`Created`>'{0:yyyy-MM-dd HH:mm:ss}' and f.`Created`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartDateCreated, query.EndDateCreated);
             }
          
             if (query.SearchDateUpdated)
             {
-                where.AppendFormat(" and f.`Updated`>'{0}' and f.`Updated`<'{1}' ", query.StartDateUpdated, query.EndDateUpdated);
+                where.AppendFormat(CultureInfo.InvariantCulture, " and f.`Updated`>'{0:yyyy-MM-dd HH:mm:ss}' and f.`Updated`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartDateUpdated, query.EndDateUpdated);
             }
             if (query.SearchFileSize)
             {
@@ -471,11 +472,11 @@ namespace Spaces.Data
 
             if (query.SearchDateCreated)
             {
-                where.AppendFormat(" and p.`DateAdded`>'{0}' and p.`DateAdded`<'{1}' ", query.StartDateCreated, query.EndDateCreated);
+                where.AppendFormat(CultureInfo.InvariantCulture, " and p.`DateAdded`>'{0:yyyy-MM-dd HH:mm:ss}' and p.`DateAdded`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartDateCreated, query.EndDateCreated);
             }
             if (query.SearchDateUpdated)
             {
-                where.AppendFormat(" and p.`DateUpdated`>'{0}' and p.`DateUpdated`<'{1}' ", query.StartDateUpdated, query.EndDateUpdated);
+                where.AppendFormat(CultureInfo.InvariantCulture, " and p.`DateUpdated`>'{0:yyyy-MM-dd HH:mm:ss}' and p.`DateUpdated`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartDateUpdated, query.EndDateUpdated);
             }
             if (!string.IsNullOrEmpty(query.Author))
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using MySql.Data.MySqlClient;
 namespace Spaces.Data
@@ -242,7 +243,7 @@ namespace Spaces.Data
 
             if (query.SearchDateCreated)
             {
-                where.AppendFormat(" and  `DateAdded`>'{0}' and  `DateAdded`<'{1}' ", query.StartDateCreated, query.EndDateCreated);
+                where.AppendFormat(CultureInfo.InvariantCulture, " and  `DateAdded`>'{0:yyyy-MM-dd HH:mm:ss}' and  `DateAdded`<'{1:yyyy-MM-dd HH:mm:ss}' ", query.StartDateCreated, query.EndDateCreated);
             }
             if (!string.IsNullOrEmpty(query.Name))
             {

@@ -406,7 +406,7 @@ namespace Spaces.Tests
             Assert.Equal(new[] { "owner", "author", "1", "Nice", "Changed", "True" }, v);
         }
 
-        /// <summary>Video_Delete took the comments' type from ForumType, not CommentType.Video.</summary>
+        /// <summary>Video_Delete took the comments' type from ForumType, not CommentType.Video; Video_Search wrote its date bounds in the culture's format.</summary>
         [Fact]
         public void DeletedVideoTakesItsCommentsAlong()
         {
@@ -419,12 +419,15 @@ namespace Spaces.Tests
                 p.Comment_Create(new Comment { EntityID = videoID, IdentityType = IdentityType.Guest, CommentType = CommentType.Video, Owner = acc,
                     Author = "guest", Content = "cool", IPAddress = "10.0.0.1", CommentStatus = CommentStatus.Normal, DateAdded = DateTime.Now });
                 int replies = p.Video_Get(videoID).ReplyCount;
+                Spaces.Video.VideoQuery today = new Spaces.Video.VideoQuery { Account = acc, SearchDateCreated = true,
+                    StartDateCreated = DateTime.Now.AddDays(-1), EndDateCreated = DateTime.Now.AddDays(1), PageIndex = 1, PageSize = 10 };
+                int found = p.Video_Search(today).Count;
                 p.Video_Delete(videoID);
                 CommentQuery q = new CommentQuery { EntityID = videoID, CommentType = CommentType.Video };
                 p.Comment_Search(q);
-                return new[] { replies.ToString(), (p.Video_Get(videoID) == null).ToString(), q.TotalRecords.ToString() };
+                return new[] { replies.ToString(), (p.Video_Get(videoID) == null).ToString(), q.TotalRecords.ToString(), found.ToString() };
             });
-            Assert.Equal(new[] { "1", "True", "0" }, v);
+            Assert.Equal(new[] { "1", "True", "0", "1" }, v);
         }
 
         /// <summary>The test application: the web.config below on the test database, and the site's SiteUrls.config.</summary>
