@@ -709,7 +709,7 @@ order by max(post.DateAdded) desc limit 0 ,{0}";
         {
             // Only files in directories whose Password column equals '' are listed, newest first.
             string sql = @"SELECT  u.Account,f.*,d.Directory,d.`Password`,d.Attribute as FolderAttribute,d.limits FROM `netdisk_resource` f join
-`netdisk_directory` d on( f.DirectoryID=d.DirectoryID) inner join users u on u.Account =D.Account
+`netdisk_directory` d on( f.DirectoryID=d.DirectoryID) inner join users u on u.Account =d.Account
 where d.Password=''
 order by f.Created desc limit 0,{0}";
             return GetDataView(string.Format(sql, count));
