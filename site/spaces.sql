@@ -1524,7 +1524,7 @@ DELIMITER ;
 
 -- ------------------------------------------------------------------ rows a new site needs
 -- The default member group: registration takes it (Users.GetDefaultGroup), User_GetConfig reads
--- its name and disk size (MB), and AddFriend selects from user_group.
+-- its name and disk size (MB).
 INSERT IGNORE INTO user_group (GroupID, GroupName, TotalSize, MonthPrice, DomainBind, DefaultGroup, Active)
 VALUES (1, '普通会员', 100, 0, 0, 1, 1);
 

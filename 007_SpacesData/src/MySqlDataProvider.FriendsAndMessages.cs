@@ -228,7 +228,7 @@ namespace Spaces.Data {
            (`Account`
            ,`FAccount`
            ,`FriendType`)
-   SELECT   ?Account,    ?FAccount,   {0}   from `user_group`
+   SELECT   ?Account,    ?FAccount,   {0}   from DUAL
  where not exists (select  *  from `tbl_friends` where  `Account`=?Account  and  `FAccount`=?FAccount)";
                 sql = string.Format(sql, (int)type);
                 MySqlCommand dbCommand = new MySqlCommand(sql, conn);

@@ -195,7 +195,10 @@ namespace Spaces.Tests
             // friends: an unknown account or oneself is refused
             Assert.Contains(text["UserError"], b.PostForm("admin/friends.aspx", new Dictionary<string, string> { { "tbAccount", "nobody" + member.Account }, { "btnAdd", "x" } }).Body);
             Assert.DoesNotContain("(" + member.Account + ")", b.PostForm("admin/friends.aspx", new Dictionary<string, string> { { "tbAccount", member.Account }, { "btnAdd", "x" } }).Body);
+            // a second member group takes nothing from adding a friend once
+            TestSite.Scalar("INSERT IGNORE INTO user_group (GroupID, GroupName, TotalSize, MonthPrice, DomainBind, DefaultGroup, Active) VALUES (2, 'Second', 100, 0, 0, 0, 1)");
             Assert.Contains("(" + SiteAdmin.Account + ")", b.PostForm("admin/friends.aspx", new Dictionary<string, string> { { "tbAccount", SiteAdmin.Account.ToUpper() }, { "btnAdd", "x" } }).Body);
+            Assert.Equal(1L, Convert.ToInt64(TestSite.Scalar("SELECT COUNT(*) FROM tbl_friends WHERE Account = ?p0 AND FAccount = ?p1", member.Account, SiteAdmin.Account)));
             b.PostForm("admin/friends.aspx", new Dictionary<string, string> { { "__EVENTTARGET", "ctl00$Main$rptFriends$ctl00$lbtnDelete" } });
             Assert.DoesNotContain("(" + SiteAdmin.Account + ")", b.Get("admin/friends.aspx").Body);
         }
