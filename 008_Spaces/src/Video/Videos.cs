@@ -41,6 +41,7 @@ namespace Spaces.Video
             ff.MakeFile();
             ff.MakePic();
 
+            v.ServerID = server.ServerID;
             v.FileName = savename;
             v.Image = pfname;
             v.DateAdded = DateTime.Now;
