@@ -622,9 +622,9 @@ namespace Spaces
         /// <param name="startDate"></param>
         /// <param name="endDate"></param>
         /// <returns></returns>
-        public static int DateDiff(string howtocompare, DateTime startDate, DateTime endDate)
+        public static long DateDiff(string howtocompare, DateTime startDate, DateTime endDate)
         {
-            int diff = 0;
+            long diff = 0;
             TimeSpan TS = new TimeSpan(endDate.Ticks - startDate.Ticks);
             switch (howtocompare.ToLower())
             {
@@ -638,10 +638,10 @@ namespace Spaces
                     diff = Convert.ToInt32(TS.TotalSeconds);
                     break;
                 case "t":
-                    diff = Convert.ToInt32(TS.Ticks);
+                    diff = TS.Ticks;
                     break;
                 case "mm":
-                    diff = Convert.ToInt32(TS.TotalMilliseconds);
+                    diff = Convert.ToInt64(TS.TotalMilliseconds);
                     break;
                 case "yyyy":
                     diff = Convert.ToInt32(TS.TotalDays / 365);
